@@ -1,0 +1,8 @@
+namespace Gravity.Chicken{
+	/// <summary>
+	/// Empty type with no fields or methods.
+	/// </summary>
+	public class Account{
+
+	}
+}

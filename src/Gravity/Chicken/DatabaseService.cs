@@ -1,0 +1,408 @@
+using Gravity.Network;
+using System;
+using System.Diagnostics;
+using System.IO;
+using UnityEngine;
+using Debug = UnityEngine.Debug;
+
+namespace Gravity.Chicken
+{
+    public class DatabaseService
+    {
+
+        private NewUserData newUserData;
+
+        internal Player playerDoc;
+        internal Inventory inventoryDoc;
+        internal State stateDoc;
+        internal Version versionDoc;
+        internal Metadata metadataDoc;
+
+        private bool savePlayer;
+        private bool saveInventory;
+        private bool saveState;
+        private bool saveVersion;
+
+        private WorkerThread worker;
+        private EncryptionService encryptionService;
+        private Newtonsoft.Json.Converters.StringEnumConverter enumConverter;
+        private GameSaveManager gameSaveManager;
+        private Stopwatch sw;
+
+        private bool enableDebug;
+
+        private class Nested
+        {
+            internal static readonly DatabaseService instance = new DatabaseService();
+        }
+
+
+        public static DatabaseService Instance
+        {
+            get
+            {
+                return Nested.instance;
+            }
+        }
+
+        public readonly string PlayerDocPath;
+        public readonly string InventoryDocPath;
+        public readonly string StateDocPath;
+        public readonly string VersionDocPath;
+        public readonly string MetadataDocPath;
+
+        DatabaseService()
+        {
+            this.PlayerDocPath = string.Format("{0}/{1}", Application.persistentDataPath, "Player.json");
+            this.InventoryDocPath = string.Format("{0}/{1}", Application.persistentDataPath, "Inventory.json");
+            this.StateDocPath = string.Format("{0}/{1}", Application.persistentDataPath, "State.json");
+            this.VersionDocPath = string.Format("{0}/{1}", Application.persistentDataPath, "Version.json");
+            this.MetadataDocPath = string.Format("{0}/{1}", Application.persistentDataPath, "Metadata.json");
+
+            this.enumConverter = new Newtonsoft.Json.Converters.StringEnumConverter();
+            this.gameSaveManager = new GameSaveManager();
+            this.encryptionService = EncryptionService.Instance;
+            this.sw = new Stopwatch();
+            this.worker = new WorkerThread(SaveDocuments);
+            this.worker.Start();
+        }
+
+        public void Shutdown()
+        {
+            this.worker.Stop();
+        }
+
+        public bool Load()
+        {
+
+
+            var createFile = true;
+
+            if (this.VerifyFile())
+            {
+                //load from file
+                if (this.LoadData())
+                {
+                    createFile = false;
+                }
+                else
+                {
+                    if (this.enableDebug)
+                        UnityEngine.Debug.LogFormat("Load data failed");
+                }
+            }
+
+
+            if (createFile)
+            {
+                if (this.enableDebug)
+                    Debug.Log("Create new save files.");
+                this.newUserData = (NewUserData)DataManager.Instance.Load<NewUserData>("Local/NewUserData");
+
+                this.versionDoc = this.newUserData.version;
+                this.playerDoc = this.newUserData.player;
+                this.inventoryDoc = this.newUserData.inventory;
+                this.stateDoc = this.newUserData.state;
+                this.metadataDoc = new Metadata();
+
+                Update(this.versionDoc);
+                Update(this.playerDoc);
+                Update(this.inventoryDoc);
+                Update(this.stateDoc);
+
+
+
+            }
+
+            return createFile;
+        }
+
+        private bool VerifyFile()
+        {
+            if (!File.Exists(this.VersionDocPath))
+            {
+                if (this.enableDebug)
+                    Debug.LogFormat("File {0} not exist", this.VersionDocPath);
+                return false;
+            }
+
+            if (!File.Exists(this.PlayerDocPath))
+            {
+                if (this.enableDebug)
+                    Debug.LogFormat("File {0} not exist", this.PlayerDocPath);
+                return false;
+            }
+
+            if (!File.Exists(this.InventoryDocPath))
+            {
+                if (this.enableDebug)
+                    Debug.LogFormat("File {0} not exist", this.InventoryDocPath);
+                return false;
+            }
+
+            if (!File.Exists(this.StateDocPath))
+            {
+                if (this.enableDebug)
+                    Debug.LogFormat("File {0} not exist", this.StateDocPath);
+                return false;
+            }
+
+            return true;
+
+        }
+
+        private bool LoadData()
+        {
+
+            try
+            {
+
+                this.versionDoc = LoadFromJson<Version>(this.VersionDocPath);
+
+                if (this.versionDoc == null)
+                    return false;
+
+                if (versionDoc.saveVersion != Version.CurrentVersion)
+                {
+                    return this.UpgradeSave();
+                }
+
+
+                this.playerDoc = LoadFromJson<Player>(this.PlayerDocPath);
+                this.inventoryDoc = LoadFromJson<Inventory>(this.InventoryDocPath);
+                this.stateDoc = LoadFromJson<State>(this.StateDocPath);
+                this.metadataDoc = LoadFromJson<Metadata>(this.MetadataDocPath);
+
+                if (this.playerDoc == null ||
+                    this.inventoryDoc == null ||
+                    this.stateDoc == null ||
+                    this.metadataDoc == null)
+                {
+
+                    return false;
+                }
+
+
+
+                return true;
+            }
+            catch (Exception)
+            {
+                Debug.LogWarning("Save file corrupted");
+                return false;
+            }
+        }
+
+        public T LoadFromJson<T>(string path)
+        {
+
+            var ret = TryLoadFromJson<T>(path);
+            if (ret != null)
+                return ret;
+
+            var backupPath = GetBackupPath(path);
+            ret = TryLoadFromJson<T>(backupPath);
+            if (ret != null)
+                return ret;
+
+            return default(T);
+
+        }
+
+        private T TryLoadFromJson<T>(string path)
+        {
+
+            if (!File.Exists(path))
+                return default(T);
+
+            return SaveHelper.Load<T>(path, this.encryptionService);
+        }
+
+        public void SaveToJson(object obj, string path)
+        {
+
+
+            if (File.Exists(path))
+            {
+                var backupPath = GetBackupPath(path);
+                File.Copy(path, backupPath, true);
+            }
+
+            SaveHelper.Save(obj, path, this.encryptionService, this.enumConverter);
+
+
+
+
+        }
+
+        private string GetBackupPath(string path)
+        {
+            var backupPath = string.Format("{0}/_{1}", Path.GetDirectoryName(path), Path.GetFileName(path));
+            return backupPath;
+
+        }
+
+        private bool UpgradeSave()
+        {
+            if (this.enableDebug)
+                Debug.LogFormat("UpgradeSave");
+            var success = this.gameSaveManager.UpdateSave(this.versionDoc.saveVersion);
+            if (!success)
+                return false;
+
+
+            this.versionDoc.saveVersion = Version.CurrentVersion;
+            this.Update(this.versionDoc);
+            this.Update(this.playerDoc);
+            this.Update(this.inventoryDoc);
+            this.Update(this.stateDoc);
+
+            return true;
+        }
+
+        private void SaveDocuments()
+        {
+            if (this.enableDebug)
+            {
+                this.sw.Reset();
+                this.sw.Start();
+            }
+
+
+            if (this.savePlayer)
+            {
+                this.savePlayer = false;
+                this.SaveToJson(this.playerDoc, this.PlayerDocPath);
+                this.metadataDoc.playerDocVersion++;
+
+            }
+
+            if (this.saveInventory)
+            {
+                this.saveInventory = false;
+                this.SaveToJson(this.inventoryDoc, this.InventoryDocPath);
+                this.metadataDoc.inventoryDocVersion++;
+            }
+
+            if (this.saveState)
+            {
+                this.saveState = false;
+                this.SaveToJson(this.stateDoc, this.StateDocPath);
+                this.metadataDoc.stateDocVersion++;
+            }
+
+            if (this.saveVersion)
+            {
+                this.saveVersion = false;
+                this.SaveToJson(this.versionDoc, this.VersionDocPath);
+                this.metadataDoc.versionDocVersion++;
+            }
+
+            this.SaveToJson(this.metadataDoc, this.MetadataDocPath);
+            if (this.enableDebug)
+            {
+                this.sw.Stop();
+                UnityEngine.Debug.LogFormat("SaveDocuments cost: {0}ms", this.sw.Elapsed.TotalMilliseconds);
+            }
+
+        }
+
+        public void Update(Player doc)
+        {
+            if (this.enableDebug)
+                UnityEngine.Debug.LogFormat("Update {0}", doc.GetType().Name);
+            this.savePlayer = true;
+            this.worker.DoWork();
+        }
+
+        public void Update(Inventory doc)
+        {
+            if (this.enableDebug)
+                UnityEngine.Debug.LogFormat("Update {0}", doc.GetType().Name);
+            this.saveInventory = true;
+            this.worker.DoWork();
+        }
+
+        public void Update(State doc)
+        {
+            if (this.enableDebug)
+                UnityEngine.Debug.LogFormat("Update {0}", doc.GetType().Name);
+            this.saveState = true;
+            this.worker.DoWork();
+        }
+
+        public void Update(Version doc)
+        {
+            if (this.enableDebug)
+                UnityEngine.Debug.LogFormat("Update {0}", doc.GetType().Name);
+            this.saveVersion = true;
+            this.worker.DoWork();
+        }
+
+        public void UpdateAll()
+        {
+            this.savePlayer = true;
+            this.saveInventory = true;
+            this.saveState = true;
+            this.saveVersion = true;
+            SaveDocuments();
+        }
+
+
+
+        public Player FindPlayer()
+        {
+            return this.playerDoc;
+        }
+
+        public Inventory FindInventory()
+        {
+            return this.inventoryDoc;
+        }
+
+        public State FindState()
+        {
+            return this.stateDoc;
+        }
+
+        public CloudDocumentPackage CreateDocumentPackage()
+        {
+            var package = new CloudDocumentPackage();
+
+            {
+                var data = this.playerDoc.ToJson();
+                var hash = HashUtility.GetMD5Hash(data);
+                package.player.data = data;
+                package.player.hash = hash;
+                package.player.docVersion = this.metadataDoc.playerDocVersion;
+
+            }
+            {
+                var data = this.inventoryDoc.ToJson();
+                var hash = HashUtility.GetMD5Hash(data);
+                package.inventory.data = data;
+                package.inventory.hash = hash;
+                package.inventory.docVersion = this.metadataDoc.inventoryDocVersion;
+            }
+            {
+                var data = this.stateDoc.ToJson();
+                var hash = HashUtility.GetMD5Hash(data);
+                package.state.data =data;
+                package.state.hash = hash;
+                package.state.docVersion = this.metadataDoc.stateDocVersion;
+
+            }
+            {
+                var data = this.versionDoc.ToJson();
+                var hash = HashUtility.GetMD5Hash(data);
+                package.version.data = data;
+                package.version.hash = hash;
+                package.version.docVersion = this.metadataDoc.versionDocVersion;
+
+            }
+
+            return package;
+
+        }
+    }
+}

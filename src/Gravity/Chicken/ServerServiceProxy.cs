@@ -1,0 +1,178 @@
+namespace Gravity.Chicken
+{
+    using Gravity.Chicken.Protocol;
+    using Lidgren.Network;
+    using LZ4;
+    /// <summary>
+    /// Each method builds one message and sends it ReliableOrdered, so requests arrive in the order
+    /// they were called. For example, StartGame always arrives before the EndGame that follows it.
+    /// </summary>
+    public class ServerServiceProxy : IServerService
+    {
+        private static readonly ILogger logger = new UnityLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
+        private NetClient client;
+        
+        private MessageCodec messageEncoder;
+        
+        /// <summary>
+        /// The codec is bound to the same client that creates and sends the messages, so both must
+        /// refer to one NetClient.
+        /// </summary>
+        public ServerServiceProxy(NetClient client)
+        {
+            this.client = client;
+            this.messageEncoder = new MessageCodec(client);
+        }
+
+        public void CreateAccount(string username, string password)
+        {
+            NetOutgoingMessage message = this.CreateMessage();
+            // Every request begins with a ushort code that tells the server which request this is.
+            // The code and the field order after it must match the server's reader exactly, and
+            // each code must stay unique across this class.
+            message.Write((ushort)3795);
+            message.Write(username);
+            message.Write(password);
+            this.SendMessage(message, NetDeliveryMethod.ReliableOrdered);
+        }
+        public void Login(string username, string password)
+        {
+            NetOutgoingMessage message = this.CreateMessage();
+            message.Write((ushort)47378);
+            message.Write(username);
+            message.Write(password);
+            this.SendMessage(message, NetDeliveryMethod.ReliableOrdered);
+        }
+        public void Logout()
+        {
+            NetOutgoingMessage message = this.CreateMessage();
+            message.Write((ushort)56275);
+            this.SendMessage(message, NetDeliveryMethod.ReliableOrdered);
+        }
+        
+        public void SetUsername(string username)
+        {
+            NetOutgoingMessage message = this.CreateMessage();
+            message.Write((ushort)24157);
+            message.Write(username);
+            this.SendMessage(message, NetDeliveryMethod.ReliableOrdered);
+        }
+        public void SetUserIcon(string icon)
+        {
+            NetOutgoingMessage message = this.CreateMessage();
+            message.Write((ushort)36278);
+            message.Write(icon);
+            this.SendMessage(message, NetDeliveryMethod.ReliableOrdered);
+        }
+        public void GetPlayerData()
+        {
+            NetOutgoingMessage message = this.CreateMessage();
+            message.Write((ushort)41605);
+            this.SendMessage(message, NetDeliveryMethod.ReliableOrdered);
+        }
+        public void GetInventoryData()
+        {
+            NetOutgoingMessage message = this.CreateMessage();
+            message.Write((ushort)18886);
+            this.SendMessage(message, NetDeliveryMethod.ReliableOrdered);
+        }
+        public void GetStateData()
+        {
+            NetOutgoingMessage message = this.CreateMessage();
+            message.Write((ushort)24355);
+            this.SendMessage(message, NetDeliveryMethod.ReliableOrdered);
+        }
+        public void BuyCharacterItem(string itemID)
+        {
+            NetOutgoingMessage message = this.CreateMessage();
+            message.Write((ushort)58084);
+            message.Write(itemID);
+            this.SendMessage(message, NetDeliveryMethod.ReliableOrdered);
+        }
+        public void StartGame(int levelID)
+        {
+            NetOutgoingMessage message = this.CreateMessage();
+            message.Write((ushort)60045);
+            message.Write(levelID);
+            this.SendMessage(message, NetDeliveryMethod.ReliableOrdered);
+        }
+        public void EndGame(int levelID, int starNumber)
+        {
+            NetOutgoingMessage message = this.CreateMessage();
+            message.Write((ushort)21444);
+            message.Write(levelID);
+            // The level ID comes before the star count, and the server reads them in that order.
+            // Swapping them would still parse but would mix up the two values.
+            message.Write(starNumber);
+            this.SendMessage(message, NetDeliveryMethod.ReliableOrdered);
+        }
+        public void ChangeCharacter(string itemID)
+        {
+            NetOutgoingMessage message = this.CreateMessage();
+            message.Write((ushort)32359);
+            message.Write(itemID);
+            this.SendMessage(message, NetDeliveryMethod.ReliableOrdered);
+        }
+        public void RemoveItemNewFlag(string itemID,ItemType itemType)
+        {
+            NetOutgoingMessage message = this.CreateMessage();
+            message.Write((ushort)42760);
+            message.Write(itemID);
+            // The enum is sent as its int value, so reordering or renumbering ItemType changes
+            // what the server receives.
+            message.Write((int)itemType);
+            this.SendMessage(message, NetDeliveryMethod.ReliableOrdered);
+        }
+        public void CollectGold(int gold)
+        {
+            NetOutgoingMessage message = this.CreateMessage();
+            message.Write((ushort)43030);
+            message.Write(gold);
+            this.SendMessage(message, NetDeliveryMethod.ReliableOrdered);
+        }
+        public void UnlockLevel(int levelID)
+        {
+            NetOutgoingMessage message = this.CreateMessage();
+            message.Write((ushort)37975);
+            message.Write(levelID);
+            this.SendMessage(message, NetDeliveryMethod.ReliableOrdered);
+        }
+        
+        public void ClaimDailyReward(int count)
+        {
+            NetOutgoingMessage message = this.CreateMessage();
+            message.Write((ushort)20124);
+            message.Write(count);
+            this.SendMessage(message, NetDeliveryMethod.ReliableOrdered);
+        }
+
+        public void BuyRemoveAd()
+        {
+            NetOutgoingMessage message = this.CreateMessage();
+            message.Write((ushort)27413);
+            this.SendMessage(message, NetDeliveryMethod.ReliableOrdered);
+        }
+
+        
+        /// <summary>
+        /// Messages come from the client's own pool. Each one must be sent through SendMessage
+        /// exactly once and not reused after that.
+        /// </summary>
+        public NetOutgoingMessage CreateMessage()
+        {
+            return this.client.CreateMessage();
+        }
+
+        /// <summary>
+        /// Returns Lidgren's send result without checking it, so the caller decides what to do when
+        /// a send fails or is queued.
+        /// </summary>
+        public NetSendResult SendMessage(NetOutgoingMessage msg, NetDeliveryMethod method)
+        {
+            // Encoding has to happen before the send, because once Lidgren has sent a message it
+            // owns and recycles it, so edits made afterwards would not be delivered.
+            this.messageEncoder.EncodeMessage(msg);
+            return this.client.SendMessage(msg, method);
+        }
+    }
+}

@@ -1,0 +1,160 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace Gravity.Chicken
+{
+    /// <summary>
+    /// Wraps an IServerService so that every call is queued as an action instead of running at
+    /// once. Nothing reaches the inner service until a consumer takes the queue from GetQueue and
+    /// invokes the actions.
+    /// </summary>
+    public class ServerServiceWrapper : IServerService
+    {
+        private static readonly ILogger logger = new UnityLogger(MethodBase.GetCurrentMethod().DeclaringType);
+
+        private IServerService serverService;
+
+        /// <summary>
+        /// Two queues so callers keep enqueuing into one while the consumer drains the other
+        /// without them mixing.
+        /// </summary>
+        private Queue<Action> writeQueue;
+        private Queue<Action> readQueue;
+
+        public ServerServiceWrapper(IServerService serverService)
+        {
+            this.serverService = serverService;
+
+            writeQueue = new Queue<Action>();
+            readQueue = new Queue<Action>();
+        }
+
+        public void CreateAccount(string username, string password)
+        {
+            // Arguments are copied into locals that the queued lambda captures, and the call runs
+            // later with these values.
+            string _username = username;
+            string _password = password;
+
+            SendMessage(() => serverService.CreateAccount(_username, _password));
+        }
+
+        public void Login(string username, string password)
+        {
+            string _username = username;
+            string _password = password;
+            SendMessage(()=>serverService.Login(_username, _password));
+        }
+
+        public void Logout()
+        {
+            SendMessage(() => {
+                serverService.Logout();
+            });
+        }
+
+        public void SetUsername(string username)
+        {
+            string _username = username;
+            SendMessage(()=>serverService.SetUsername(_username));
+        }
+
+        public void SetUserIcon(string icon)
+        {
+            string _icon = icon;
+            SendMessage(()=>serverService.SetUserIcon(_icon));
+        }
+        public void GetPlayerData()
+        {
+            SendMessage(()=>serverService.GetPlayerData());
+        }
+
+        public void GetInventoryData()
+        {
+            SendMessage(()=>serverService.GetInventoryData());
+        }
+
+        public void GetStateData()
+        {
+            SendMessage(()=>serverService.GetStateData());
+        }
+
+        public void BuyCharacterItem(string itemID)
+        {
+            string _itemID = itemID;
+            SendMessage(()=>serverService.BuyCharacterItem(_itemID));
+        }
+
+        public void StartGame(int levelID)
+        {
+            int _levelID = levelID;
+            SendMessage(()=>serverService.StartGame(_levelID));
+        }
+
+        public void EndGame(int levelID, int starNumber)
+        {
+            int _levelID = levelID;
+            int _starNumber = starNumber;
+            SendMessage(() => serverService.EndGame(_levelID, _starNumber));
+        }
+
+        public void ChangeCharacter(string itemID)
+        {
+            string _itemID = itemID;
+            SendMessage(()=>serverService.ChangeCharacter(_itemID));
+        }
+
+        public void RemoveItemNewFlag(string itemID, ItemType itemType)
+        {
+            string _itemID = itemID;
+            ItemType _itemType = itemType;
+            SendMessage(() => serverService.RemoveItemNewFlag(_itemID, _itemType));
+        }
+
+        public void CollectGold(int gold)
+        {
+            int _gold = gold;
+            SendMessage(() => serverService.CollectGold(_gold));
+        }
+
+        public void UnlockLevel(int levelID)
+        {
+            int _levelID = levelID;
+            SendMessage(() => serverService.UnlockLevel(_levelID));
+        }
+
+        public void ClaimDailyReward(int count)
+        {
+            int _count = count;
+            SendMessage(() => serverService.ClaimDailyReward(_count));
+        }
+
+        public void BuyRemoveAd()
+        {
+            SendMessage(() => serverService.BuyRemoveAd());
+        }
+
+        /// <summary>
+        /// Actions run in the order they were enqueued. Null is not rejected here, so the consumer
+        /// meets it when it invokes.
+        /// </summary>
+        public void SendMessage(Action action)
+        {
+            writeQueue.Enqueue(action);
+        }
+
+        /// <summary>
+        /// Swaps the queues and returns the one that was being written. The caller should empty it
+        /// before the next call, because the next swap makes it the write queue again and leftover
+        /// actions would run a second time. Nothing here locks, so callers and the consumer are
+        /// assumed to share one thread.
+        /// </summary>
+        public Queue<Action> GetQueue()
+        {
+            Utility.Swap(ref writeQueue, ref readQueue);
+            return readQueue;
+        }
+
+    }
+}

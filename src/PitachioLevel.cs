@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Plain CircleLevel with no extra behaviour.
+/// </summary>
+public class PitachioLevel : CircleLevel
+{
+
+}

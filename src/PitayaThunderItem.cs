@@ -1,0 +1,72 @@
+using UnityEngine;
+
+/// <summary>
+/// Thunder cloud for a multi-ring level: it aims at the radius of the ring currently in play rather
+/// than the single level radius.
+/// </summary>
+public class PitayaThunderItem : ThunderLevelItem
+{
+	protected override void UpdateAttackState()
+	{
+		// The owner must be a MultipleCircleLevel; with any other owner the cast gives null and
+		// the next line throws.
+		MultipleCircleLevel circleLevel = (owner as MultipleCircleLevel);
+		int currentLayer = circleLevel.currentLayer;
+		float num = circleLevel.layerRadius[currentLayer];
+		base.transform.localRotation *= Quaternion.Euler(0f, 0f, -cloudMoveSpeed * Time.deltaTime);
+		// The aim point is re-placed every frame because the current layer can change; dividing by
+		// lossyScale.x turns a world radius into local units.
+		aimPoint.localPosition = new Vector3(0f, num / aimPoint.transform.lossyScale.x, 0f);
+		int i = 0;
+		int count = owner.itemsList.Count;
+		while (i < count)
+		{
+			LevelElement levelElement = owner.itemsList[i];
+			if (levelElement.ValidState() && !levelElement.IsLocked())
+			{
+				float num2 = owner.HowIsPointIn(levelElement.transform, aimPoint.position, owner.itemWidth);
+				if (num2 <= 0.5f)
+				{
+					LevelElement levelElement2 = owner.itemsList[i];
+					if (levelElement2.renderRoot.activeSelf)
+					{
+						if (levelElement2.category != LevelItemCategory.Good)
+						{
+							// Passing over a non-Good piece speeds the cloud to 90 deg/s; a zap
+							// drops it to 30, so the cloud hurries across gaps.
+							cloudMoveSpeed = 90f;
+						}
+						else if (levelElement2.category == LevelItemCategory.Good)
+						{
+							Vector3 vector = base.transform.position - thunerCloudPic.transform.position;
+							vector.Normalize();
+							if (thunderFx)
+							{
+								GameObject gameObject = ParticlePool.Instance.CreateFx(thunderFx, thunerCloudPic.transform.position, Quaternion.identity, false);
+								gameObject.transform.up = vector * -1f;
+								gameObject.transform.SetParent(thunerCloudPic.transform);
+								gameObject.transform.localPosition = Vector3.zero;
+							}
+							ufoAni.SetTrigger("attack");
+							levelElement2.StartCoroutine(levelElement2.DelayPlayDeadFx(delayFx));
+							levelElement2.state = LevelItemState.Empty;
+							circleLevel.DecreaseGoodItemCount(true, levelElement2);
+							cloudMoveSpeed = 30f;
+							thunderFadeNumber += 1f;
+						}
+					}
+				}
+			}
+			i++;
+		}
+		// After five zaps progress reaches 0, e.g. 2 zaps give 1 - 2/5 = 0.6.
+		InGameLevelController.Instance.ItemProgress = 1f - thunderFadeNumber / 5f;
+		if (thunderFadeNumber >= 5f)
+		{
+			ufoAni.SetTrigger("start");
+			// Writing the field skips the ThunderState setter, so the timer is not reset for
+			// EscapeWait.
+			thunderState = ThunderLevelItem.ThunderAttackState.EscapeWait;
+		}
+	}
+}

@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class SpriteTableConfig : ScriptableObject {
+
+    [System.Serializable]
+    public class Item
+    {
+        public string folderPath;
+        public bool recursive;
+
+        public List<string> spritePathList = new List<string>();
+    }
+
+	public List<Item> itemList = new List<Item>();
+
+}
