@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Security;
-using Facebook.MiniJSON;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -100,6 +100,11 @@ namespace UnityEngine
             Write(LogType.Log, Convert.ToString(message));
         }
 
+        public static void Log(object message, Object context)
+        {
+            Log(message);
+        }
+
         public static void LogFormat(string format, params object[] args)
         {
             Write(LogType.Log, string.Format(format, args));

@@ -1,0 +1,145 @@
+// Stand-in for the Unity engine's rendering types: renderers, materials, meshes, sprites, line
+// renderers and the camera. They hold the state the game sets on them; nothing is drawn.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Material : Object
+    {
+        public Material(string name)
+        {
+            this.name = name;
+        }
+    }
+
+    public class Sprite : Object
+    {
+        public Sprite(string name)
+        {
+            this.name = name;
+        }
+    }
+
+    public class Mesh : Object
+    {
+        public Vector3[] vertices;
+        public int[] triangles;
+        public Vector2[] uv;
+
+        public void RecalculateBounds()
+        {
+        }
+
+        public void RecalculateNormals()
+        {
+        }
+
+        public void RecalculateTangents()
+        {
+        }
+    }
+
+    public class MaterialPropertyBlock
+    {
+        private readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
+
+        public void SetColor(string name, Color value)
+        {
+            colors[name] = value;
+        }
+
+        public Color GetColor(string name)
+        {
+            Color value;
+            return colors.TryGetValue(name, out value) ? value : new Color();
+        }
+
+        internal void CopyFrom(MaterialPropertyBlock other)
+        {
+            colors.Clear();
+            foreach (var pair in other.colors)
+                colors[pair.Key] = pair.Value;
+        }
+    }
+
+    public class Renderer : Component
+    {
+        public Material sharedMaterial;
+        private readonly MaterialPropertyBlock properties = new MaterialPropertyBlock();
+
+        public void GetPropertyBlock(MaterialPropertyBlock dest)
+        {
+            dest.CopyFrom(properties);
+        }
+
+        public void SetPropertyBlock(MaterialPropertyBlock source)
+        {
+            properties.CopyFrom(source);
+        }
+    }
+
+    public class SpriteRenderer : Renderer
+    {
+        public Sprite sprite;
+        public Color color = Color.white;
+    }
+
+    public class MeshRenderer : Renderer
+    {
+    }
+
+    public class SkinnedMeshRenderer : Renderer
+    {
+        public Mesh sharedMesh;
+        public Transform[] bones;
+        public Transform rootBone;
+
+        /// <summary>Copies the current mesh into the given one (no skinning: the pose is the mesh).</summary>
+        public void BakeMesh(Mesh mesh)
+        {
+            if (sharedMesh == null)
+                return;
+            mesh.vertices = sharedMesh.vertices;
+            mesh.triangles = sharedMesh.triangles;
+            mesh.uv = sharedMesh.uv;
+        }
+    }
+
+    public class MeshFilter : Component
+    {
+        public Mesh sharedMesh;
+
+        public Mesh mesh
+        {
+            get { return sharedMesh; }
+            set { sharedMesh = value; }
+        }
+    }
+
+    public class LineRenderer : Renderer
+    {
+        public int positionCount = 2;
+        private Dictionary<int, Vector3> positions = new Dictionary<int, Vector3>();
+
+        public void SetPosition(int index, Vector3 position)
+        {
+            positions[index] = position;
+        }
+
+        public Vector3 GetPosition(int index)
+        {
+            Vector3 position;
+            return positions.TryGetValue(index, out position) ? position : Vector3.zero;
+        }
+    }
+
+    public class Camera : Behaviour
+    {
+        public bool orthographic = true;
+        public float orthographicSize = 5f;
+    }
+
+    public struct RaycastHit2D
+    {
+    }
+}
