@@ -1,0 +1,7 @@
+/// <summary>
+/// Analytics services that AnalyticsManager can send through.
+/// </summary>
+public enum AnalyticsProviderType
+{
+    VIGame,
+}

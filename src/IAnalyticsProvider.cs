@@ -1,0 +1,11 @@
+/// <summary>
+/// An analytics service that AnalyticsManager sends events through.
+/// </summary>
+public interface IAnalyticsProvider
+{
+    bool EnableDebug { get; set; }
+
+    void SendEvent(object obj);
+
+    void SendStandardEvent(object obj);
+}
