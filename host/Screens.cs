@@ -24,6 +24,7 @@ public partial class GameHost
             Create(screenName, screens.transform);
         screens.SetActive(true);
         ScreenManagerEx.Instance.PushState("MainMenu");
+        BuildAudio();
 
         AddVerb("press", args =>
         {
@@ -35,6 +36,34 @@ public partial class GameHost
             return null;
         });
         AddShow(ShowScreens);
+    }
+
+    /// <summary>
+    /// The audio manager with one child source per sound name, each with a silent one-second clip;
+    /// BGM loops as the background music.
+    /// </summary>
+    private void BuildAudio()
+    {
+        Engine.CreatingAssets = true;
+        var voice = new GameObject("AudioVoice", typeof(AudioSource));
+        Engine.CreatingAssets = false;
+
+        var audio = Create("GameAudioManager", null);
+        foreach (var field in typeof(AudioName).GetFields(BindingFlags.Public | BindingFlags.Static))
+        {
+            var audioName = (string)field.GetValue(null);
+            var source = Create(audioName, audio.transform, typeof(AudioSource)).GetComponent<AudioSource>();
+            source.clip = new AudioClip(audioName, 1f);
+            source.gameObject.SetActive(true);
+        }
+        var manager = audio.AddComponent<GameAudioManager>();
+        manager.baseAudioPrefab = voice;
+        manager.maxSfxVolume = 1f;
+        manager.loopBgm = audio.transform.Find(AudioName.BGM).GetComponent<AudioSource>();
+        manager.loopBgm.loop = true;
+        audio.SetActive(true);
+        AddShow(text => text.AppendFormat("audio: music {0}{1}, effects {2}\n", manager.loopBgm.isPlaying ? "playing" : "stopped",
+            manager.loopBgm.mute ? " muted" : "", audio.GetComponentsInChildren<AudioSource>().All(a => a.mute || a == manager.loopBgm) ? "muted" : "on"));
     }
 
     private static void ShowScreens(StringBuilder text)

@@ -125,6 +125,11 @@ namespace UnityEngine
             Write(LogType.Error, Convert.ToString(message));
         }
 
+        public static void LogError(object message, Object context)
+        {
+            LogError(message);
+        }
+
         public static void LogErrorFormat(string format, params object[] args)
         {
             Write(LogType.Error, string.Format(format, args));

@@ -69,4 +69,25 @@ public class ScreensTests
             BindingManager.Instance.RemoveSource(source);
         }
     }
+
+    [Fact]
+    public void SoundAndEffectSwitchesMuteTheAudioAndAreKeptAcrossARestart()
+    {
+        var data = TestHost.NewDataPath();
+        using (var host = TestHost.Start(data))
+        {
+            Assert.Contains("audio: music playing, effects on", host.Show());
+            host.Execute("press GameAudioManager.SoundSwitchCommand");
+            host.Execute("press GameAudioManager.EffectSwitchCommand");
+            Assert.Contains("audio: music playing muted, effects muted", host.Show());
+            host.Execute("quit");
+        }
+        using (var host = TestHost.Start(data))
+        {
+            Assert.Contains("GameAudioManager: SoundSwitch=False, EffectSwitch=False", host.Show());
+            Assert.Contains("audio: music playing muted, effects muted", host.Show());
+            host.Execute("press GameAudioManager.SoundSwitchCommand");
+            Assert.Contains("audio: music playing, effects muted", host.Show());
+        }
+    }
 }
