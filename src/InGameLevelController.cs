@@ -548,7 +548,7 @@ public class InGameLevelController : BindableMonoBehaviour
     private void OpenLevelAd(bool isFail)
     {
         WBServiceProvider wb_service = WBServiceProvider.Instance;
-        AdvertisementItem ad_item = GameDataSet.Instance.GetAdvertisementItemData(isFail ? AdCategory.GameOverMenu : AdCategory.SuccessMenu);
+        AdvertisementItem ad_item = GameDataSet.Instance.GetAdvertisementItemData(isFail ? AdCategory.LevelFail : AdCategory.LevelSuccess);
         wb_service.OpenAds(ad_item.AdSceneID);
     }
 
