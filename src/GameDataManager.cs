@@ -30,6 +30,11 @@ public class GameDataManager : MonoBehaviour
         DontDestroyOnLoad(transform.gameObject);
     }
 
+    void OnDestroy()
+    {
+        Cleaner();
+    }
+
     void Init()
     {
         BagManager.Instance.CreateInstance();

@@ -2,6 +2,7 @@ using System;
 using Gravity.DataBinding;
 using Lidgren.Network;
 using UnityEngine;
+using CoreMessageType = Gravity.Chicken.ClientNetworkServiceMsgType;
 
 namespace Gravity.Chicken
 {
@@ -482,6 +483,7 @@ namespace Gravity.Chicken
         private ClientNetworkService()
         {
             handlers = new NetworkMessageHandlers();
+            RegisterHandlers();
         }
         /// <summary>
         /// 注册消息和处理委托

@@ -30,6 +30,7 @@ namespace Gravity.Chicken
 		private ClientService ()
 		{
 			handlers = new NetworkMessageHandlers ();
+			RegisterHandlers ();
 		}
 		#region events
 		public event System.Action<ServerError> NotifyErrorEvent;

@@ -111,7 +111,7 @@ namespace Gravity.Chicken
 
         private void OnReplySyncCloudDocument(CloudStorageResult result)
         {
-            if (result != CloudStorageResult.NoError)
+            if (result != CloudStorageResult.Success)
             {
                 Debug.LogErrorFormat("OnReplySyncCloudDocument, result={0}", result);
                 this.syncMode = SyncMode.Full;
@@ -124,7 +124,7 @@ namespace Gravity.Chicken
 
         private void OnReplyUploadCloudDocument(CloudStorageResult result)
         {
-            if (result != CloudStorageResult.NoError)
+            if (result != CloudStorageResult.Success)
             {
                 Debug.LogErrorFormat("OnReplyUploadCloudDocument, result={0}", result);
                 if (this.uploadCounter >= this.uploadRetry)

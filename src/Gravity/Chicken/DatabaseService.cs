@@ -45,26 +45,17 @@ namespace Gravity.Chicken
             }
         }
 
-        public readonly string PlayerDocPath;
-        public readonly string InventoryDocPath;
-        public readonly string StateDocPath;
-        public readonly string VersionDocPath;
-        public readonly string MetadataDocPath;
+        public string PlayerDocPath { get; private set; }
+        public string InventoryDocPath { get; private set; }
+        public string StateDocPath { get; private set; }
+        public string VersionDocPath { get; private set; }
+        public string MetadataDocPath { get; private set; }
 
         DatabaseService()
         {
-            this.PlayerDocPath = string.Format("{0}/{1}", Application.persistentDataPath, "Player.json");
-            this.InventoryDocPath = string.Format("{0}/{1}", Application.persistentDataPath, "Inventory.json");
-            this.StateDocPath = string.Format("{0}/{1}", Application.persistentDataPath, "State.json");
-            this.VersionDocPath = string.Format("{0}/{1}", Application.persistentDataPath, "Version.json");
-            this.MetadataDocPath = string.Format("{0}/{1}", Application.persistentDataPath, "Metadata.json");
-
             this.enumConverter = new Newtonsoft.Json.Converters.StringEnumConverter();
             this.gameSaveManager = new GameSaveManager();
-            this.encryptionService = EncryptionService.Instance;
             this.sw = new Stopwatch();
-            this.worker = new WorkerThread(SaveDocuments);
-            this.worker.Start();
         }
 
         public void Shutdown()
@@ -72,9 +63,20 @@ namespace Gravity.Chicken
             this.worker.Stop();
         }
 
+        /// <summary>
+        /// Starts a run of the game: the documents live under the current persistentDataPath, are
+        /// encrypted by the scene's EncryptionService and saved by a worker until Shutdown.
+        /// </summary>
         public bool Load()
         {
-
+            this.PlayerDocPath = string.Format("{0}/{1}", Application.persistentDataPath, "Player.json");
+            this.InventoryDocPath = string.Format("{0}/{1}", Application.persistentDataPath, "Inventory.json");
+            this.StateDocPath = string.Format("{0}/{1}", Application.persistentDataPath, "State.json");
+            this.VersionDocPath = string.Format("{0}/{1}", Application.persistentDataPath, "Version.json");
+            this.MetadataDocPath = string.Format("{0}/{1}", Application.persistentDataPath, "Metadata.json");
+            this.encryptionService = EncryptionService.Instance;
+            this.worker = new WorkerThread(SaveDocuments);
+            this.worker.Start();
 
             var createFile = true;
 
@@ -97,7 +99,9 @@ namespace Gravity.Chicken
             {
                 if (this.enableDebug)
                     Debug.Log("Create new save files.");
-                this.newUserData = (NewUserData)DataManager.Instance.Load<NewUserData>("Local/NewUserData");
+                // A DataManager of its own, so each new save starts from the file, not from the documents
+                // of an earlier run that the shared cache would hand back.
+                this.newUserData = (NewUserData)new DataManager().Load<NewUserData>("Local/NewUserData");
 
                 this.versionDoc = this.newUserData.version;
                 this.playerDoc = this.newUserData.player;

@@ -119,7 +119,7 @@ namespace Gravity.Chicken {
         /// This also sets State to Completed, which stops CurrentLevelCompleted from firing again.
         /// </summary>
         public void OnCurrentComplete() {
-            if(State != MissionState.Progress) {
+            if(State != MissionState.Uncompleted) {
                 logger.Warn("Invalid mission state {0}", State);
             }
 
@@ -130,7 +130,7 @@ namespace Gravity.Chicken {
         }
 
         public void OnComplete() {
-            if(State != MissionState.Progress) {
+            if(State != MissionState.Uncompleted) {
                 logger.Warn("Invalid mission state {0}", State);
             }
 

@@ -44,6 +44,10 @@ namespace Gravity.Chicken {
             networkClient.Handlers.ClearHandler();
             // Clearing first means a second Init does not register every handler twice.
             networkClient.Handlers.AddHandlers(clientNetworkService.handlers);
+
+            // The client starts with the saved player, inventory and state; EndGame in Shutdown
+            // is its counterpart.
+            localServerService.BeginGame();
         }
 
         public void Update() {

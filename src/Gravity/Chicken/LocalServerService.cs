@@ -266,6 +266,26 @@ namespace Gravity.Chicken {
             clientService.RaiseReplyLogoutEvent(LoginResult.Success);
         }
 
+        public void SetUsername(string username) {
+            player.Username = username;
+
+            SavePlayer();
+
+            SyncPlayer();
+
+            clientService.RaiseReplySetUsernameEvent(AccountResult.Success);
+        }
+
+        public void SetUserIcon(string icon) {
+            player.UserIcon = icon;
+
+            SavePlayer();
+
+            SyncPlayer();
+
+            clientService.RaiseReplySetUserIconEvent(AccountResult.Success);
+        }
+
         public void GetPlayerData() {
             SyncPlayer();
         }
@@ -292,7 +312,7 @@ namespace Gravity.Chicken {
             }
 
             if(inventory.CharacterItems.TryGetValue(itemID, out characterItem) == true) {
-                if(data.PurchaseType == CharacterItemData.PaymentType.Gold) {
+                if(data.PurchaseType == PurchaseType.Gold) {
                     clientService.RaiseReplyBuyCharacterItemEvent(itemID, InventoryResult.InvalidItemID);
                     return;
                 }
@@ -301,7 +321,7 @@ namespace Gravity.Chicken {
             // When there is not enough gold, a rewarded ad grants 15 gold and the purchase is
             // tried again. For example, with price 100 and 90 gold, watching the ad brings the
             // total to 105, the item is bought and 5 gold remains.
-            if(data.PurchaseType == CharacterItemData.PaymentType.Gold && data.Price > player.Gold) {
+            if(data.PurchaseType == PurchaseType.Gold && data.Price > player.Gold) {
                 AdvertisementItem adItem = gameData.GetAdvertisementItemData(AdCategory.Reward);
                 AdvertisementManager.Instance.Show(adItem.AdSceneID, adItem.ItemAdsType, result => {
                     if(result == AdsResult.Finished) {
@@ -351,7 +371,7 @@ namespace Gravity.Chicken {
                     inventory.CharacterItems.Add(itemID, characterItem);
                 }
 
-                if(data.PurchaseType == CharacterItemData.PaymentType.Gold) {
+                if(data.PurchaseType == PurchaseType.Gold) {
                     player.Gold -= data.Price;
                     characterItem.State = MissionState.Completed;
                 } else {
@@ -360,7 +380,7 @@ namespace Gravity.Chicken {
                     AdvertisementManager.Instance.Show("Pause", AdsType.RewardedVideo, result => {
                         if(result == AdsResult.Finished) {
                             characterItem.ViewAdCount += 1;
-                            characterItem.State = characterItem.ViewAdCount >= data.Price ? MissionState.Completed : MissionState.Progress;
+                            characterItem.State = characterItem.ViewAdCount >= data.Price ? MissionState.Completed : MissionState.Uncompleted;
 
                             SaveInventory();
                             SavePlayer();

@@ -77,11 +77,11 @@ namespace Gravity.Chicken {
         }
 
         /// <summary>
-        /// This is still called when the state is not Progress; it only logs a warning, then forces
+        /// This is still called when the state is not Uncompleted; it only logs a warning, then forces
         /// Completed.
         /// </summary>
         public void OnComplete() {
-            if(State != MissionState.Progress) {
+            if(State != MissionState.Uncompleted) {
                 logger.Warn("Invalid mission state {0}", State);
             }
 

@@ -65,7 +65,7 @@ namespace Gravity.Chicken {
 
             // Stage completions are handled before full completions. A mission that finishes both
             // in one event gets OnCurrentComplete and then OnComplete, which logs a warning
-            // because its state is no longer Progress.
+            // because its state is no longer Uncompleted.
             if(completedCurrentMissions != null) {
                 foreach(ILevelObjective mission in completedCurrentMissions) {
                     mission.OnCurrentComplete();

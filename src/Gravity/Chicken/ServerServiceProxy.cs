@@ -2,7 +2,6 @@ namespace Gravity.Chicken
 {
     using Gravity.Chicken.Protocol;
     using Lidgren.Network;
-    using LZ4;
     /// <summary>
     /// Each method builds one message and sends it ReliableOrdered, so requests arrive in the order
     /// they were called. For example, StartGame always arrives before the EndGame that follows it.
