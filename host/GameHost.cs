@@ -126,8 +126,10 @@ public class HostSettings
     /// <summary>persistentDataPath: saves and PlayerPrefs.</summary>
     public string DataPath = Path.Combine(Environment.CurrentDirectory, "game-data");
     /// <summary>streamingAssetsPath: assets shipped with the game (default: beside the program).</summary>
-    public string StreamingAssetsPath;
+    public string StreamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
     public bool Offline;
+    /// <summary>The CDN the start-up tasks download from: a folder or an http URL on this machine.</summary>
+    public string CdnUrl = Path.Combine(AppContext.BaseDirectory, "cdn");
 
     public static HostSettings Parse(string[] args)
     {
@@ -139,6 +141,7 @@ public class HostSettings
                 case "--data": settings.DataPath = Path.GetFullPath(args[++i]); break;
                 case "--streaming-assets": settings.StreamingAssetsPath = Path.GetFullPath(args[++i]); break;
                 case "--offline": settings.Offline = true; break;
+                case "--cdn": settings.CdnUrl = args[++i].Contains("://") ? args[i] : Path.GetFullPath(args[i]); break;
                 default: throw new ArgumentException("unknown option " + args[i]);
             }
         }

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's player loop: the one entry through which the start runs frames.
 // It keeps the scene's objects, calls the life-cycle messages (Awake, OnEnable, Start, Update,
-// LateUpdate, OnDisable, OnDestroy, OnApplicationPause, OnApplicationQuit), steps coroutines,
+// LateUpdate, OnGUI, OnDisable, OnDestroy, OnApplicationPause, OnApplicationQuit), steps coroutines,
 // destroys objects at the end of the frame, and clones hierarchies for Instantiate. It also holds
 // the asset table that Resources.Load reads for everything but text files.
 using System;
@@ -65,6 +65,11 @@ namespace UnityEngine
             {
                 if (b.started && b.isActiveAndEnabled)
                     Call(b, "LateUpdate", null);
+            }
+            foreach (var b in behaviours.ToArray())
+            {
+                if (b.started && b.isActiveAndEnabled)
+                    Call(b, "OnGUI", null);
             }
             foreach (var entry in pendingDestroy.ToArray())
             {

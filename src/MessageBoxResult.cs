@@ -1,0 +1,7 @@
+/// <summary>
+/// The button of a message box that the player pressed.
+/// </summary>
+public enum MessageBoxResult
+{
+    Yes,
+}
