@@ -21,7 +21,7 @@ public partial class GameHost
         reporter.SetActive(true);
         AssetBundleManager.Reset();
 
-        var tasks = Create("Tasks", null, typeof(TaskRunner), typeof(CheckPatchTask), typeof(DataPreloadTask));
+        var tasks = Create("Tasks", null, typeof(TaskRunner), typeof(DownloadConfigTask), typeof(CheckPatchTask), typeof(DataPreloadTask));
         var checkPatch = tasks.GetComponent<CheckPatchTask>();
         checkPatch.bundleUri = "AssetBundles";
         checkPatch.messageBoxName = DataErrorMessageBox;
@@ -34,7 +34,7 @@ public partial class GameHost
             table("Common/CharacterData", "CharacterDataContainer"), table("Client/HintData", "HintDataContainer"),
             table("Common/AdvertisementData", "AdvertisementContainer"), table("Common/ProductData", "ProductContainer"),
         };
-        tasks.GetComponent<TaskRunner>().tasks = new List<MonoBehaviour> { checkPatch, preload };
+        tasks.GetComponent<TaskRunner>().tasks = new List<MonoBehaviour> { tasks.GetComponent<DownloadConfigTask>(), checkPatch, preload };
         tasks.SetActive(true);
 
         AddVerb("answer", args =>

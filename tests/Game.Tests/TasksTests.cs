@@ -1,0 +1,105 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using Xunit;
+
+public class TasksTests
+{
+    private static GameHost Start(string cdn, string streamingAssets = null, bool offline = false)
+    {
+        var settings = new HostSettings { DataPath = TestHost.NewDataPath(), CdnUrl = cdn, Offline = offline };
+        if (streamingAssets != null)
+            settings.StreamingAssetsPath = streamingAssets;
+        return new GameHost(settings);
+    }
+
+    private static string WriteFile(string folder, string path, string text)
+    {
+        string file = Path.Combine(folder, path);
+        Directory.CreateDirectory(Path.GetDirectoryName(file));
+        File.WriteAllText(file, text);
+        return file;
+    }
+
+    /// <summary>Serves the files of a folder over HTTP on 127.0.0.1 until disposed.</summary>
+    private static HttpListener Serve(string folder, out string url)
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        url = "http://127.0.0.1:" + port;
+        var listener = new HttpListener();
+        listener.Prefixes.Add(url + "/");
+        listener.Start();
+        Task.Run(() =>
+        {
+            while (listener.IsListening)
+            {
+                HttpListenerContext context;
+                try { context = listener.GetContext(); }
+                catch (Exception) { return; }
+                string file = Path.Combine(folder, context.Request.Url.AbsolutePath.TrimStart('/'));
+                if (File.Exists(file))
+                {
+                    var bytes = File.ReadAllBytes(file);
+                    context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                }
+                else
+                    context.Response.StatusCode = 404;
+                context.Response.Close();
+            }
+        });
+        return listener;
+    }
+
+    [Theory]
+    [InlineData("{\"enablePatchServer\": true, \"patchVersions\": [100]}", "patch server: True, patch versions: [100]")]
+    [InlineData("{\"enablePatchServer\": tr", "patch server: False, patch versions: []")]
+    [InlineData(null, "patch server: False, patch versions: []")]
+    public void GoodServerConfigIsStoredAndAMissingOrBrokenOneLeavesTheDefault(string json, string expected)
+    {
+        string cdn = TestHost.NewDataPath();
+        if (json != null)
+            WriteFile(cdn, "config/serverConfig.json", json);
+        using (var host = Start(cdn))
+        {
+            host.Execute("frames 3");
+            Assert.Contains(expected, host.Execute("show"));
+        }
+    }
+
+    [Theory]
+    [InlineData("[100]", false, true)]
+    [InlineData("[101]", false, false)]
+    [InlineData("[100]", true, false)]
+    public void PatchCheckUsesServerBundlesOnlyWhenTheConfigOffersThisVersionOnline(string versions, bool offline, bool server)
+    {
+        string cdn = TestHost.NewDataPath();
+        WriteFile(cdn, "config/serverConfig.json", "{\"enablePatchServer\": true, \"patchVersions\": " + versions + "}");
+        WriteFile(cdn, "AssetBundles/v100/manifest.json", "[]");
+        string url;
+        using (Serve(cdn, out url))
+        using (var host = Start(url, null, offline))
+        {
+            host.Execute("frames 4");
+            string bundles = server ? url + "/AssetBundles/v100/" : host.Settings.StreamingAssetsPath + "/AssetBundles/";
+            Assert.Contains("asset bundles: " + bundles + "\n", host.Execute("show"));
+        }
+    }
+
+    [Fact]
+    public void FailedPatchCheckShowsTheMessageBoxWhoseYesQuits()
+    {
+        using (var host = Start(TestHost.NewDataPath(), TestHost.NewDataPath()))
+        {
+            host.Execute("frames 4");
+            Assert.Contains("message box DataErrorMessageBox: 数据错误 | 游戏资源错误 请重新安装游戏！", host.Execute("show"));
+            Assert.Null(host.Execute("answer yes"));
+            Assert.True(host.Quit);
+            Assert.DoesNotContain("message box", host.Execute("show"));
+        }
+    }
+}
