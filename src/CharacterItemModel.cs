@@ -84,7 +84,7 @@ public class CharacterItemModel : BindableObject {
 	/// </summary>
 	public int Price {
 		get {
-			if (nestData.PurchaseType == PurchaseType.Coin)
+			if (nestData.PurchaseType == PurchaseType.Gold)
 				return nestData.Price;
 
 			if (nestMessage == null)

@@ -55,7 +55,7 @@ public class LevelViewModel : BindableMonoBehaviour
         // Cleared before acting so a repeated reply for the same level cannot push the game state
         // twice.
         currentLevel = null;
-        if (result == LevelResult.Succeed)
+        if (result == LevelResult.Success)
         {
             ScreenManagerEx.Instance.PushState("GameMenu");
             InGameLevelController.Instance.StartGame(levelID);
@@ -75,7 +75,7 @@ public class LevelViewModel : BindableMonoBehaviour
 
         currentLevel = null;
 
-        if (result == InventoryResult.Succeed)
+        if (result == InventoryResult.Success)
         {
             ScreenManagerEx.Instance.PushState("GameMenu");
             InGameLevelController.Instance.StartGame(levelID);

@@ -194,8 +194,7 @@ public class MainMenuViewModel : BindableMonoBehaviour
         }
         else if(property == "RemoveAD")
         {
-            // Remove-ad changes refresh the "ViewAd" binding rather than AdRemoved.
-            NotifyPropertyChanged("ViewAd");
+            NotifyPropertyChanged("AdRemoved");
         }
     }
 
@@ -209,7 +208,7 @@ public class MainMenuViewModel : BindableMonoBehaviour
 
     private void Instance_ReplyStartGameEvent(int levelID, LevelResult result)
     {
-        if (result == LevelResult.Succeed)
+        if (result == LevelResult.Success)
         {
             ScreenManagerEx.Instance.PushState("GameMenu");
             InGameLevelController.Instance.StartGame(levelID);
