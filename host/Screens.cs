@@ -23,7 +23,6 @@ public partial class GameHost
         foreach (var screenName in ScreenNames)
             Create(screenName, screens.transform);
         screens.SetActive(true);
-        ScreenManagerEx.Instance.PushState("MainMenu");
 
         AddVerb("press", args =>
         {

@@ -1,5 +1,6 @@
 // The start's tasks: the master server (pointed at the --cdn setting), the message boxes, the log
-// viewer, and the tasks that run one after another before the main menu opens.
+// viewer, and the tasks that run one after another: the loading screen, the server config, the
+// patch check, the data preload, then the main menu.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -21,11 +22,20 @@ public partial class GameHost
         reporter.SetActive(true);
         AssetBundleManager.Reset();
 
-        var tasks = Create("Tasks", null, typeof(TaskRunner), typeof(DownloadConfigTask), typeof(CheckPatchTask), typeof(DataPreloadTask));
-        var checkPatch = tasks.GetComponent<CheckPatchTask>();
+        Create("LoadingMenu", ScreenManagerEx.Instance.transform);
+        var tasks = Create("Tasks", null, typeof(TaskRunner), typeof(ChangeMenuTaskController));
+        var menus = tasks.GetComponent<ChangeMenuTaskController>();
+        menus.actions = new List<ChangeMenuTaskController.Action>
+        {
+            new ChangeMenuTaskController.Action { menuStateName = "LoadingMenu", duration = 1f },
+            new ChangeMenuTaskController.Action { menuStateName = "MainMenu" },
+        };
+        var loadingMenu = tasks.AddComponent<ChangeMenuTask>();
+        loadingMenu.owner = menus;
+        var checkPatch = tasks.AddComponent<CheckPatchTask>();
         checkPatch.bundleUri = "AssetBundles";
         checkPatch.messageBoxName = DataErrorMessageBox;
-        var preload = tasks.GetComponent<DataPreloadTask>();
+        var preload = tasks.AddComponent<DataPreloadTask>();
         preload.messageBoxName = DataErrorMessageBox;
         Func<string, string, DataPreloadTask.DataItem> table = (path, type) => new DataPreloadTask.DataItem { path = path, typeName = "Gravity.Chicken." + type };
         preload.dataList = new List<DataPreloadTask.DataItem>
@@ -34,7 +44,9 @@ public partial class GameHost
             table("Common/CharacterData", "CharacterDataContainer"), table("Client/HintData", "HintDataContainer"),
             table("Common/AdvertisementData", "AdvertisementContainer"), table("Common/ProductData", "ProductContainer"),
         };
-        tasks.GetComponent<TaskRunner>().tasks = new List<MonoBehaviour> { tasks.GetComponent<DownloadConfigTask>(), checkPatch, preload };
+        var mainMenu = tasks.AddComponent<ChangeMenuTask>();
+        mainMenu.owner = menus;
+        tasks.GetComponent<TaskRunner>().tasks = new List<MonoBehaviour> { loadingMenu, tasks.AddComponent<DownloadConfigTask>(), checkPatch, preload, mainMenu };
         tasks.SetActive(true);
 
         AddVerb("answer", args =>

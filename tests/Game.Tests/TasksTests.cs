@@ -102,4 +102,18 @@ public class TasksTests
             Assert.DoesNotContain("message box", host.Execute("show"));
         }
     }
+
+    [Fact]
+    public void MenuStepsPushTheLoadingMenuThenTheMainMenuAfterItsDuration()
+    {
+        using (var host = TestHost.Start())
+        {
+            host.Execute("wait 0.9");
+            Assert.Contains("screens: LoadingMenu\n", host.Execute("show"));
+            Assert.Contains("tasks: 80%, ChangeMenuTask", host.Execute("show"));
+            host.Execute("wait 0.2");
+            Assert.Contains("screens: LoadingMenu > MainMenu\n", host.Execute("show"));
+            Assert.Contains("tasks: done", host.Execute("show"));
+        }
+    }
 }
