@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Text;
 using Gravity.DataBinding;
 using UnityEngine;
+using UnityEngine.UI;
 
 public partial class GameHost
 {
@@ -22,6 +23,7 @@ public partial class GameHost
         var screens = Create("Screens", null, typeof(ScreenManagerEx));
         foreach (var screenName in ScreenNames)
             Create(screenName, screens.transform);
+        BuildGameViews(screens.transform);
         screens.SetActive(true);
         BuildAudio();
 
@@ -34,7 +36,149 @@ public partial class GameHost
             RunFrames(1);
             return null;
         });
+        AddVerb("menu", args =>
+        {
+            var view = ScreenManagerEx.Instance.transform.Find(args[0]);
+            if (view == null)
+                return "no view " + args[0];
+            var items = view.GetComponents<MonoBehaviour>().SelectMany(c => c.GetType().GetMethods().Where(m => m.Name == args[1]
+                && m.GetCustomAttributes(typeof(ContextMenu), true).Length > 0).Select(m => m.Invoke(c, null))).ToList();
+            return items.Count == 0 ? "no menu item " + args[1] : null;
+        });
         AddShow(ShowScreens);
+    }
+
+    /// <summary>A view object inside a screen: active, so it starts when its screen is shown.</summary>
+    private static GameObject View(string name, Transform parent, params System.Type[] components)
+    {
+        var view = Create(name, parent, components);
+        view.SetActive(true);
+        return view;
+    }
+
+    private static Animator ViewAnimator(string name, Transform parent, params string[] states)
+    {
+        var animator = View(name, parent, typeof(Animator)).GetComponent<Animator>();
+        foreach (var state in states)
+            animator.states.Add(new Animator.State { name = state, length = 0.5f });
+        return animator;
+    }
+
+    /// <summary>
+    /// In the game screen the frozen power-up effect fades in and out with the current prop; the
+    /// success screen brings down one star per star of the level.
+    /// </summary>
+    private void BuildGameViews(Transform screens)
+    {
+        var fade = View("FrozenEffect", screens.Find("GameMenu"), typeof(FadeInoutBinder)).GetComponent<FadeInoutBinder>();
+        fade.path = "InGameLevelController.CurrentProp";
+        fade.targetInfo = "Frozen";
+        fade.inAnimation = "In";
+        fade.outAnimation = "Out";
+        fade.outDuration = 0.5f;
+        fade.animator = ViewAnimator("Effect", fade.transform, "In", "Out");
+
+        var stars = View("Stars", screens.Find("GameSuccessMenu"), typeof(StarDownBinder)).GetComponent<StarDownBinder>();
+        stars.path = "InGameLevelController.ViewStar";
+        stars.delayTime = 0.5f;
+        stars.timeSpan = 0.3f;
+        stars.starsAnimator = Enumerable.Range(1, 3).Select(i => ViewAnimator("Star" + i, stars.transform, "Down")).ToArray();
+        stars.stars = stars.starsAnimator.Select(a => a.gameObject).ToArray();
+
+        AddShow(text => text.AppendFormat("views: frozen effect {0}, success stars {1}\n", fade.animator.gameObject.activeSelf ? "shown" : "hidden",
+            stars.stars.Count(star => star.activeSelf)));
+    }
+
+    /// <summary>
+    /// The level menu: a scroll view with one entry per chapter, each with its title bar, and the
+    /// markers the title effect measures against (view 800 high, entries 600, titles 100).
+    /// </summary>
+    private void BuildLevelMenuView(Transform levelMenu, int chapters)
+    {
+        var scroll = View("ChapterScroll", levelMenu, typeof(RectTransform), typeof(ScrollRect), typeof(LevelScrollEffect));
+        ((RectTransform)scroll.transform).sizeDelta = new Vector2(600f, 800f);
+        var content = (RectTransform)View("Content", scroll.transform, typeof(RectTransform)).transform;
+        content.sizeDelta = new Vector2(600f, 600f * chapters);
+        for (int i = 0; i < chapters; i++)
+        {
+            var item = View("Chapter" + i, content, typeof(RectTransform), typeof(ScrollEffectItem)).GetComponent<ScrollEffectItem>();
+            item.transform.localPosition = new Vector3(0f, 100f - 600f * i, 0f);
+            item.titleBg = View("Title", item.transform, typeof(RectTransform), typeof(Text)).transform;
+            item.titleBg.localPosition = new Vector3(0f, 250f, 0f);
+            Bind("LevelViewModel.ChapterItemList[" + i + "].Title", item.titleBg.gameObject);
+        }
+        var effect = scroll.GetComponent<LevelScrollEffect>();
+        effect.scrollrect = scroll.GetComponent<ScrollRect>();
+        effect.scrollrect.content = content;
+        effect.content = content;
+        effect.topMost = Marker("TopMost", scroll.transform, 450f);
+        effect.center = Marker("Center", scroll.transform, 350f);
+        effect.downMost = Marker("DownMost", scroll.transform, 250f);
+
+        AddVerb("scroll", args =>
+        {
+            effect.scrollrect.verticalNormalizedPosition = float.Parse(args[0], CultureInfo.InvariantCulture);
+            RunFrames(1);
+            return null;
+        });
+        AddShow(text => text.AppendFormat("level menu: scroll {0:0.00}, pinned title {1}\n", effect.scrollrect.verticalNormalizedPosition,
+            string.Join(", ", scroll.GetComponentsInChildren<Text>().Where(t => t.transform.parent == scroll.transform).Select(t => t.text))));
+    }
+
+    private static Transform Marker(string name, Transform parent, float y)
+    {
+        var marker = View(name, parent).transform;
+        marker.localPosition = new Vector3(0f, y, 0f);
+        return marker;
+    }
+
+    /// <summary>A text bound to a path while its view lives, as a scene's text binder would be.</summary>
+    private class TextBinder : MonoBehaviour
+    {
+        public string path;
+        private IBinding binding;
+        private IDataContext dataContext;
+
+        private void Start()
+        {
+            binding = new Binding(path, GetComponent<Text>(), "text");
+            BindingUtility.AddBinding(binding, transform, out dataContext);
+        }
+
+        private void OnDestroy()
+        {
+            BindingUtility.RemoveBinding(binding, dataContext);
+        }
+    }
+
+    private static void Bind(string path, GameObject view)
+    {
+        view.AddComponent<TextBinder>().path = path;
+    }
+
+    /// <summary>
+    /// The character menu: one price button per character, the price text with its currency icon
+    /// drawn by EmojiEffect, the button and the text sized by content fitters.
+    /// </summary>
+    private void BuildCharacterMenuView(Transform characterMenu, int characters)
+    {
+        var table = ScriptableObject.CreateInstance<SpriteTable>();
+        table.spriteList.AddRange(new[] { "Icon_jinbi", "Icon_guanggao", "Icon_hun" }.Select(icon => new Sprite(icon)));
+        var buttons = new ContentFitterGroup[characters];
+        for (int i = 0; i < characters; i++)
+        {
+            buttons[i] = View("PriceButton" + i, characterMenu, typeof(ContentFitterGroup)).GetComponent<ContentFitterGroup>();
+            buttons[i].horizontalFit = ContentSizeFitter.FitMode.PreferredSize;
+            var price = View("Price", buttons[i].transform, typeof(Text), typeof(EmojiEffect), typeof(ContentFitterGroup));
+            price.GetComponent<Text>().fontSize = 40;
+            price.GetComponent<EmojiEffect>().spriteTable = table;
+            price.GetComponent<ContentFitterGroup>().horizontalFit = ContentSizeFitter.FitMode.PreferredSize;
+            Bind("CharacterViewModel.CharacterList[" + i + "].PriceDesc", price);
+        }
+        AddShow(text => text.AppendFormat(CultureInfo.InvariantCulture, "character prices: {0}\n", string.Join(", ", buttons.Select(button =>
+            string.Format(CultureInfo.InvariantCulture, "{0}[{1}] {2}", button.transform.Find("Price").GetComponent<Text>().text.Split(' ')[0],
+                string.Join(" ", button.GetComponentsInChildren<Image>().Select(image => image.sprite.name + "@" + image.rectTransform.anchoredPosition.x)),
+                button.targetTransform.sizeDelta.x)))));
     }
 
     /// <summary>
