@@ -1,0 +1,92 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Runtime.Loader;
+using Xunit;
+
+public class PlatformTests
+{
+    /// <summary>
+    /// The start in a load context of its own. AdvertisementManager is a process-wide singleton
+    /// that keeps the WBServiceProvider of the first start; here it begins fresh, as in a new process.
+    /// </summary>
+    private sealed class FreshStart : AssemblyLoadContext, IDisposable
+    {
+        private readonly object host;
+
+        public FreshStart()
+        {
+            var settings = Activator.CreateInstance(Type("Host", "HostSettings"));
+            settings.GetType().GetField("DataPath").SetValue(settings, TestHost.NewDataPath());
+            host = Activator.CreateInstance(Type("Host", "GameHost"), settings);
+        }
+
+        protected override Assembly Load(AssemblyName name)
+        {
+            string path = Path.Combine(AppContext.BaseDirectory, name.Name + ".dll");
+            return name.Name == "Host" || name.Name == "Game" || name.Name == "Stubs" ? LoadFromAssemblyPath(path) : null;
+        }
+
+        public Type Type(string assembly, string name)
+        {
+            return LoadFromAssemblyName(new AssemblyName(assembly)).GetType(name, true);
+        }
+
+        public object Call(object target, string method, params object[] args)
+        {
+            var type = target as Type ?? target.GetType();
+            return type.GetMethod(method).Invoke(target is Type ? null : target, args);
+        }
+
+        public string Execute(string line)
+        {
+            return (string)Call(host, "Execute", line);
+        }
+
+        public void Dispose()
+        {
+            ((IDisposable)host).Dispose();
+        }
+    }
+
+    [Fact]
+    public void RewardedAdIsNotReadyWithoutAnAdNetworkUntilATestLoadsIt()
+    {
+        using (var start = new FreshStart())
+        {
+            Assert.Equal("ad Reward: NotReady", start.Execute("ad Reward"));
+            start.Call(start.Call(start.Type("Stubs", "JavaServiceProvider"), "GetInstance"), "LoadAd", "Reward");
+            Assert.Equal("ad Reward: Finished\njava: OpenAds(Reward)", start.Execute("ad Reward"));
+        }
+    }
+
+    [Fact]
+    public void RewardedAdAnswersNetworkNotReachableOffline()
+    {
+        using (var host = new GameHost(new HostSettings { DataPath = TestHost.NewDataPath(), Offline = true }))
+        {
+            JavaServiceProvider.GetInstance().LoadAd("Reward");
+            Assert.Equal("ad Reward: NetworkNotReachable", host.Execute("ad Reward"));
+        }
+    }
+
+    [Fact]
+    public void BannerOpensAndClosesByAdSceneID()
+    {
+        using (var host = TestHost.Start())
+        {
+            Assert.Equal("open-ad Banner: no answer\njava: OpenAds(Banner)", host.Execute("open-ad Banner"));
+            Assert.Equal("close-ad Banner: no answer\njava: CloseAds(Banner)", host.Execute("close-ad Banner"));
+        }
+    }
+
+    [Fact]
+    public void AnalyticsEventSendsItsTypeNameAndPublicFields()
+    {
+        using (var host = TestHost.Start())
+        {
+            Assert.Equal("event LevelSuccess: no answer\njava: SendEvent({\"eventId\":\"LevelSuccess\",\"attributes\":{\"levelID\":\"3\"}})",
+                host.Execute("event LevelSuccess levelID=3"));
+        }
+    }
+}
