@@ -1,4 +1,5 @@
 using UnityEngine;
+using PropType = InGameLevelController.PropType;
 
 /// <summary>
 /// Once cracked and hit as a UFO piece, it becomes a cloud that circles the field and strikes good

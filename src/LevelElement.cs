@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
+using PropType = InGameLevelController.PropType;
 
 /// <summary>
 /// Base piece on a level: holds one category and a state (Default, Worm, Empty, Explosion), and
@@ -143,10 +144,9 @@ public class LevelElement : MonoBehaviour
                 PlayerController.Instance.Attack();
 
                
-                // Only truly good pieces lower the good count; a bad piece broken under rainbow is
-                // removed from view but not counted.
-                if(category== LevelItemCategory.Good)
-                     owner.DecreaseGoodItemCount(false,this);
+                // A bad piece broken under the rainbow was counted as good when the rainbow began,
+                // so it lowers the good count as a good piece does.
+                owner.DecreaseGoodItemCount(false,this);
                 break;
             case LevelItemCategory.Bad:
                 owner.badItemList.Remove(this);

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using PropType = InGameLevelController.PropType;
 
 /// <summary>
 /// Thunder cloud: once hit, it circles the level and strikes good pieces under its aim point until

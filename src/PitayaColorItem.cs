@@ -1,4 +1,5 @@
 using UnityEngine;
+using PropType = InGameLevelController.PropType;
 
 /// <summary>
 /// Rainbow piece for multiple-circle levels; it calls the owner's effect methods through

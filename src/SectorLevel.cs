@@ -403,6 +403,7 @@ public class SectorLevel : BaseLevel
             cornerList[1] = rotate * originCorner_a - renderObj.transform.localPosition;
             cornerList[2] = rotate * originCorner_b - renderObj.transform.localPosition;
 
+            renderObj.GetComponent<MeshElement>().owner = this;
             renderObj.GetComponent<MeshElement>().CreateMesh(cornerList, null);
         }
     }
@@ -449,6 +450,7 @@ public class SectorLevel : BaseLevel
                 cornerList[1] = rotate * originCorner_a - tBaseLocal;
                 cornerList[2] = rotate * originCorner_b - tBaseLocal;
 
+                renderObj.GetComponent<MeshElement>().owner = this;
                 renderObj.GetComponent<MeshElement>().CreateMesh(cornerList, null);
             }
 

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using PropType = InGameLevelController.PropType;
 
 /// <summary>
 /// UFO piece: when hit it turns into a cloud that circles the ring and zaps Good pieces until five

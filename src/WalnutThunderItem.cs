@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using PropType = InGameLevelController.PropType;
 
 /// <summary>
 /// Shelled thunder piece for multi-ring levels, aiming at the radius of the current ring.

@@ -1,0 +1,440 @@
+// The start's gameplay. As the engine's asset table would hold them (blank art): one level config
+// with its level root and piece prefabs for each level kind, small configs for the pieces with a
+// rule of their own (Levels/Pieces/...), the effect prefab and the character prefabs. Then the
+// in-game scene: level controller, player, insects, camera effects and particle pool.
+// `tap` throws; `show` lists the pieces on screen with their angle from the player's aim;
+// `export CONFIG` prints a level config as the web engine reads it; `menu TYPE METHOD` runs a
+// component's context menu item as the editor would.
+using System;
+using System.Linq;
+using System.Text;
+using Gravity;
+using Gravity.Chicken;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+using Spine.Unity;
+using UnityEngine;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+public partial class GameHost
+{
+    public const string LevelAssets = "Levels/";
+
+    private GameObject fxPrefab;
+
+    partial void BuildGameplay()
+    {
+        Engine.CreatingAssets = true;
+        fxPrefab = Node("Fx", null, typeof(ParticleSystem), typeof(ParticleDestroyer));
+        fxPrefab.GetComponent<ParticleDestroyer>().duration = 0.5f;
+        BuildLevels();
+        // The character models the game's data names (as the project would hold them).
+        var characters = Resources.Load<TextAsset>("Data/Common/CharacterData");
+        if (characters != null)
+        {
+            foreach (var character in JsonConvert.DeserializeObject<CharacterDataContainer>(characters.text, new StringEnumConverter()).CharacterItems)
+                BuildCharacter(character);
+        }
+        Engine.CreatingAssets = false;
+        BuildGameScene();
+
+        AddVerb("tap", args => { InGameLevelController.Instance.AttackCommand.Execute(); RunFrames(1); return null; });
+        AddVerb("export", args =>
+        {
+            var config = Resources.Load<LevelConfig>(args[0]);
+            return config == null ? "no level config " + args[0] : config.CreateLayaData().ToJson();
+        });
+        AddVerb("menu", args =>
+        {
+            var target = Object.FindObjectsOfType<MonoBehaviour>().FirstOrDefault(c => c.GetType().Name == args[0]);
+            var method = target == null ? null : target.GetType().GetMethods()
+                .FirstOrDefault(m => m.Name == args[1] && m.GetCustomAttributes(typeof(ContextMenu), true).Length > 0);
+            if (method == null)
+                return "no menu item " + string.Join(" ", args);
+            method.Invoke(target, null);
+            RunFrames(1);
+            return null;
+        });
+        AddShow(ShowPieces);
+    }
+
+    private static GameObject Node(string name, Transform parent, params Type[] components)
+    {
+        var go = new GameObject(name, components);
+        if (parent != null)
+            go.transform.SetParent(parent, false);
+        return go;
+    }
+
+    private static GameObject Art(GameObject go, string sprite)
+    {
+        go.AddComponent<SpriteRenderer>().sprite = new Sprite(sprite);
+        return go;
+    }
+
+    private T Piece<T>(string name, LevelItemCategory category, params Type[] components) where T : LevelElement
+    {
+        var piece = Node(name, null, new[] { typeof(T) }.Concat(components).ToArray()).GetComponent<T>();
+        piece.category = category;
+        piece.renderRoot = Art(Node("Render", piece.transform), name);
+        piece.good = new Sprite("Rainbow");
+        piece.bad = new Sprite(name);
+        piece.colorBg = new Sprite("RainbowBackground");
+        piece.deadFx = fxPrefab;
+        piece.laserFx = fxPrefab;
+        piece.deadFxColor = Color.white;
+        return piece;
+    }
+
+    private static LineRenderer Line(LevelElement piece)
+    {
+        var line = Node("Line", piece.transform, typeof(LineRenderer));
+        line.SetActive(false);
+        return line.GetComponent<LineRenderer>();
+    }
+
+    private static T Level<T>(string name) where T : BaseLevel
+    {
+        var level = Node(name, null, typeof(T)).GetComponent<T>();
+        level.background = new Sprite(name + "Background");
+        level.itemHolder = Node("Items", level.transform).transform;
+        level.centerRender = new[] { Art(Node("Center", level.transform), name + "Center") };
+        level.radius = 3f;
+        level.itemWidth = 1f;
+        level.wormInitTime = 1f;
+        level.wormIdleTime = 3f;
+        level.wormBackTime = 0.5f;
+        level.wormInvisibleTime = 1f;
+        level.enableMissHit = true;
+        level.missPrefabColor = Color.white;
+        var circle = level as CircleLevel;
+        if (circle != null)
+            circle.maxRadius = 3f;
+        return level;
+    }
+
+    private static T Config<T>(string kind, BaseLevel level, params LevelConfig.ConfigItem[] items) where T : LevelConfig
+    {
+        var config = ScriptableObject.CreateInstance<T>();
+        config.name = kind;
+        config.levelRoot = level.gameObject;
+        config.configItems = items;
+        Engine.Assets[LevelAssets + kind] = config;
+        return config;
+    }
+
+    private static LevelConfig.ConfigItem Item(LevelItemCategory category, LevelElement prefab, int count)
+    {
+        return new LevelConfig.ConfigItem { category = category, prefab = prefab.gameObject, count = count };
+    }
+
+    private static LevelConfig.MultipleLayerConfig Layer(params LevelConfig.ConfigItem[] items)
+    {
+        return new LevelConfig.MultipleLayerConfig { configItems = items };
+    }
+
+    private void BuildLevels()
+    {
+        const LevelItemCategory Good = LevelItemCategory.Good, Bad = LevelItemCategory.Bad;
+        var fruit = Piece<LevelElement>("Fruit", Good);
+        var rotten = Piece<LevelElement>("Rotten", Bad);
+
+        var circle = Level<CircleLevel>("CircleLevel");
+        Config<LevelConfig>("CircleLevel", circle, Item(Good, fruit, 4), Item(Bad, rotten, 1));
+
+        var moving = Level<MovingCircleLevel>("MovingCircleLevel");
+        moving.horizontalAmplitude = 0.5f;
+        moving.horizontalPeriod = 3f;
+        moving.verticalAmplitude = 0.3f;
+        moving.verticalPeriod = 2f;
+        Config<LevelConfig>("MovingCircleLevel", moving, Item(Good, fruit, 4), Item(Bad, rotten, 1));
+
+        var pingPong = Level<PingPongRotatorLevel>("PingPongRotatorLevel");
+        pingPong.rotateMaxTime = 2f;
+        Config<LevelConfig>("PingPongRotatorLevel", pingPong, Item(Good, fruit, 4), Item(Bad, rotten, 1));
+
+        var rotator = Level<RotatorLevel>("RotatorLevel");
+        rotator.rotationSpeedStep = 30f;
+        rotator.timeToStop = 2f;
+        rotator.topSpeed = 120f;
+        Config<LevelConfig>("RotatorLevel", rotator, Item(Good, fruit, 4), Item(Bad, rotten, 1));
+
+        var pistachio = Piece<PitachioLevelElement>("Pistachio", Good, typeof(Animator));
+        Config<PitachioLevelConfig>("PitachioLevel", Level<PitachioLevel>("PitachioLevel"), Item(Good, pistachio, 4), Item(Bad, rotten, 1));
+
+        var multiple = Level<MultipleCircleLevel>("MultipleCircleLevel");
+        multiple.splitBg = new[] { Art(Node("Split0", multiple.transform), "Split0").transform, Art(Node("Split1", multiple.transform), "Split1").transform };
+        var layers = Config<MultipleLayerConfig>("MultipleCircleLevel", multiple);
+        layers.scaleConfig = new[]
+        {
+            new MultipleLayerConfig.LayerConfig { splitBgScale = 1f, radius = 2f, itemScale = 0.8f },
+            new MultipleLayerConfig.LayerConfig { splitBgScale = 1.5f, radius = 3.5f, itemScale = 1f },
+        };
+        layers.layerConfigs = new[] { Layer(Item(Good, fruit, 2), Item(Bad, rotten, 1)), Layer(Item(Good, fruit, 3), Item(Bad, rotten, 1)) };
+
+        var tile = Piece<MeshElement>("Tile", Good);
+        tile.meshFilter = Node("Mesh", tile.transform, typeof(MeshFilter), typeof(MeshRenderer)).GetComponent<MeshFilter>();
+        tile.material = new[] { new Material("Tile0"), new Material("Tile1") };
+        tile.goodMaterial = new[] { new Material("Rainbow0"), new Material("Rainbow1") };
+        tile.wormPivot = Node("WormPivot", tile.transform).transform;
+        var badTile = Object.Instantiate(tile);
+        badTile.name = "BadTile";
+        badTile.category = Bad;
+        var sector = Level<SectorLevel>("SectorLevel");
+        sector.maxRadius = 4f;
+        sector.itemHeight = 1f;
+        sector.angleAmplitude = 60f;
+        sector.goodMaterials = tile.material;
+        sector.countConfig = new[] { 4, 4 };
+        sector.testPrefab = tile.gameObject;
+        Config<SectorLevelConfig>("SectorLevel", sector).layerConfigs = new[]
+        {
+            Layer(Item(Good, tile, 3), Item(Bad, badTile, 1)), Layer(Item(Good, tile, 3), Item(Bad, badTile, 1)),
+        };
+
+        var polygon = Level<PolygonLevel>("PolygonLevel");
+        polygon.middleBg = Art(Node("Side", polygon.transform), "Side").transform;
+        polygon.backgroundRange = new Vector2(1f, -1f);
+        polygon.linearDuration = 2f;
+        polygon.turnDuration = 0.5f;
+        var rolling = Piece<MovableLevelElement>("RollingFruit", Good);
+        var sides = Config<PolygonLevelConfig>("PolygonLevel", polygon);
+        sides.sideCount = 4;
+        sides.insectLinearDuration = 2f;
+        sides.insectTurnDuration = 0.5f;
+        sides.sideConfig = new[]
+        {
+            Layer(Item(Good, rolling, 1), Item(Bad, rotten, 1)), Layer(Item(Good, rolling, 2)), Layer(Item(Good, rolling, 2)), Layer(Item(Good, rolling, 2)),
+        };
+
+        var shrink = Level<ShrinkLevel>("ShrinkLevel");
+        shrink.maxRadius = 4f;
+        shrink.radius = 2f;
+        var shrinkFruit = Piece<ShrinkElement>("ShrinkFruit", Good);
+        shrinkFruit.line = Line(shrinkFruit);
+        var shrinkRotten = Object.Instantiate(shrinkFruit);
+        shrinkRotten.name = "ShrinkRotten";
+        shrinkRotten.category = Bad;
+        Config<LevelConfig>("ShrinkLevel", shrink, Item(Good, shrinkFruit, 4), Item(Bad, shrinkRotten, 1));
+
+        var durian = Level<DurianLevel>("DurianLevel");
+        durian.radius = 2.5f;
+        durian.bombRadius = 4f;
+        durian.maxBombCount = 4;
+        durian.bigBombHolder = Node("Bombs", durian.transform);
+        durian.progressBar = Art(Node("Progress", durian.transform), "Progress").transform;
+        durian.centerBg = Art(Node("CenterBackground", durian.transform), "DurianCenter");
+        Config<DurianLevelConfig>("DurianLevel", durian,
+            Item(LevelItemCategory.Bomb, Piece<DurianBombLevelItem>("Durian", LevelItemCategory.Bomb), 2), Item(Good, fruit, 3), Item(Bad, rotten, 1));
+
+        BuildPieceLevels(circle, fruit, rotten);
+    }
+
+    /// <summary>Circle levels of a few fruit and one rotten piece beside the piece with a rule of its own.</summary>
+    private void BuildPieceLevels(CircleLevel circle, LevelElement fruit, LevelElement rotten)
+    {
+        const LevelItemCategory Good = LevelItemCategory.Good, Bad = LevelItemCategory.Bad;
+        Func<string, LevelConfig.ConfigItem[], LevelConfig> level = (kind, items) =>
+        {
+            var config = Config<LevelConfig>("Pieces/" + kind, circle, new[] { Item(Good, fruit, 4), Item(Bad, rotten, 1) }.Concat(items).ToArray());
+            config.rotateSpeed = 60f;
+            config.playerSpeed = -60f;
+            return config;
+        };
+        Func<string, LevelConfig.ConfigItem, LevelConfig> pieces = (kind, special) => level(kind, new[] { special });
+
+        var bomb = Piece<BombLevelItem>("Bomb", LevelItemCategory.Bomb);
+        bomb.explosionRadius = 3.5f;
+        bomb.line = Line(bomb);
+        pieces("Bomb", Item(LevelItemCategory.Bomb, bomb, 1));
+        pieces("Laser", Item(LevelItemCategory.Laser, Piece<LaserLevelItem>("Laser", LevelItemCategory.Laser), 1));
+        pieces("Freeze", Item(LevelItemCategory.Freeze, Piece<LevelElement>("Ice", LevelItemCategory.Freeze), 1));
+        pieces("Fire", Item(LevelItemCategory.Fire, Piece<TargetLevelItem>("Fire", LevelItemCategory.Fire), 1));
+        var ufo = Piece<ThunderLevelItem>("Ufo", LevelItemCategory.UFO);
+        ufo.ItemBg = new Sprite("ThunderBackground");
+        ufo.thunerCloudPic = Art(Node("Cloud", ufo.transform, typeof(Animator)), "Cloud");
+        ufo.thunerCloudPic.transform.localPosition = new Vector3(0f, 3f, 0f);
+        ufo.thunerCloudPic.SetActive(false);
+        ufo.thunderFx = fxPrefab;
+        ufo.ufoAni = ufo.thunerCloudPic.GetComponent<Animator>();
+        ufo.aimPoint = Node("Aim", ufo.transform).transform;
+        ufo.cloudOffset = new Vector3(0f, 8f, 0f);
+        ufo.prepareTime = 0.5f;
+        ufo.escapeWaitTime = 0.5f;
+        pieces("Thunder", Item(LevelItemCategory.UFO, ufo, 1));
+        // A Color entry's count is the chance in a hundred that it stays a colour piece.
+        pieces("Color", Item(LevelItemCategory.Color, Piece<LevelElement>("Rainbow", LevelItemCategory.Color), 100));
+        var acorn = Piece<AcornElement>("Acorn", Good);
+        acorn.brokenFx = fxPrefab;
+        acorn.mask = Art(Node("Shell", acorn.transform), "AcornShell");
+        pieces("Acorn", Item(Good, acorn, 1));
+        var walnut = Piece<WalnutTartgetItem>("Walnut", Good, typeof(Animator));
+        walnut.leftShell = Art(Node("LeftShell", walnut.transform), "WalnutShell");
+        walnut.rightShell = Art(Node("RightShell", walnut.transform), "WalnutShell");
+        pieces("Walnut", Item(Good, walnut, 1));
+        var respawn = Piece<RespawnElement>("Respawn", Good);
+        respawn.respawnDuration = 2f;
+        pieces("Respawn", Item(Good, respawn, 1));
+
+        var worm = Node("Worm", null, typeof(BonusElement));
+        Node("Body", worm.transform, typeof(Animator));
+        var wormBonus = worm.GetComponent<BonusElement>();
+        wormBonus.isGood = true;
+        wormBonus.rewardNumber = 1;
+        wormBonus.deadFx = fxPrefab;
+        wormBonus.audioName = AudioName.Worm;
+        var wormLevel = level("Worm", new LevelConfig.ConfigItem[0]);
+        wormLevel.wormPrefab = worm;
+        wormLevel.maxWormCount = 1;
+        level("Fly", new LevelConfig.ConfigItem[0]).insectState = LevelConfig.InsectState.Fly;
+        level("Bee", new LevelConfig.ConfigItem[0]).insectState = LevelConfig.InsectState.Bee;
+        level("Tutorial", new LevelConfig.ConfigItem[0]).tutorialSkin = "Tap";
+    }
+
+    /// <summary>
+    /// A character model: its animator states (attacks on layer 1 tagged Attack, fails on layer 2),
+    /// body and weapon renderers, shadow anchor and shot effect.
+    /// </summary>
+    private static void BuildCharacter(CharacterItemData data)
+    {
+        if (Engine.Assets.ContainsKey("Character/" + data.AvatarAsset))
+            return;
+        var model = Node(data.AvatarAsset, null, typeof(Animator), typeof(CustomConfig));
+        model.GetComponent<Animator>().states.AddRange(new[]
+        {
+            new Animator.State { name = "Move" },
+            new Animator.State { name = "Null", layer = 1 },
+            new Animator.State { name = "ATK", layer = 1, tag = "Attack", length = 0.4f, next = "Null" },
+            new Animator.State { name = "ATK2", layer = 1, tag = "Attack", length = 0.4f, next = "Null" },
+            new Animator.State { name = "Null", layer = 2 },
+            new Animator.State { name = "ATK_Fail", layer = 2, length = 1f, next = "Null" },
+            new Animator.State { name = "Jump_Fail", layer = 2, length = 1f, next = "Null" },
+        });
+        Node("Body", model.transform, typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>().sharedMaterial = new Material(data.AvatarAsset);
+        var config = model.GetComponent<CustomConfig>();
+        config.weapon = Node("Weapon", model.transform, typeof(MeshRenderer));
+        config.shadowAnchor = Node("ShadowAnchor", model.transform).transform;
+        config.shootFx = Node("ShootFx", model.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+        config.attackAudio = data.WeaponType == WeaponType.Gun ? AudioName.Gunshoot : AudioName.Kernel;
+        Engine.Assets["Character/" + data.AvatarAsset] = model;
+    }
+
+    private static GameObject Child(string name, Transform parent, params Type[] components)
+    {
+        var go = Create(name, parent, components);
+        go.SetActive(true);
+        return go;
+    }
+
+    private void BuildGameScene()
+    {
+        var game = Create("Game", null);
+        var camera = Child("Camera", game.transform, typeof(Camera));
+        var effects = Child("CameraEffects", game.transform, typeof(CameraEffectController)).GetComponent<CameraEffectController>();
+        effects.targetCamera = camera.transform;
+        var normalShake = Create("NormalShake", effects.transform, typeof(CameraShakeEffect)).GetComponent<CameraShakeEffect>();
+        normalShake.factor = 0.3f;
+        normalShake.duration = 0.3f;
+        normalShake.needAttenuation = true;
+        var smallShake = Create(CameraEffectController.SmallShake, effects.transform, typeof(CameraShakeEffect)).GetComponent<CameraShakeEffect>();
+        smallShake.factor = 0.1f;
+        smallShake.duration = 0.2f;
+        var zoom = Create(CameraEffectController.AttackZoom, effects.transform, typeof(CameraZoomInOutEffect)).GetComponent<CameraZoomInOutEffect>();
+        zoom.zoomInDuration = 0.1f;
+        zoom.holdDuration = 0.1f;
+        zoom.zoomOutDuration = 0.2f;
+        zoom.targetSize = 4.5f;
+        zoom.inCurve = zoom.outCurve = AnimationCurve.EaseInOut(0f, 0f, 1f, 1f);
+        effects.effectContainer = new[] { normalShake.gameObject, smallShake.gameObject, zoom.gameObject };
+
+        var particles = Child("ParticlePool", game.transform, typeof(ObjectPool), typeof(ParticlePool));
+        var pool = particles.GetComponent<ObjectPool>();
+        pool.freeNode = Child("Free", particles.transform).transform;
+        pool.prefabConfigList = new System.Collections.Generic.List<ObjectPool.PrefabConfig>
+        {
+            new ObjectPool.PrefabConfig { prefab = fxPrefab, preloadNumber = 8, willGrow = true },
+        };
+        particles.GetComponent<ParticlePool>().fxPool = pool;
+
+        var controller = Child("InGameLevel", game.transform, typeof(InGameLevelController)).GetComponent<InGameLevelController>();
+        controller.levelPivot = Child("LevelPivot", game.transform).transform;
+        controller.playerHolder = Child("PlayerHolder", game.transform).transform;
+        controller.insectHolder = Child("InsectHolder", game.transform).transform;
+        controller.insectRoot = Child("InsectRoot", controller.insectHolder).transform;
+        controller.flyInsect = Insect("Fly", controller.insectRoot, true);
+        controller.beeInsect = Insect("Bee", controller.insectRoot, false);
+
+        var player = Create("Player", controller.playerHolder, typeof(PlayerController)).GetComponent<PlayerController>();
+        player.aimArrow = Art(Child("AimArrow", player.transform), "AimArrow");
+        player.shadowSprite = Child("Shadow", player.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+        player.shadowSprite.sprite = new Sprite("Shadow");
+        player.shadow = player.shadowSprite.transform;
+        player.heightRange = new Vector2(0f, 2f);
+        player.alphaCurve = AnimationCurve.EaseInOut(0f, 1f, 1f, 0f);
+        controller.player = player;
+
+        controller.currentConfig = (LevelConfig)Engine.Assets[LevelAssets + "CircleLevel"];
+        controller.endDuration = 1f;
+        controller.tutorialDuration = 2f;
+        controller.reviveThreshold = 0.5f;
+        controller.reviveCountMax = 1;
+        controller.endFx = Create("EndFx", controller.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+        controller.missFxPrefab = fxPrefab;
+        controller.thunderEffect = Create("ThunderEffect", controller.transform, typeof(Animator));
+        controller.bgSprite = Child("Background", controller.transform, typeof(Image)).GetComponent<Image>();
+        controller.colorItemEffect = Create("RainbowEffect", controller.transform, typeof(SkeletonGraphic)).GetComponent<SkeletonGraphic>();
+        controller.tutorial = Create("Tutorial", controller.transform, typeof(SkeletonGraphic)).GetComponent<SkeletonGraphic>();
+        controller.fog = Create("Fog", controller.transform);
+        game.SetActive(true);
+    }
+
+    private GameObject Insect(string name, Transform parent, bool good)
+    {
+        var insect = Create(name, parent, typeof(BonusElement));
+        Art(insect, name);
+        var bonus = insect.GetComponent<BonusElement>();
+        bonus.isGood = good;
+        bonus.rewardNumber = good ? 5 : 0;
+        bonus.deadFx = fxPrefab;
+        bonus.audioName = AudioName.Fly;
+        return insect;
+    }
+
+    /// <summary>
+    /// Each piece on screen: kind, state, its angle from the player's aim about the level centre
+    /// (positive counter-clockwise), closed shells, and whether a tap now would reach it.
+    /// </summary>
+    private static void ShowPieces(StringBuilder text)
+    {
+        var level = Object.FindObjectOfType<BaseLevel>();
+        var player = Object.FindObjectOfType<PlayerController>();
+        if (level == null || player == null)
+            return;
+        var center = level.transform.position;
+        var aim = player.transform.position - center;
+        text.AppendFormat("level {0}\n", level.name.Replace("(Clone)", ""));
+        var insect = InGameLevelController.Instance.insectRoot;
+        foreach (var bonus in insect.GetComponentsInChildren<BonusElement>())
+            ShowPiece(text, bonus.name, "", Angle(aim, insect.position - center), level.HowIsPointIn(insect, player.transform.position, level.itemWidth) <= 1f);
+        int index = 0;
+        foreach (var piece in Object.FindObjectsOfType<LevelElement>())
+        {
+            string kind = piece.GetType() == typeof(LevelElement) ? piece.category.ToString() : piece.category + " " + piece.GetType().Name;
+            bool reach = piece.ValidState() && level.HowIsPointIn(piece.transform, player.transform.position, level.itemWidth) <= 1f;
+            ShowPiece(text, "piece " + index++ + ": " + kind, piece.state + (piece.IsLocked() ? " closed" : ""), Angle(aim, piece.transform.position - center), reach);
+        }
+    }
+
+    private static void ShowPiece(StringBuilder text, string kind, string state, float angle, bool reach)
+    {
+        text.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, "  {0} {1}, {2:0} deg{3}\n", kind, state, angle, reach ? ", in reach" : "");
+    }
+
+    private static float Angle(Vector3 from, Vector3 to)
+    {
+        float cross = from.x * to.y - from.y * to.x;
+        float dot = from.x * to.x + from.y * to.y;
+        return (float)(Math.Atan2(cross, dot) * 180.0 / Math.PI);
+    }
+}
