@@ -7,6 +7,8 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using Gravity.DataBinding;
+using Gravity.Chicken;
+using Spine.Unity;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -24,8 +26,15 @@ public partial class GameHost
         foreach (var screenName in ScreenNames)
             Create(screenName, screens.transform);
         BuildGameViews(screens.transform);
+        BuildMainMenuView(screens.transform.Find("MainMenu"));
         screens.SetActive(true);
         BuildAudio();
+
+        foreach (var viewModel in new[] { typeof(MainMenuViewModel), typeof(LevelViewModel), typeof(CharacterViewModel), typeof(DailyRewardViewModel), typeof(GamePauseViewModel), typeof(ReviveViewModel) })
+            Create(viewModel.Name, null, viewModel).SetActive(true);
+        ReviveViewModel.Instance.countDuration = 5f;
+        BuildLevelMenuView(screens.transform.Find("LevelMenu"), GameDataSet.Instance.chapterDataDictionary.Count);
+        BuildCharacterMenuView(screens.transform.Find("CharacterMenu"), GameDataSet.Instance.characterDataDictionary.Count);
 
         AddVerb("press", args =>
         {
@@ -35,15 +44,6 @@ public partial class GameHost
             command.Execute();
             RunFrames(1);
             return null;
-        });
-        AddVerb("menu", args =>
-        {
-            var view = ScreenManagerEx.Instance.transform.Find(args[0]);
-            if (view == null)
-                return "no view " + args[0];
-            var items = view.GetComponents<MonoBehaviour>().SelectMany(c => c.GetType().GetMethods().Where(m => m.Name == args[1]
-                && m.GetCustomAttributes(typeof(ContextMenu), true).Length > 0).Select(m => m.Invoke(c, null))).ToList();
-            return items.Count == 0 ? "no menu item " + args[1] : null;
         });
         AddShow(ShowScreens);
     }
@@ -87,6 +87,35 @@ public partial class GameHost
 
         AddShow(text => text.AppendFormat("views: frozen effect {0}, success stars {1}\n", fade.animator.gameObject.activeSelf ? "shown" : "hidden",
             stars.stars.Count(star => star.activeSelf)));
+    }
+
+    /// <summary>
+    /// The main menu: the character model bound to the menu's avatar and animation, and the gacha
+    /// button (`click`) that plays the attack on the model and its Spine picture.
+    /// </summary>
+    private void BuildMainMenuView(Transform mainMenu)
+    {
+        var gacha = View("Gacha", mainMenu, typeof(GachaController), typeof(SkeletonGraphic)).GetComponent<GachaController>();
+        gacha.skeleton = gacha.GetComponent<SkeletonGraphic>();
+        var binder = View("CharacterModel", mainMenu, typeof(CharacterModelBinder)).GetComponent<CharacterModelBinder>();
+        binder.path = "MainMenuViewModel.CharacterAsset";
+        binder.animationPath = "MainMenuViewModel.SelectAnimation";
+        binder.controllers = new[] { gacha.gameObject };
+        var animations = new[] { "Idle", "Dance02", "Dance03", "Dance04" };
+        binder.preconfigAnimation = animations.Select(name => new CharacterModelBinder.AnimationConfig { animationName = name }).ToList();
+        binder.defaultAnimation = binder.preconfigAnimation[0];
+        binder.randomDefault = new CharacterModelBinder.AnimationConfig[0];
+
+        AddVerb("click", args => { gacha.OnClick(); RunFrames(1); return null; });
+        AddShow(text =>
+        {
+            var model = binder.GetComponentsInChildren<Animator>(true).FirstOrDefault();
+            if (model == null)
+                return;
+            var playing = animations.Concat(new[] { "ATK" }).Where(name => Enumerable.Range(0, 2).Any(layer => model.GetCurrentAnimatorStateInfo(layer).IsName(name)));
+            var spine = gacha.skeleton.AnimationState.GetCurrent(0);
+            text.AppendFormat("main menu model: {0} playing {1}; gacha {2}\n", model.name, string.Join(", ", playing), spine == null ? "idle" : spine.Animation);
+        });
     }
 
     /// <summary>
