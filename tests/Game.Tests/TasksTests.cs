@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -114,6 +115,19 @@ public class TasksTests
             host.Execute("wait 0.2");
             Assert.Contains("screens: LoadingMenu > MainMenu\n", host.Execute("show"));
             Assert.Contains("tasks: done", host.Execute("show"));
+        }
+    }
+
+    [Fact]
+    public void LogViewerDrawsTheLogCountsEachFrame()
+    {
+        using (var host = TestHost.Start())
+        {
+            Func<int> warnings = () => int.Parse(Regex.Match(host.Execute("show"), "log viewer: logs \\d+, warnings (\\d+)").Groups[1].Value);
+            int before = warnings();
+            UnityEngine.Debug.LogWarning("a warning");
+            host.Execute("frames 1");
+            Assert.Equal(before + 1, warnings());
         }
     }
 }
