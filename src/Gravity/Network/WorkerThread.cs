@@ -45,10 +45,13 @@ namespace Gravity.Network
 
         private void Run()
         {
-            while (true)
+            bool stop = false;
+            while (!stop)
             {
                 signal.WaitOne();
-                if (workRequested)
+                // Read before the work, so a Stop seen here comes after every DoWork it must run.
+                stop = stopping;
+                while (workRequested)
                 {
                     workRequested = false;
                     try
@@ -60,8 +63,6 @@ namespace Gravity.Network
                         Debug.LogException(e);
                     }
                 }
-                if (stopping)
-                    return;
             }
         }
     }
