@@ -77,8 +77,8 @@ namespace Gravity.Chicken {
         }
 
         /// <summary>
-        /// This is still called when the state is not Uncompleted; it only logs a warning, then forces
-        /// Completed.
+        /// This is still called when the state is not Uncompleted; it only logs a warning, then
+        /// forces Completed.
         /// </summary>
         public void OnComplete() {
             if(State != MissionState.Uncompleted) {
