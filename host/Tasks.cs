@@ -1,6 +1,6 @@
 // The start's tasks: the master server (pointed at the --cdn setting), the message boxes, the log
-// viewer, and the tasks that run one after another: the loading screen, the server config, the
-// patch check, the data preload, then the main menu.
+// viewer, the splash ad, and the tasks that run one after another: the loading screen, the server
+// config, the patch check, the data preload, then the main menu.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -20,6 +20,7 @@ public partial class GameHost
         Create("MessageBoxManager", null, typeof(MessageBoxManager)).SetActive(true);
         var reporter = Create("Reporter", null, typeof(Reporter), typeof(ReporterGUI));
         reporter.SetActive(true);
+        Create("SplashAd", null, typeof(SplashAdController)).SetActive(true);
         AssetBundleManager.Reset();
 
         Create("LoadingMenu", ScreenManagerEx.Instance.transform);
@@ -32,6 +33,7 @@ public partial class GameHost
         };
         var loadingMenu = tasks.AddComponent<ChangeMenuTask>();
         loadingMenu.owner = menus;
+        var downloadConfig = tasks.AddComponent<DownloadConfigTask>();
         var checkPatch = tasks.AddComponent<CheckPatchTask>();
         checkPatch.bundleUri = "AssetBundles";
         checkPatch.messageBoxName = DataErrorMessageBox;
@@ -46,7 +48,7 @@ public partial class GameHost
         };
         var mainMenu = tasks.AddComponent<ChangeMenuTask>();
         mainMenu.owner = menus;
-        tasks.GetComponent<TaskRunner>().tasks = new List<MonoBehaviour> { loadingMenu, tasks.AddComponent<DownloadConfigTask>(), checkPatch, preload, mainMenu };
+        tasks.GetComponent<TaskRunner>().tasks = new List<MonoBehaviour> { loadingMenu, downloadConfig, checkPatch, preload, mainMenu };
         tasks.SetActive(true);
 
         AddVerb("answer", args =>

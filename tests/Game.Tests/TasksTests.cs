@@ -4,6 +4,8 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
+using Gravity.Chicken;
+using UnityEngine;
 using Xunit;
 
 public class TasksTests
@@ -22,6 +24,15 @@ public class TasksTests
         Directory.CreateDirectory(Path.GetDirectoryName(file));
         File.WriteAllText(file, text);
         return file;
+    }
+
+    private static string CopyStreamingAssets()
+    {
+        string target = TestHost.NewDataPath();
+        string source = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+        foreach (var file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+            WriteFile(target, Path.GetRelativePath(source, file), File.ReadAllText(file));
+        return target;
     }
 
     /// <summary>Serves the files of a folder over HTTP on 127.0.0.1 until disposed.</summary>
@@ -92,12 +103,36 @@ public class TasksTests
     }
 
     [Fact]
-    public void FailedPatchCheckShowsTheMessageBoxWhoseYesQuits()
+    public void DataPreloadHandsEachTableFromItsBundleToTheDataManager()
     {
-        using (var host = Start(TestHost.NewDataPath(), TestHost.NewDataPath()))
+        string assets = CopyStreamingAssets();
+        WriteFile(assets, "AssetBundles/data/client/HintData.json", "{\"HintItems\": [{\"Tag\": \"Loading\", \"Description\": \"patched\"}]}");
+        try
         {
-            host.Execute("frames 4");
-            Assert.Contains("message box DataErrorMessageBox: 数据错误 | 游戏资源错误 请重新安装游戏！", host.Execute("show"));
+            using (var host = Start(TestHost.NewDataPath(), assets))
+            {
+                host.Execute("wait 1");
+                Assert.Equal("patched", DataManager.Instance.Load<HintDataContainer>("Client/HintData").HintItems[0].Description);
+                Assert.DoesNotContain("message box", host.Execute("show"));
+            }
+        }
+        finally
+        {
+            DataManager.Instance.PreLoad("Client/HintData", typeof(HintDataContainer), Resources.Load<TextAsset>("Data/Client/HintData"));
+        }
+    }
+
+    [Theory]
+    [InlineData("AssetBundles/manifest.json", "游戏资源错误 请重新安装游戏！")]
+    [InlineData("AssetBundles/data/common/ProductData.json", "游戏资源读取错误！")]
+    public void MissingBundleOrTableShowsTheMessageBoxWhoseYesQuits(string missing, string message)
+    {
+        string assets = CopyStreamingAssets();
+        File.Delete(Path.Combine(assets, missing));
+        using (var host = Start(TestHost.NewDataPath(), assets))
+        {
+            host.Execute("wait 1");
+            Assert.Contains("message box DataErrorMessageBox: 数据错误 | " + message + " [确定]", host.Execute("show"));
             Assert.Null(host.Execute("answer yes"));
             Assert.True(host.Quit);
             Assert.DoesNotContain("message box", host.Execute("show"));
@@ -119,10 +154,11 @@ public class TasksTests
     }
 
     [Fact]
-    public void LogViewerDrawsTheLogCountsEachFrame()
+    public void SplashAdOpensAndTheLogViewerDrawsTheLogCountsEachFrame()
     {
         using (var host = TestHost.Start())
         {
+            Assert.Contains("OpenAds(splash)", JavaServiceProvider.GetInstance().Calls);
             Func<int> warnings = () => int.Parse(Regex.Match(host.Execute("show"), "log viewer: logs \\d+, warnings (\\d+)").Groups[1].Value);
             int before = warnings();
             UnityEngine.Debug.LogWarning("a warning");
