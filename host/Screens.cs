@@ -22,6 +22,7 @@ public partial class GameHost
 
     partial void BuildScreens()
     {
+        AddShow(ShowScreens);
         var screens = Create("Screens", null, typeof(ScreenManagerEx));
         foreach (var screenName in ScreenNames)
             Create(screenName, screens.transform);
@@ -45,7 +46,6 @@ public partial class GameHost
             RunFrames(1);
             return null;
         });
-        AddShow(ShowScreens);
     }
 
     /// <summary>A view object inside a screen: active, so it starts when its screen is shown.</summary>
@@ -77,6 +77,7 @@ public partial class GameHost
         fade.outAnimation = "Out";
         fade.outDuration = 0.5f;
         fade.animator = ViewAnimator("Effect", fade.transform, "In", "Out");
+        fade.animator.gameObject.SetActive(false);
 
         var stars = View("Stars", screens.Find("GameSuccessMenu"), typeof(StarDownBinder)).GetComponent<StarDownBinder>();
         stars.path = "InGameLevelController.ViewStar";
@@ -85,8 +86,8 @@ public partial class GameHost
         stars.starsAnimator = Enumerable.Range(1, 3).Select(i => ViewAnimator("Star" + i, stars.transform, "Down")).ToArray();
         stars.stars = stars.starsAnimator.Select(a => a.gameObject).ToArray();
 
-        AddShow(text => text.AppendFormat("views: frozen effect {0}, success stars {1}\n", fade.animator.gameObject.activeSelf ? "shown" : "hidden",
-            stars.stars.Count(star => star.activeSelf)));
+        AddShow(text => text.AppendFormat("views: frozen effect {0}, success stars {1}\n", fade.animator.gameObject.activeInHierarchy ? "shown" : "hidden",
+            stars.stars.Count(star => star.activeInHierarchy)));
     }
 
     /// <summary>
@@ -254,15 +255,15 @@ public partial class GameHost
     }
 
     /// <summary>
-    /// One line of the object's own public properties (commands by name), then one line per item
-    /// of each list it holds.
+    /// One line of the object's own public values (numbers, text, states; commands by name), then
+    /// one line per item of each list it holds.
     /// </summary>
     private static void ShowValues(StringBuilder text, string indent, string label, object source)
     {
         var properties = source.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
             .Where(p => p.DeclaringType.Namespace != "UnityEngine" && p.DeclaringType.Namespace != "Gravity.DataBinding" && p.GetIndexParameters().Length == 0)
             .ToList();
-        var values = properties.Where(p => !typeof(ICommand).IsAssignableFrom(p.PropertyType) && !typeof(IList).IsAssignableFrom(p.PropertyType))
+        var values = properties.Where(p => p.PropertyType.IsPrimitive || p.PropertyType.IsEnum || p.PropertyType == typeof(string))
             .Select(p => p.Name + "=" + Format(p, source));
         text.Append(indent).Append(label).Append(": ").Append(string.Join(", ", values));
         var commands = properties.Where(p => typeof(ICommand).IsAssignableFrom(p.PropertyType)).Select(p => p.Name).ToList();
