@@ -1,0 +1,364 @@
+using System;
+using System.Linq;
+using Gravity.Chicken;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class GameplayTests
+{
+    private static InGameLevelController Game
+    {
+        get { return InGameLevelController.Instance; }
+    }
+
+    /// <summary>Runs the start-up tasks (they load the game data) until the main menu shows.</summary>
+    private static void ToMainMenu(GameHost host)
+    {
+        for (int frame = 0; frame < 300 && ScreenManagerEx.Instance.CurrentState.name != "MainMenu"; frame++)
+            host.RunFrames(1);
+    }
+
+    /// <summary>Starts the level of that kind from the level data, as the level menu does once the server agrees.</summary>
+    private static int Play(GameHost host, string kind)
+    {
+        ToMainMenu(host);
+        int id = GameDataSet.Instance.levelDataDictionary.Values.First(d => d.LevelConfig == GameHost.LevelAssets + kind).ItemID;
+        ClientService.Instance.ServerService.StartGame(id);
+        Game.StartGame(id);
+        host.RunFrames(1);
+        return id;
+    }
+
+    /// <summary>Plays a config the start built as the level picked in the inspector (level -1).</summary>
+    private static void PlayPieces(GameHost host, string pieces)
+    {
+        ToMainMenu(host);
+        Game.currentConfig = Resources.Load<LevelConfig>(GameHost.LevelAssets + "Pieces/" + pieces);
+        Game.StartGame(-1);
+        host.RunFrames(1);
+    }
+
+    /// <summary>The piece a tap would hit now: the nearest one in reach.</summary>
+    private static LevelElement Aimed()
+    {
+        var level = Object.FindObjectOfType<BaseLevel>();
+        var player = PlayerController.Instance.transform.position;
+        return Object.FindObjectsOfType<LevelElement>().Where(p => p.ValidState())
+            .Select(p => new { piece = p, distance = level.HowIsPointIn(p.transform, player, level.itemWidth) })
+            .Where(p => p.distance <= 1f).OrderBy(p => p.distance).Select(p => p.piece).FirstOrDefault();
+    }
+
+    /// <summary>Runs frames until the piece a tap would hit matches, then taps it.</summary>
+    private static LevelElement TapWhen(GameHost host, Func<LevelElement, bool> match)
+    {
+        for (int frame = 0; frame < 3000; frame++)
+        {
+            var piece = Aimed();
+            if (piece != null && match(piece))
+            {
+                Assert.Null(host.Execute("tap"));
+                return piece;
+            }
+            host.RunFrames(1);
+        }
+        throw new Xunit.Sdk.XunitException("no such piece came in reach");
+    }
+
+    private static void TapInsect(GameHost host)
+    {
+        var level = Object.FindObjectOfType<BaseLevel>();
+        while (level.HowIsPointIn(Game.insectRoot, PlayerController.Instance.transform.position, level.itemWidth) > 1f)
+            host.RunFrames(1);
+        host.Execute("tap");
+    }
+
+    private static void PlayToSuccess(GameHost host)
+    {
+        while (!Game.MissionSuccess)
+            TapWhen(host, p => p.category != LevelItemCategory.Bad && !p.IsLocked());
+    }
+
+    private static int Count<T>(Func<T, bool> match) where T : Object
+    {
+        return Object.FindObjectsOfType<T>().Count(match);
+    }
+
+    [Theory]
+    [InlineData("CircleLevel")]
+    [InlineData("MovingCircleLevel")]
+    [InlineData("PingPongRotatorLevel")]
+    [InlineData("RotatorLevel")]
+    [InlineData("PitachioLevel")]
+    [InlineData("MultipleCircleLevel")]
+    [InlineData("SectorLevel")]
+    [InlineData("PolygonLevel")]
+    [InlineData("ShrinkLevel")]
+    [InlineData("DurianLevel")]
+    public void EachLevelKindIsWonByHittingAllGoodPiecesAndLostOnABadOne(string kind)
+    {
+        using (var host = TestHost.Start())
+        {
+            int id = Play(host, kind);
+            Assert.Contains("level " + kind, host.Show());
+            PlayToSuccess(host);
+            host.Wait(1.5f);
+            Assert.Equal("GameSuccessMenu", ScreenManagerEx.Instance.CurrentState.name);
+            Assert.Equal((int)Game.CurrentStar, BagManager.Instance.StateMsg.LevelItems[id].StarNumber);
+
+            Assert.Null(host.Execute("press InGameLevelController.RestartGameCommand"));
+            while (!Game.MissionFail)
+                TapWhen(host, p => p.category == LevelItemCategory.Bad || p is DurianBombLevelItem);
+            host.Wait(1.5f);
+            Assert.Equal("GameOverMenu", ScreenManagerEx.Instance.CurrentState.name);
+        }
+    }
+
+    [Fact]
+    public void StarsFallWithTimeAndTheNextLevelFollows()
+    {
+        using (var host = TestHost.Start())
+        {
+            int id = Play(host, "CircleLevel");
+            var data = GameDataSet.Instance.GetLevelData(id);
+            host.Wait(data.ThreeStarTime + 0.1f);
+            Assert.Equal(StarState.Two, Game.CurrentStar);
+            host.Wait(data.TwoStarTime - data.ThreeStarTime);
+            Assert.Equal(StarState.One, Game.CurrentStar);
+            host.Wait(1f);
+            Assert.Equal(StarState.One, Game.ViewStar);
+            PlayToSuccess(host);
+            Assert.Equal(1, BagManager.Instance.StateMsg.LevelItems[id].StarNumber);
+
+            host.Execute("press InGameLevelController.ContinueGameCommand");
+            Assert.Equal(string.Format("关卡: {0}", id + 1), Game.LevelName);
+            Assert.Equal(StarState.Three, Game.CurrentStar);
+            Assert.Equal("GameMenu", ScreenManagerEx.Instance.CurrentState.name);
+        }
+    }
+
+    [Fact]
+    public void TutorialPausesTheLevelUntilItEnds()
+    {
+        using (var host = TestHost.Start())
+        {
+            PlayPieces(host, "Tutorial");
+            Assert.True(Game.PauseLevel);
+            Assert.Equal(0f, Time.timeScale);
+            Assert.Equal("Tap", Game.tutorial.Skeleton.Skin);
+            Assert.Equal("Open", Game.tutorial.AnimationState.GetCurrent(0).Animation);
+            var before = Object.FindObjectOfType<BaseLevel>().transform.rotation;
+            host.Execute("tap");
+            host.Wait(1f);
+            Assert.Equal(before, Object.FindObjectOfType<BaseLevel>().transform.rotation);
+            Assert.Equal(0, Count<LevelElement>(p => p.state != LevelItemState.Default));
+            host.Wait(1.1f);
+            Assert.False(Game.PauseLevel);
+            Assert.False(Game.tutorial.gameObject.activeSelf);
+            Assert.Equal(1f, Time.timeScale);
+        }
+    }
+
+    [Fact]
+    public void BombKnocksOffTheNearestPiecesAndShakesTheCamera()
+    {
+        using (var host = TestHost.Start())
+        {
+            PlayPieces(host, "Bomb");
+            var effects = CameraEffectController.Instance;
+            TapWhen(host, p => p is BombLevelItem);
+            Assert.Equal(2, Count<LevelElement>(p => p.state == LevelItemState.Explosion));
+            Assert.True(effects.effectContainer[1].activeSelf);
+            Assert.NotEqual(Vector3.zero, effects.targetCamera.localPosition);
+            host.Wait(0.5f);
+            Assert.False(effects.effectContainer[1].activeSelf);
+            Assert.Equal(Vector3.zero, effects.targetCamera.localPosition);
+        }
+    }
+
+    [Fact]
+    public void LaserBreaksFourOrFivePieces()
+    {
+        using (var host = TestHost.Start())
+        {
+            PlayPieces(host, "Laser");
+            TapWhen(host, p => p is LaserLevelItem);
+            var struck = Object.FindObjectsOfType<LevelElement>().Where(p => p.state == LevelItemState.Empty && !(p is LaserLevelItem)).ToList();
+            Assert.InRange(struck.Count, 4, 5);
+            host.Wait(1f);
+            Assert.All(struck, p => Assert.True(p == null || p.state == LevelItemState.Explosion));
+        }
+    }
+
+    [Fact]
+    public void FreezeSlowsTimeForAWhile()
+    {
+        using (var host = TestHost.Start())
+        {
+            PlayPieces(host, "Freeze");
+            TapWhen(host, p => p.category == LevelItemCategory.Freeze);
+            Assert.Equal(0.4f, Time.timeScale);
+            Assert.Equal(InGameLevelController.PropType.Frozen, Game.CurrentProp);
+            host.Wait(5.5f);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Equal(InGameLevelController.PropType.None, Game.CurrentProp);
+        }
+    }
+
+    [Theory]
+    [InlineData("Fire", InGameLevelController.PropType.Acceleration)]
+    [InlineData("Thunder", InGameLevelController.PropType.UFOLaunch)]
+    public void FireAndThunderClearTheGoodPiecesWithoutTaps(string pieces, InGameLevelController.PropType prop)
+    {
+        using (var host = TestHost.Start())
+        {
+            PlayPieces(host, pieces);
+            TapWhen(host, p => p is TargetLevelItem || p is ThunderLevelItem);
+            Assert.Equal(prop, Game.CurrentProp);
+            host.Wait(12f);
+            Assert.True(Game.MissionSuccess);
+            Assert.False(Game.MissionFail);
+        }
+    }
+
+    [Fact]
+    public void RainbowMakesBadPiecesCountAsGood()
+    {
+        using (var host = TestHost.Start())
+        {
+            PlayPieces(host, "Color");
+            TapWhen(host, p => p.category == LevelItemCategory.Color);
+            var rotten = Object.FindObjectsOfType<LevelElement>().Single(p => p.category == LevelItemCategory.Bad);
+            Assert.Equal(rotten.good, rotten.renderRoot.GetComponent<SpriteRenderer>().sprite);
+            TapWhen(host, p => p == rotten);
+            Assert.False(Game.MissionFail);
+            PlayToSuccess(host);
+        }
+    }
+
+    [Fact]
+    public void AcornAndWalnutShellsBreakBeforeThePiece()
+    {
+        using (var host = TestHost.Start())
+        {
+            PlayPieces(host, "Acorn");
+            var acorn = Object.FindObjectOfType<AcornElement>();
+            Assert.Equal(LevelItemState.Hide, acorn.state);
+            TapWhen(host, p => p == acorn);
+            Assert.Equal(LevelItemState.Default, acorn.state);
+            Assert.False(acorn.mask.activeSelf);
+            host.RunFrames(30);
+            TapWhen(host, p => p == acorn);
+            Assert.Equal(LevelItemState.Empty, acorn.state);
+
+            PlayPieces(host, "Walnut");
+            var walnut = Object.FindObjectOfType<WalnutTartgetItem>();
+            TapWhen(host, p => p == walnut && !p.IsLocked());
+            Assert.Equal(LevelItemState.Empty, walnut.state);
+            Assert.False(walnut.leftShell.activeSelf || walnut.rightShell.activeSelf);
+        }
+    }
+
+    [Fact]
+    public void ClosedShellFailsTheLevel()
+    {
+        using (var host = TestHost.Start())
+        {
+            Play(host, "PitachioLevel");
+            var shell = (PitachioLevelElement)TapWhen(host, p => p.IsLocked());
+            Assert.Equal(-1, shell.ani.GetInteger("openShell"));
+            Assert.True(Game.MissionFail);
+        }
+    }
+
+    [Fact]
+    public void RespawningPieceGrowsBack()
+    {
+        using (var host = TestHost.Start())
+        {
+            PlayPieces(host, "Respawn");
+            var piece = TapWhen(host, p => p is RespawnElement);
+            Assert.Equal(LevelItemState.Respawn, piece.state);
+            host.Wait(2.5f);
+            Assert.Equal(LevelItemState.Default, piece.state);
+        }
+    }
+
+    [Fact]
+    public void WormOnABadPieceGivesGoldInsteadOfFailing()
+    {
+        using (var host = TestHost.Start())
+        {
+            PlayPieces(host, "Worm");
+            long gold = PlayerCharacter.Instance.Gold;
+            TapWhen(host, p => p.state == LevelItemState.Worm);
+            host.RunFrames(1);
+            Assert.Equal(gold + 1, PlayerCharacter.Instance.Gold);
+            Assert.False(Game.MissionFail);
+        }
+    }
+
+    [Fact]
+    public void FlyGivesGoldAndBeeFails()
+    {
+        using (var host = TestHost.Start())
+        {
+            PlayPieces(host, "Fly");
+            long gold = PlayerCharacter.Instance.Gold;
+            TapInsect(host);
+            host.RunFrames(1);
+            Assert.Equal(gold + 5, PlayerCharacter.Instance.Gold);
+            Assert.False(Game.flyInsect.activeSelf);
+
+            PlayPieces(host, "Bee");
+            TapInsect(host);
+            Assert.True(Game.MissionFail);
+        }
+    }
+
+    [Fact]
+    public void LevelConfigsExportForTheWebEngineAndSectorEditorCommandsBuildTiles()
+    {
+        using (var host = TestHost.Start())
+        {
+            var circle = JObject.Parse(host.Execute("export Levels/CircleLevel"));
+            Assert.Equal("CircleLevel", (string)circle["levelRoot"]);
+            Assert.Equal("SceneAssets/Background/CircleLevelBackground.jpg", (string)circle["assets"][0]);
+            Assert.Equal("undefined", (string)circle["wormPrefab"]);
+            var polygon = JObject.Parse(host.Execute("export Levels/PolygonLevel"));
+            Assert.Equal(4, polygon["sideConfig"].Count());
+            Assert.Equal((int)LevelItemCategory.Bad, (int)polygon["sideConfig"][0]["configItems"][1]["category"]);
+
+            Play(host, "SectorLevel");
+            int tiles = Count<MeshElement>(p => true);
+            Assert.Null(host.Execute("menu SectorLevel GenerateTestItems"));
+            Assert.Null(host.Execute("menu SectorLevel GenerateMultipleLayer"));
+            Assert.Equal(tiles + 12, Count<MeshElement>(p => p.meshFilter.sharedMesh.vertices.Length == 4));
+        }
+    }
+
+    [Fact]
+    public void ZoomAndEffectsFromThePoolLeaveTheStateTheySet()
+    {
+        using (var host = TestHost.Start())
+        {
+            PlayPieces(host, "Bomb");
+            var camera = CameraEffectController.Instance.MainCamera;
+            CameraEffectController.Instance.AddCameraEffect(CameraEffectController.AttackZoom);
+            host.Wait(0.15f);
+            Assert.Equal(4.5f, camera.orthographicSize);
+            host.Wait(0.5f);
+            Assert.Equal(5f, camera.orthographicSize);
+
+            var free = ParticlePool.Instance.fxPool.freeNode.GetChild(0);
+            int idle = free.childCount;
+            TapWhen(host, p => p.category == LevelItemCategory.Good);
+            Assert.Equal(idle - 1, free.childCount);
+            Assert.Contains(Object.FindObjectsOfType<ParticleSystem>(), fx => fx.gameObject.name == "Fx(Clone)" && fx.isPlaying);
+            Assert.Contains(Object.FindObjectsOfType<AudioSource>(), audio => audio.name == AudioName.Fruitblasted && audio.isPlaying);
+            host.Wait(1f);
+            Assert.Equal(idle, free.childCount);
+        }
+    }
+}
