@@ -1,6 +1,8 @@
 // The start's screens: the screen manager with one child per screen and panel, the view models
-// each on its own object, the `press SOURCE.COMMAND` verb (what a bound button does) and the show
-// lines for the screen stack and the binding sources' bound values.
+// each on its own object, the menus' views with their binders and effects, and the audio manager.
+// `press SOURCE.COMMAND` runs a bound command as its button would and prints the server replies
+// and Java calls it caused; `click` taps the main menu's gacha button; `scroll V` scrolls the level
+// menu; `show` prints the screen stack, each binding source's bound values and the views.
 using System.Collections;
 using System.Globalization;
 using System.Linq;
@@ -42,9 +44,12 @@ public partial class GameHost
             var command = BindingManager.Instance.GetValue(args[0]) as ICommand;
             if (command == null)
                 return "no command " + args[0];
+            var calls = JavaServiceProvider.GetInstance().Calls;
+            int callCount = calls.Count, replyCount = serverReplies.Count;
             command.Execute();
             RunFrames(1);
-            return null;
+            var answers = serverReplies.Skip(replyCount).Concat(calls.Skip(callCount).Select(call => "java: " + call)).ToList();
+            return answers.Count == 0 ? null : string.Join("\n", answers);
         });
     }
 
@@ -206,8 +211,8 @@ public partial class GameHost
             Bind("CharacterViewModel.CharacterList[" + i + "].PriceDesc", price);
         }
         AddShow(text => text.AppendFormat(CultureInfo.InvariantCulture, "character prices: {0}\n", string.Join(", ", buttons.Select(button =>
-            string.Format(CultureInfo.InvariantCulture, "{0}[{1}] {2}", button.transform.Find("Price").GetComponent<Text>().text.Split(' ')[0],
-                string.Join(" ", button.GetComponentsInChildren<Image>().Select(image => image.sprite.name + "@" + image.rectTransform.anchoredPosition.x)),
+            string.Format(CultureInfo.InvariantCulture, "{0}{1} (button {2} wide)", button.transform.Find("Price").GetComponent<Text>().text.Split(' ')[0],
+                string.Concat(button.GetComponentsInChildren<Image>().Select(image => " +" + image.sprite.name + " at " + image.rectTransform.anchoredPosition.x)),
                 button.targetTransform.sizeDelta.x)))));
     }
 
