@@ -1,7 +1,7 @@
 // The start's screens: the screen manager with one child per screen and panel, the view models
 // each on its own object, the menus' views with their binders and effects, and the audio manager.
 // `press SOURCE.COMMAND` runs a bound command as its button would and prints the server replies
-// and Java calls it caused; `click` taps the main menu's gacha button; `scroll V` scrolls the level
+// it brought; `click` taps the main menu's gacha button; `scroll V` scrolls the level
 // menu; `show` prints the screen stack, each binding source's bound values and the views.
 using System.Collections;
 using System.Globalization;
@@ -44,12 +44,10 @@ public partial class GameHost
             var command = BindingManager.Instance.GetValue(args[0]) as ICommand;
             if (command == null)
                 return "no command " + args[0];
-            var calls = JavaServiceProvider.GetInstance().Calls;
-            int callCount = calls.Count, replyCount = serverReplies.Count;
+            int replyCount = serverReplies.Count;
             command.Execute();
             RunFrames(1);
-            var answers = serverReplies.Skip(replyCount).Concat(calls.Skip(callCount).Select(call => "java: " + call)).ToList();
-            return answers.Count == 0 ? null : string.Join("\n", answers);
+            return serverReplies.Count <= replyCount ? null : string.Join("\n", serverReplies.Skip(replyCount));
         });
     }
 
@@ -90,6 +88,8 @@ public partial class GameHost
         stars.timeSpan = 0.3f;
         stars.starsAnimator = Enumerable.Range(1, 3).Select(i => ViewAnimator("Star" + i, stars.transform, "Down")).ToArray();
         stars.stars = stars.starsAnimator.Select(a => a.gameObject).ToArray();
+        foreach (var star in stars.stars)
+            star.SetActive(false);
 
         AddShow(text => text.AppendFormat("views: frozen effect {0}, success stars {1}\n", fade.animator.gameObject.activeInHierarchy ? "shown" : "hidden",
             stars.stars.Count(star => star.activeInHierarchy)));
@@ -126,29 +126,29 @@ public partial class GameHost
 
     /// <summary>
     /// The level menu: a scroll view with one entry per chapter, each with its title bar, and the
-    /// markers the title effect measures against (view 800 high, entries 600, titles 100).
+    /// markers the title effect measures against (view and entries 400 high, titles 100).
     /// </summary>
     private void BuildLevelMenuView(Transform levelMenu, int chapters)
     {
         var scroll = View("ChapterScroll", levelMenu, typeof(RectTransform), typeof(ScrollRect), typeof(LevelScrollEffect));
-        ((RectTransform)scroll.transform).sizeDelta = new Vector2(600f, 800f);
+        ((RectTransform)scroll.transform).sizeDelta = new Vector2(600f, 400f);
         var content = (RectTransform)View("Content", scroll.transform, typeof(RectTransform)).transform;
-        content.sizeDelta = new Vector2(600f, 600f * chapters);
+        content.sizeDelta = new Vector2(600f, 400f * chapters);
         for (int i = 0; i < chapters; i++)
         {
             var item = View("Chapter" + i, content, typeof(RectTransform), typeof(ScrollEffectItem)).GetComponent<ScrollEffectItem>();
-            item.transform.localPosition = new Vector3(0f, 100f - 600f * i, 0f);
+            item.transform.localPosition = new Vector3(0f, -400f * i, 0f);
             item.titleBg = View("Title", item.transform, typeof(RectTransform), typeof(Text)).transform;
-            item.titleBg.localPosition = new Vector3(0f, 250f, 0f);
+            item.titleBg.localPosition = new Vector3(0f, 150f, 0f);
             Bind("LevelViewModel.ChapterItemList[" + i + "].Title", item.titleBg.gameObject);
         }
         var effect = scroll.GetComponent<LevelScrollEffect>();
         effect.scrollrect = scroll.GetComponent<ScrollRect>();
         effect.scrollrect.content = content;
         effect.content = content;
-        effect.topMost = Marker("TopMost", scroll.transform, 450f);
-        effect.center = Marker("Center", scroll.transform, 350f);
-        effect.downMost = Marker("DownMost", scroll.transform, 250f);
+        effect.topMost = Marker("TopMost", scroll.transform, 250f);
+        effect.center = Marker("Center", scroll.transform, 150f);
+        effect.downMost = Marker("DownMost", scroll.transform, 50f);
 
         AddVerb("scroll", args =>
         {
@@ -156,8 +156,9 @@ public partial class GameHost
             RunFrames(1);
             return null;
         });
-        AddShow(text => text.AppendFormat("level menu: scroll {0:0.00}, pinned title {1}\n", effect.scrollrect.verticalNormalizedPosition,
-            string.Join(", ", scroll.GetComponentsInChildren<Text>().Where(t => t.transform.parent == scroll.transform).Select(t => t.text))));
+        AddShow(text => text.AppendFormat(CultureInfo.InvariantCulture, "level menu: scroll {0:0.00}, titles {1}\n", effect.scrollrect.verticalNormalizedPosition,
+            string.Join(", ", scroll.GetComponentsInChildren<Text>().Select(t => string.Format(CultureInfo.InvariantCulture, "{0} at {1:0}{2}",
+                t.text, t.transform.position.y, t.transform.parent == scroll.transform ? " pinned" : "")))));
     }
 
     private static Transform Marker(string name, Transform parent, float y)
@@ -193,22 +194,31 @@ public partial class GameHost
 
     /// <summary>
     /// The character menu: one price button per character, the price text with its currency icon
-    /// drawn by EmojiEffect, the button and the text sized by content fitters.
+    /// drawn by EmojiEffect, the button and the text sized by content fitters. The button is a
+    /// prefab whose fitter group was sorted with its editor menu command (SortGroupItems), as the
+    /// project holds it.
     /// </summary>
     private void BuildCharacterMenuView(Transform characterMenu, int characters)
     {
         var table = ScriptableObject.CreateInstance<SpriteTable>();
         table.spriteList.AddRange(new[] { "Icon_jinbi", "Icon_guanggao", "Icon_hun" }.Select(icon => new Sprite(icon)));
+        Engine.CreatingAssets = true;
+        var prefab = new GameObject("PriceButton", typeof(ContentFitterGroup));
+        var price = new GameObject("Price", typeof(Text), typeof(EmojiEffect), typeof(ContentFitterGroup), typeof(TextBinder));
+        price.transform.SetParent(prefab.transform, false);
+        price.GetComponent<Text>().fontSize = 40;
+        price.GetComponent<EmojiEffect>().spriteTable = table;
+        foreach (var fitter in prefab.GetComponentsInChildren<ContentFitterGroup>())
+            fitter.horizontalFit = ContentSizeFitter.FitMode.PreferredSize;
+        prefab.GetComponent<ContentFitterGroup>().SortGroupItems();
+        Engine.CreatingAssets = false;
+
         var buttons = new ContentFitterGroup[characters];
         for (int i = 0; i < characters; i++)
         {
-            buttons[i] = View("PriceButton" + i, characterMenu, typeof(ContentFitterGroup)).GetComponent<ContentFitterGroup>();
-            buttons[i].horizontalFit = ContentSizeFitter.FitMode.PreferredSize;
-            var price = View("Price", buttons[i].transform, typeof(Text), typeof(EmojiEffect), typeof(ContentFitterGroup));
-            price.GetComponent<Text>().fontSize = 40;
-            price.GetComponent<EmojiEffect>().spriteTable = table;
-            price.GetComponent<ContentFitterGroup>().horizontalFit = ContentSizeFitter.FitMode.PreferredSize;
-            Bind("CharacterViewModel.CharacterList[" + i + "].PriceDesc", price);
+            buttons[i] = Object.Instantiate(prefab.GetComponent<ContentFitterGroup>(), characterMenu);
+            buttons[i].gameObject.name = "PriceButton" + i;
+            buttons[i].GetComponentInChildren<TextBinder>(true).path = "CharacterViewModel.CharacterList[" + i + "].PriceDesc";
         }
         AddShow(text => text.AppendFormat(CultureInfo.InvariantCulture, "character prices: {0}\n", string.Join(", ", buttons.Select(button =>
             string.Format(CultureInfo.InvariantCulture, "{0}{1} (button {2} wide)", button.transform.Find("Price").GetComponent<Text>().text.Split(' ')[0],

@@ -74,7 +74,7 @@ public class LevelScrollEffect : MonoBehaviour
 		if (!upDirection && previousItem != null)
 		{
 			float y = previousItem.titleBg.position.y;
-			if (y <= topMost.position.y)
+			if (y <= topMost.position.y && y > center.position.y)
 			{
 				// The previous title pushes the current one down, keeping them deltaUpHeight
 				// apart.
@@ -104,7 +104,7 @@ public class LevelScrollEffect : MonoBehaviour
 		else if (upDirection && nextItem != null)
 		{
 			float y2 = nextItem.titleBg.position.y;
-			if (y2 >= downMost.position.y)
+			if (y2 >= downMost.position.y && y2 < center.position.y)
 			{
 				// The next title pushes the current one up, keeping them deltaDownHeight apart.
 				currentItem.titleBg.position = new Vector3(0f, deltaDownHeight, 0f) + nextItem.titleBg.position;
