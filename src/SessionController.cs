@@ -62,6 +62,9 @@ public class SessionController : MonoBehaviour
 		connectionController.Connected += OnConnected;
 		connectionController.Disconnected += OnDisconnected;
 		connectionController.Reconnected += OnReconnected;
+		ClientNetworkService.Instance.ReplyLoginEvent += OnReplyLoginEvent;
+		ClientNetworkService.Instance.ReplyLogoutEvent += OnReplyLogoutEvent;
+		ClientNetworkService.Instance.ReplyReconnectEvent += OnReplyReconnectEvent;
 	}
 
 	void OnDestroy ()
@@ -69,6 +72,9 @@ public class SessionController : MonoBehaviour
 		connectionController.Connected -= OnConnected;
 		connectionController.Disconnected -= OnDisconnected;
 		connectionController.Reconnected -= OnReconnected;
+		ClientNetworkService.Instance.ReplyLoginEvent -= OnReplyLoginEvent;
+		ClientNetworkService.Instance.ReplyLogoutEvent -= OnReplyLogoutEvent;
+		ClientNetworkService.Instance.ReplyReconnectEvent -= OnReplyReconnectEvent;
 	}
 
 	/*
@@ -244,6 +250,7 @@ public class SessionController : MonoBehaviour
 		if (result == LoginResult.Success) {
 			currentState = SessionState.Login;
 			hasLoggedIn = true;
+			startGameLoggedIn = true;
 			loginToken = replyMsg.loginToken;
 			if (LoggedIn != null) {
 				LoggedIn ();

@@ -7,7 +7,8 @@ namespace Gravity
     /// <summary>
     /// Owns the network client and the table of message handlers. Initialized is raised in Start,
     /// once every object of the scene has subscribed in its Awake; GetMessage hands each message
-    /// received to the handler of its type id.
+    /// received to the handler of its type id, and each status change of the connection to
+    /// StatusChanged.
     /// </summary>
     public class NetworkCore : MonoBehaviour
     {
@@ -18,6 +19,7 @@ namespace Gravity
         private NetworkMessageHandlers handlers = new NetworkMessageHandlers();
 
         public event Action Initialized;
+        public event Action<NetConnectionStatus> StatusChanged;
 
         public NetClient Client
         {
@@ -67,6 +69,12 @@ namespace Gravity
             NetIncomingMessage message;
             while ((message = client.ReadMessage()) != null)
             {
+                if (message.MessageType == NetIncomingMessageType.StatusChanged)
+                {
+                    if (StatusChanged != null)
+                        StatusChanged((NetConnectionStatus)message.ReadByte());
+                    continue;
+                }
                 ushort msgType = message.ReadUInt16();
                 NetworkMessageDelegate handler = handlers.GetHandler(msgType);
                 if (handler == null)

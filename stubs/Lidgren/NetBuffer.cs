@@ -12,6 +12,17 @@ namespace Lidgren.Network
         private int length;
         private int position;
 
+        /// <summary>The bytes written so far (the first LengthBytes of them).</summary>
+        public byte[] Data
+        {
+            get { return data; }
+        }
+
+        public int LengthBytes
+        {
+            get { return length; }
+        }
+
         private Span<byte> Append(int count)
         {
             if (length + count > data.Length)
@@ -53,6 +64,11 @@ namespace Lidgren.Network
         public void Write(long source)
         {
             BinaryPrimitives.WriteInt64LittleEndian(Append(8), source);
+        }
+
+        public void Write(byte[] source)
+        {
+            source.CopyTo(Append(source.Length));
         }
 
         /// <summary>A null string is written as an empty one.</summary>

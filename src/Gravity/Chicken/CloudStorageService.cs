@@ -66,11 +66,19 @@ namespace Gravity.Chicken
             this.timer.Duration = this.syncPeriod;
             this.jdp = new JsonDiffPatch();
             this.sw = new Stopwatch();
+            ClientNetworkService.Instance.ReplyUploadCloudDocumentEvent += OnReplyUploadCloudDocument;
+            ClientNetworkService.Instance.ReplySyncCloudDocumentEvent += OnReplySyncCloudDocument;
         }
 
         private void OnDisable()
         {
             instance = null;
+        }
+
+        private void OnDestroy()
+        {
+            ClientNetworkService.Instance.ReplyUploadCloudDocumentEvent -= OnReplyUploadCloudDocument;
+            ClientNetworkService.Instance.ReplySyncCloudDocumentEvent -= OnReplySyncCloudDocument;
         }
 
         public void Initialize(CloudDocumentPackage serverPackage, SyncMode mode)

@@ -25,6 +25,25 @@ namespace Gravity.Chicken
 			// From here on, requests made through ClientService go to the remote server through
 			// this proxy.
 			client.ServerService = serverServiceProxy;
+			ClientNetworkService.Instance.ServerService = new ServerNetworkServiceProxy (networkClient.Client);
+
+			// The session's replies first; the game's replies take the codes left.
+			networkClient.Handlers.ClearHandler ();
+			networkClient.Handlers.AddHandlers (ClientNetworkService.Instance.handlers);
+			foreach (ClientServiceMsgType msgType in System.Enum.GetValues (typeof(ClientServiceMsgType))) {
+				if (networkClient.Handlers.GetHandler ((ushort)msgType) == null)
+					networkClient.Handlers.RegisterHandler ((ushort)msgType, client.handlers.GetHandler ((ushort)msgType));
+			}
+
+			ConnectionController.Instance.SessionController.LoggedIn += OnLoggedIn;
+		}
+
+		void OnLoggedIn ()
+		{
+			// The player, inventory and state come as pushes once the session is open.
+			serverServiceProxy.GetPlayerData ();
+			serverServiceProxy.GetInventoryData ();
+			serverServiceProxy.GetStateData ();
 		}
 
 		public void Update ()
@@ -35,6 +54,9 @@ namespace Gravity.Chicken
 
 		public void Shutdown ()
 		{
+			var connection = ConnectionController.Instance;
+			if (connection != null && connection.SessionController != null)
+				connection.SessionController.LoggedIn -= OnLoggedIn;
 			networkClient.Shutdown ();
 		}
 	}
