@@ -130,6 +130,10 @@ public class HostSettings
     public bool Offline;
     /// <summary>The CDN the start-up tasks download from: a folder or an http URL on this machine.</summary>
     public string CdnUrl = Path.Combine(AppContext.BaseDirectory, "cdn");
+    /// <summary>The game server (HOST:PORT on this machine) the connection is made to; none when null.</summary>
+    public string Server;
+    /// <summary>ServerManager in ServerMode.RemoteServer: the game's requests go to Server.</summary>
+    public bool Remote;
 
     public static HostSettings Parse(string[] args)
     {
@@ -142,6 +146,8 @@ public class HostSettings
                 case "--streaming-assets": settings.StreamingAssetsPath = Path.GetFullPath(args[++i]); break;
                 case "--offline": settings.Offline = true; break;
                 case "--cdn": settings.CdnUrl = args[++i].Contains("://") ? args[i] : Path.GetFullPath(args[i]); break;
+                case "--server": settings.Server = args[++i]; break;
+                case "--remote": settings.Remote = true; break;
                 default: throw new ArgumentException("unknown option " + args[i]);
             }
         }

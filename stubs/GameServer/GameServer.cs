@@ -19,7 +19,7 @@ using Gravity.Network;
 using JsonDiffPatchDotNet;
 using Lidgren.Network;
 
-public class GameServer
+public class GameServer : IDisposable
 {
     private class Account
     {
@@ -40,6 +40,7 @@ public class GameServer
     private readonly CancellationTokenSource stopping = new CancellationTokenSource();
     private readonly List<NetConnection> connections = new List<NetConnection>();
     private readonly Dictionary<ushort, Action<NetIncomingMessage>> requests = new Dictionary<ushort, Action<NetIncomingMessage>>();
+    private readonly HashSet<ushort> withoutSession = new HashSet<ushort>();
     private readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>();
     private readonly Dictionary<NetConnection, Account> sessions = new Dictionary<NetConnection, Account>();
     private readonly Dictionary<string, CharacterItemData> characters;
@@ -68,10 +69,14 @@ public class GameServer
         characters = File.ReadAllText(Path.Combine(DataPath, "Common", "CharacterData.json")).FromJson<CharacterDataContainer>()
             .CharacterItems.ToDictionary(item => item.ItemID);
 
-        On(ServerNetworkServiceMsgType.Login, Login);
+        // Logging in, reconnecting, the version and the cloud (which answers InvalidArgument) need
+        // no session; any other request without one gets NotifyError InvalidSession.
+        On(ServerNetworkServiceMsgType.Login, Login, false);
+        On(ServerNetworkServiceMsgType.Reconnect, Reconnect, false);
+        On(ServerNetworkServiceMsgType.GetServerVersion, GetServerVersion, false);
+        On(ServerNetworkServiceMsgType.UploadCloudDocument, UploadCloudDocument, false);
+        On(ServerNetworkServiceMsgType.SyncCloudDocument, SyncCloudDocument, false);
         On(ServerNetworkServiceMsgType.Logout, Logout);
-        On(ServerNetworkServiceMsgType.Reconnect, Reconnect);
-        On(ServerNetworkServiceMsgType.GetServerVersion, GetServerVersion);
         On(ServerNetworkServiceMsgType.GetAccountData, request => Send(ClientNetworkServiceMsgType.PushAccountData,
             new AccountMessage { UserID = account.player.UserID, Username = account.player.Username, Icon = account.player.UserIcon }.Serialize));
         On(ServerNetworkServiceMsgType.GetGameStateData, request =>
@@ -84,8 +89,6 @@ public class GameServer
         On(ServerNetworkServiceMsgType.GetMailboxData, request => Send(ClientNetworkServiceMsgType.PushMailboxData, buffer => { }));
         On(ServerNetworkServiceMsgType.GetSocialData, request => Send(ClientNetworkServiceMsgType.PushSocialData, buffer => { }));
         On(ServerNetworkServiceMsgType.GetPopup, request => { });
-        On(ServerNetworkServiceMsgType.UploadCloudDocument, UploadCloudDocument);
-        On(ServerNetworkServiceMsgType.SyncCloudDocument, SyncCloudDocument);
 
         On(ServerServiceMsgType.SetUsername, request => SetName(request, ClientServiceMsgType.ReplySetUsername, name => account.player.Username = name));
         On(ServerServiceMsgType.SetUserIcon, request => SetName(request, ClientServiceMsgType.ReplySetUserIcon, icon => account.player.UserIcon = icon));
@@ -116,7 +119,7 @@ public class GameServer
     }
 
     /// <summary>Stops listening and answering, and closes every connection.</summary>
-    public void Stop()
+    public void Dispose()
     {
         stopping.Cancel();
         listener.Stop();
@@ -171,8 +174,7 @@ public class GameServer
                 Action<NetIncomingMessage> answer;
                 if (!requests.TryGetValue(code, out answer))
                     continue;
-                // Only logging in, reconnecting and asking the version need no session.
-                if (account == null && answer != Login && answer != Reconnect && answer != GetServerVersion)
+                if (account == null && !withoutSession.Contains(code))
                     Send(ClientServiceMsgType.NotifyError, buffer => buffer.Write((int)ServerError.InvalidSession));
                 else
                     answer(message);
@@ -183,9 +185,11 @@ public class GameServer
         }
     }
 
-    private void On(Enum request, Action<NetIncomingMessage> answer)
+    private void On(Enum request, Action<NetIncomingMessage> answer, bool needsSession = true)
     {
         requests.Add(Convert.ToUInt16(request), answer);
+        if (!needsSession)
+            withoutSession.Add(Convert.ToUInt16(request));
     }
 
     private void Send(Enum reply, Action<NetOutgoingMessage> write)
@@ -447,12 +451,12 @@ public class GameServer
         return new[] { package.player, package.inventory, package.state, package.version };
     }
 
-    /// <summary>Keeps the whole package when each document's hash is that of its data.</summary>
+    /// <summary>Keeps the whole package of a session when each document's hash is that of its data.</summary>
     private void UploadCloudDocument(NetIncomingMessage request)
     {
         var package = (CloudDocumentPackage)request.ReadObject(typeof(CloudDocumentPackage));
-        var result = Documents(package).All(doc => doc.data != null && HashUtility.GetMD5Hash(doc.data) == doc.hash)
-            ? CloudStorageResult.Success : CloudStorageResult.InvalidHash;
+        var result = account == null ? CloudStorageResult.InvalidArgument
+            : Documents(package).All(doc => doc.data != null && HashUtility.GetMD5Hash(doc.data) == doc.hash) ? CloudStorageResult.Success : CloudStorageResult.InvalidHash;
         if (result == CloudStorageResult.Success)
             account.cloud = package;
         Send(ClientNetworkServiceMsgType.ReplyUploadCloudDocument, buffer => buffer.Write((int)result));
@@ -468,7 +472,7 @@ public class GameServer
         var patches = new[] { package.player, package.inventory, package.state, package.version };
         var synced = new CloudDocumentPackage();
         var documents = Documents(synced);
-        var result = account.cloud == null ? CloudStorageResult.InvalidArgument : CloudStorageResult.Success;
+        var result = account == null || account.cloud == null ? CloudStorageResult.InvalidArgument : CloudStorageResult.Success;
         for (int i = 0; i < patches.Length && result == CloudStorageResult.Success; i++)
         {
             var kept = Documents(account.cloud)[i];

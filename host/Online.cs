@@ -1,0 +1,132 @@
+// The start's online part: the connection to the game server named by --server (ConnectionController's
+// host and port), ServerManager in remote mode with --remote, and the scene's CloudStorageService.
+// Replies come over a real connection, so the verbs below run frames, letting the network answer
+// between them, until the answer is there (at most a second and a half):
+// `login`, `logout` (the session), `disconnect` (the connection is lost, then made again),
+// `cloud upload|sync` (the save package to the server, whole or as a diff) and `net` (waits for
+// the server's answers to what was sent). In remote mode the `server` verb waits for them too.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Reflection;
+using System.Threading;
+using Gravity;
+using Gravity.Chicken;
+using UnityEngine;
+
+public partial class GameHost
+{
+    private readonly List<string> onlineReplies = new List<string>();
+
+    partial void BuildOnline()
+    {
+        var connection = ConnectionController.Instance;
+        var session = connection.SessionController;
+        if (Settings.Server != null)
+        {
+            var address = Settings.Server.Split(':');
+            connection.host = address[0];
+            connection.port = int.Parse(address[1]);
+        }
+        if (Settings.Remote)
+        {
+            typeof(ServerManager).GetField("serverMode", BindingFlags.Instance | BindingFlags.NonPublic)
+                .SetValue(ServerManager.Instance, ServerMode.RemoteServer);
+        }
+        var cloud = Create("CloudStorageService", null, typeof(CloudStorageService)).GetComponent<CloudStorageService>();
+        cloud.gameObject.SetActive(true);
+
+        var network = ClientNetworkService.Instance;
+        network.ReplyUploadCloudDocumentEvent += result => onlineReplies.Add("ReplyUploadCloudDocument " + result);
+        network.ReplySyncCloudDocumentEvent += result => onlineReplies.Add("ReplySyncCloudDocument " + result);
+        network.ReplyGetServerVersionEvent += version => onlineReplies.Add("ReplyGetServerVersion " + version);
+
+        AddVerb("login", args =>
+        {
+            Await(() => session.CurrentState != SessionController.SessionState.Invalid);
+            session.Login();
+            Await(() => session.CurrentState != SessionController.SessionState.LoggingIn);
+            // Logging in asks for the player's data: the answers come before the round trip's.
+            if (session.CurrentState == SessionController.SessionState.Login)
+                RoundTrip();
+            return OnlineState();
+        });
+        AddVerb("logout", args =>
+        {
+            session.Logout();
+            Await(() => session.CurrentState != SessionController.SessionState.LoggingOut);
+            return OnlineState();
+        });
+        AddVerb("disconnect", args =>
+        {
+            NetworkCore.Instance.Client.Disconnect("connection lost");
+            Await(() => session.CurrentState == SessionController.SessionState.Invalid);
+            string lost = OnlineState();
+            Await(() => session.CurrentState != SessionController.SessionState.Invalid);
+            return lost + "\n" + OnlineState();
+        });
+        bool cloudStarted = false;
+        AddVerb("cloud", args =>
+        {
+            onlineReplies.Clear();
+            if (args[0] == "upload")
+            {
+                // A new start: nothing is on the server yet, so the first sync sends the whole package.
+                if (cloudStarted)
+                    cloud.Shutdown();
+                cloud.Initialize(null, CloudStorageService.SyncMode.Full);
+                cloudStarted = true;
+            }
+            cloud.Sync();
+            Await(() => onlineReplies.Count > 0);
+            return onlineReplies.Count == 0 ? "no reply" : string.Join("\n", onlineReplies);
+        });
+        AddVerb("net", args =>
+        {
+            RoundTrip();
+            return null;
+        });
+        if (Settings.Remote)
+        {
+            // The `server` verb's request goes over the network: its replies come after a round trip.
+            var request = verbs["server"];
+            AddVerb("server", args =>
+            {
+                string output = request(args);
+                RoundTrip();
+                return serverReplies.Count == 0 ? output : string.Join("\n", serverReplies);
+            });
+        }
+        AddShow(text => text.Append(OnlineState()).Append('\n'));
+    }
+
+    private string OnlineState()
+    {
+        var connection = ConnectionController.Instance;
+        return string.Format("online: server {0} ({1}), connection {2}, session {3}, local server {4}",
+            connection.host == null ? "none" : connection.host + ":" + connection.port, ServerManager.Instance.Mode,
+            NetworkCore.Instance.Client.ConnectionStatus, connection.SessionController.CurrentState, LocalServerService.Instance.Mode);
+    }
+
+    /// <summary>
+    /// Asks the server's version and waits for its reply: the replies to what was sent before have
+    /// come by then, since the server answers in order.
+    /// </summary>
+    private void RoundTrip()
+    {
+        onlineReplies.Clear();
+        ClientNetworkService.Instance.ServerService.GetServerVersion();
+        Await(() => onlineReplies.Count > 0);
+    }
+
+    /// <summary>Runs frames, each after a moment for the network, until done or 1.5 s have passed.</summary>
+    private void Await(Func<bool> done)
+    {
+        var watch = Stopwatch.StartNew();
+        while (!done() && watch.ElapsedMilliseconds < 1500)
+        {
+            Thread.Sleep(10);
+            RunFrames(1);
+        }
+    }
+}

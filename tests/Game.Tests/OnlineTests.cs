@@ -1,0 +1,99 @@
+using System.Net;
+using System.Net.Sockets;
+using Xunit;
+
+public class OnlineTests
+{
+    private static GameServer StartServer()
+    {
+        var server = new GameServer(0);
+        server.Start();
+        return server;
+    }
+
+    private static GameHost Start(int port, bool remote = false)
+    {
+        return new GameHost(new HostSettings { DataPath = TestHost.NewDataPath(), Server = "127.0.0.1:" + port, Remote = remote });
+    }
+
+    [Fact]
+    public void SessionLogsInWithTheDeviceIdLogsOutAndIsRestoredWhenTheConnectionComesBack()
+    {
+        using (var server = StartServer())
+        using (var host = Start(server.Port))
+        {
+            Assert.EndsWith("connection Connected, session Login, local server Online", host.Execute("login"));
+            Assert.EndsWith("session Logout, local server Offline", host.Execute("logout"));
+            host.Execute("login");
+            string[] lines = host.Execute("disconnect").Split('\n');
+            Assert.EndsWith("connection Disconnected, session Invalid, local server Offline", lines[0]);
+            Assert.EndsWith("connection Connected, session Login, local server Online", lines[1]);
+        }
+    }
+
+    [Fact]
+    public void LoginWithNoReplyTimesOutBackToLogout()
+    {
+        var silent = new TcpListener(IPAddress.Loopback, 0);
+        silent.Start();
+        try
+        {
+            using (var host = Start(((IPEndPoint)silent.LocalEndpoint).Port))
+            {
+                Assert.Contains("session LoggingIn,", host.Execute("login"));
+                host.Execute("wait 10");
+                Assert.Contains("session Logout,", host.Execute("show"));
+            }
+        }
+        finally
+        {
+            silent.Stop();
+        }
+    }
+
+    [Fact]
+    public void RemoteRequestsGoToTheServerAndItsRepliesReachTheScreens()
+    {
+        using (var server = StartServer())
+        using (var host = Start(server.Port, true))
+        {
+            Assert.Contains("(RemoteServer), connection Connected, session Login", host.Execute("login"));
+            Assert.Contains("player: Guest (1), icon Icon_juese_touxiang_1, gold 0,", host.Execute("show"));
+            Assert.Equal("ReplyBuyCharacterItem Chicken_B NotEnoughGold", host.Execute("server BuyCharacterItem Chicken_B"));
+            Assert.Equal("ReplyCollectGold 150 Success", host.Execute("server CollectGold 150"));
+            Assert.Equal("ReplyBuyCharacterItem Chicken_B Success", host.Execute("server BuyCharacterItem Chicken_B"));
+            Assert.Equal("ReplyChangeCharacter Chicken_B Success", host.Execute("server ChangeCharacter Chicken_B"));
+            Assert.Equal("ReplyClaimDailyReward 20 Success", host.Execute("server ClaimDailyReward 20"));
+            Assert.Equal("ReplyClaimDailyReward 20 InvalidPayment", host.Execute("server ClaimDailyReward 20"));
+            Assert.Equal("ReplyUnlockLevel 2 ViewAdFail", host.Execute("server UnlockLevel 2"));
+            Assert.Equal("ReplyBuyRemoveAd Failed", host.Execute("server BuyRemoveAd"));
+
+            Assert.Equal("ReplyStartGame 2 LockedLevel", host.Execute("server StartGame 2"));
+            Assert.Equal("ReplyStartGame 1 Success", host.Execute("server StartGame 1"));
+            Assert.Equal("ReplyEndGame 1 2 Success", host.Execute("server EndGame 1 2"));
+            string show = host.Execute("show");
+            Assert.Contains("PlayerInfo: PlayerName=Guest, PlayerIcon=Icon_juese_touxiang_1, Gold=70, Diamond=0, CurrentCharacter=Chicken_B,", show);
+            Assert.Contains("characters: Chicken_A Completed, Chicken_B Completed new\n", show);
+            Assert.Contains("levels: current 1, previous 1, stars 1:2\n", show);
+        }
+    }
+
+    [Fact]
+    public void CloudSaveIsUploadedThenSyncedAsADiffAndARefusedSyncFallsBackToAFullUpload()
+    {
+        using (var server = StartServer())
+        using (var host = Start(server.Port))
+        {
+            host.Execute("login");
+            Assert.Equal("ReplyUploadCloudDocument Success", host.Execute("cloud upload"));
+            host.Execute("server CollectGold 10");
+            Assert.Equal("ReplySyncCloudDocument Success", host.Execute("cloud sync"));
+
+            host.Execute("logout");
+            host.Execute("server CollectGold 10");
+            Assert.Equal("ReplySyncCloudDocument InvalidArgument", host.Execute("cloud sync"));
+            host.Execute("login");
+            Assert.Equal("ReplyUploadCloudDocument Success", host.Execute("cloud sync"));
+        }
+    }
+}
