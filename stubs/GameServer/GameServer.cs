@@ -86,8 +86,8 @@ public class GameServer : IDisposable
         });
         // No mail and no friends are kept here: the pushes come empty. The client has no message
         // for popups, so GetPopup is not answered.
-        On(ServerNetworkServiceMsgType.GetMailboxData, request => Send(ClientNetworkServiceMsgType.PushMailboxData, buffer => { }));
-        On(ServerNetworkServiceMsgType.GetSocialData, request => Send(ClientNetworkServiceMsgType.PushSocialData, buffer => { }));
+        On(ServerNetworkServiceMsgType.GetMailboxData, request => Reply(ClientNetworkServiceMsgType.PushMailboxData));
+        On(ServerNetworkServiceMsgType.GetSocialData, request => Reply(ClientNetworkServiceMsgType.PushSocialData));
         On(ServerNetworkServiceMsgType.GetPopup, request => { });
 
         On(ServerServiceMsgType.SetUsername, request => SetName(request, ClientServiceMsgType.ReplySetUsername, name => account.player.Username = name));
@@ -103,7 +103,7 @@ public class GameServer : IDisposable
         On(ServerServiceMsgType.CollectGold, CollectGold);
         On(ServerServiceMsgType.UnlockLevel, UnlockLevel);
         On(ServerServiceMsgType.ClaimDailyReward, ClaimDailyReward);
-        On(ServerServiceMsgType.BuyRemoveAd, request => Send(ClientServiceMsgType.ReplyBuyRemoveAd, buffer => buffer.Write((int)PurchaseResult.Failed)));
+        On(ServerServiceMsgType.BuyRemoveAd, request => Reply(ClientServiceMsgType.ReplyBuyRemoveAd, PurchaseResult.Failed));
     }
 
     public int Port
@@ -175,7 +175,7 @@ public class GameServer : IDisposable
                 if (!requests.TryGetValue(code, out answer))
                     continue;
                 if (account == null && !withoutSession.Contains(code))
-                    Send(ClientServiceMsgType.NotifyError, buffer => buffer.Write((int)ServerError.InvalidSession));
+                    Reply(ClientServiceMsgType.NotifyError, ServerError.InvalidSession);
                 else
                     answer(message);
             }
@@ -198,6 +198,21 @@ public class GameServer : IDisposable
         message.Write(Convert.ToUInt16(reply));
         write(message);
         connection.SendMessage(message, NetDeliveryMethod.ReliableOrdered, 0);
+    }
+
+    /// <summary>A reply of strings and Int32 values (enums as their number), in the order given.</summary>
+    private void Reply(Enum reply, params object[] fields)
+    {
+        Send(reply, buffer =>
+        {
+            foreach (var field in fields)
+            {
+                if (field is string)
+                    buffer.Write((string)field);
+                else
+                    buffer.Write(Convert.ToInt32(field));
+            }
+        });
     }
 
     /// <summary>Marks every field changed, so the next push sends the whole message.</summary>
@@ -259,7 +274,7 @@ public class GameServer : IDisposable
     {
         account.loginToken = null;
         sessions.Remove(connection);
-        Send(ClientNetworkServiceMsgType.ReplyLogout, buffer => buffer.Write((int)LoginResult.Success));
+        Reply(ClientNetworkServiceMsgType.ReplyLogout, LoginResult.Success);
     }
 
     private void Reconnect(NetIncomingMessage request)
@@ -270,14 +285,14 @@ public class GameServer : IDisposable
             : known.loginToken == null || known.loginToken != args.loginToken ? LoginResult.InvalidLoginToken : LoginResult.Success;
         if (result == LoginResult.Success)
             sessions[connection] = known;
-        Send(ClientNetworkServiceMsgType.ReplyReconnect, buffer => buffer.Write((int)result));
+        Reply(ClientNetworkServiceMsgType.ReplyReconnect, result);
     }
 
     /// <summary>The game's version as a number: 1.2.3 is 10203.</summary>
     private void GetServerVersion(NetIncomingMessage request)
     {
         var version = new System.Version(Gravity.Chicken.Version.CurrentVersion);
-        Send(ClientNetworkServiceMsgType.ReplyGetServerVersion, buffer => buffer.Write(version.Major * 10000 + version.Minor * 100 + version.Build));
+        Reply(ClientNetworkServiceMsgType.ReplyGetServerVersion, version.Major * 10000 + version.Minor * 100 + version.Build);
     }
 
     private void SetName(NetIncomingMessage request, ClientServiceMsgType reply, Action<string> set)
@@ -289,7 +304,7 @@ public class GameServer : IDisposable
             set(name);
             PushPlayer();
         }
-        Send(reply, buffer => buffer.Write((int)result));
+        Reply(reply, result);
     }
 
     private void BuyCharacterItem(NetIncomingMessage request)
@@ -314,11 +329,7 @@ public class GameServer : IDisposable
             PushInventory();
             PushPlayer();
         }
-        Send(ClientServiceMsgType.ReplyBuyCharacterItem, buffer =>
-        {
-            buffer.Write(itemID);
-            buffer.Write((int)result);
-        });
+        Reply(ClientServiceMsgType.ReplyBuyCharacterItem, itemID, result);
     }
 
     private void StartGame(NetIncomingMessage request)
@@ -332,11 +343,7 @@ public class GameServer : IDisposable
             account.state.PreviousPlayLevel = levelID;
             PushState();
         }
-        Send(ClientServiceMsgType.ReplyStartGame, buffer =>
-        {
-            buffer.Write(levelID);
-            buffer.Write((int)result);
-        });
+        Reply(ClientServiceMsgType.ReplyStartGame, levelID, result);
     }
 
     /// <summary>Ends the level started last; stars above zero keep the best count and open the next level.</summary>
@@ -360,12 +367,7 @@ public class GameServer : IDisposable
                 PushState();
             }
         }
-        Send(ClientServiceMsgType.ReplyEndGame, buffer =>
-        {
-            buffer.Write(levelID);
-            buffer.Write(starNumber);
-            buffer.Write((int)result);
-        });
+        Reply(ClientServiceMsgType.ReplyEndGame, levelID, starNumber, result);
     }
 
     private void ChangeCharacter(NetIncomingMessage request)
@@ -379,11 +381,7 @@ public class GameServer : IDisposable
             account.player.CurrentCharacter = itemID;
             PushPlayer();
         }
-        Send(ClientServiceMsgType.ReplyChangeCharacter, buffer =>
-        {
-            buffer.Write(itemID);
-            buffer.Write((int)result);
-        });
+        Reply(ClientServiceMsgType.ReplyChangeCharacter, itemID, result);
     }
 
     private void RemoveItemNewFlag(NetIncomingMessage request)
@@ -396,11 +394,7 @@ public class GameServer : IDisposable
             item.IsNew = false;
             PushInventory();
         }
-        Send(ClientServiceMsgType.ReplyRemoveItemNewFlag, buffer =>
-        {
-            buffer.Write(itemID);
-            buffer.Write((int)itemType);
-        });
+        Reply(ClientServiceMsgType.ReplyRemoveItemNewFlag, itemID, itemType);
     }
 
     private void CollectGold(NetIncomingMessage request)
@@ -408,11 +402,7 @@ public class GameServer : IDisposable
         var gold = request.ReadInt32();
         account.player.Gold += gold;
         PushPlayer();
-        Send(ClientServiceMsgType.ReplyCollectGold, buffer =>
-        {
-            buffer.Write(gold);
-            buffer.Write((int)InventoryResult.Success);
-        });
+        Reply(ClientServiceMsgType.ReplyCollectGold, gold, InventoryResult.Success);
     }
 
     /// <summary>Only the level after the next one can be unlocked, by an ad, and none is watched here.</summary>
@@ -420,11 +410,7 @@ public class GameServer : IDisposable
     {
         var levelID = request.ReadInt32();
         var result = levelID == account.state.CurrentLevelID + 2 ? InventoryResult.ViewAdFail : InventoryResult.InvalidItemID;
-        Send(ClientServiceMsgType.ReplyUnlockLevel, buffer =>
-        {
-            buffer.Write(levelID);
-            buffer.Write((int)result);
-        });
+        Reply(ClientServiceMsgType.ReplyUnlockLevel, levelID, result);
     }
 
     /// <summary>One claim each 24 hours; the count comes with the request.</summary>
@@ -439,11 +425,7 @@ public class GameServer : IDisposable
             account.player.GotRewardTime = now;
             PushPlayer();
         }
-        Send(ClientServiceMsgType.ReplyClaimDailyReward, buffer =>
-        {
-            buffer.Write(count);
-            buffer.Write((int)result);
-        });
+        Reply(ClientServiceMsgType.ReplyClaimDailyReward, count, result);
     }
 
     private static CloudDocument[] Documents(CloudDocumentPackage package)
@@ -459,7 +441,7 @@ public class GameServer : IDisposable
             : Documents(package).All(doc => doc.data != null && HashUtility.GetMD5Hash(doc.data) == doc.hash) ? CloudStorageResult.Success : CloudStorageResult.InvalidHash;
         if (result == CloudStorageResult.Success)
             account.cloud = package;
-        Send(ClientNetworkServiceMsgType.ReplyUploadCloudDocument, buffer => buffer.Write((int)result));
+        Reply(ClientNetworkServiceMsgType.ReplyUploadCloudDocument, result);
     }
 
     /// <summary>
@@ -490,6 +472,6 @@ public class GameServer : IDisposable
         }
         if (result == CloudStorageResult.Success)
             account.cloud = synced;
-        Send(ClientNetworkServiceMsgType.ReplySyncCloudDocument, buffer => buffer.Write((int)result));
+        Reply(ClientNetworkServiceMsgType.ReplySyncCloudDocument, result);
     }
 }
