@@ -4,7 +4,8 @@
 // between them, until the answer is there (at most a second and a half):
 // `login`, `logout` (the session), `disconnect` (the connection is lost, then made again),
 // `cloud upload|sync` (the save package to the server, whole or as a diff) and `net` (waits for
-// the server's answers to what was sent). In remote mode the `server` verb waits for them too.
+// the server's answers to what was sent, e.g. by a `press`, and prints the game's replies that
+// came since the last `server` or `net`). In remote mode the `server` verb waits for them too.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -81,22 +82,21 @@ public partial class GameHost
             Await(() => onlineReplies.Count > 0);
             return onlineReplies.Count == 0 ? "no reply" : string.Join("\n", onlineReplies);
         });
+        // The game's replies are printed once: by the `server` verb that asked, or by the next `net`.
         AddVerb("net", args =>
         {
             RoundTrip();
-            return null;
+            return TakeServerReplies(null);
         });
-        if (Settings.Remote)
+        var request = verbs["server"];
+        AddVerb("server", args =>
         {
-            // The `server` verb's request goes over the network: its replies come after a round trip.
-            var request = verbs["server"];
-            AddVerb("server", args =>
-            {
-                string output = request(args);
+            string output = request(args);
+            // Over the network the replies come after a round trip.
+            if (Settings.Remote)
                 RoundTrip();
-                return serverReplies.Count == 0 ? output : string.Join("\n", serverReplies);
-            });
-        }
+            return TakeServerReplies(output);
+        });
         AddShow(text => text.Append(OnlineState()).Append('\n'));
     }
 
@@ -106,6 +106,13 @@ public partial class GameHost
         return string.Format("online: server {0} ({1}), connection {2}, session {3}, local server {4}",
             connection.host == null ? "none" : connection.host + ":" + connection.port, ServerManager.Instance.Mode,
             NetworkCore.Instance.Client.ConnectionStatus, connection.SessionController.CurrentState, LocalServerService.Instance.Mode);
+    }
+
+    private string TakeServerReplies(string none)
+    {
+        string replies = serverReplies.Count == 0 ? none : string.Join("\n", serverReplies);
+        serverReplies.Clear();
+        return replies;
     }
 
     /// <summary>

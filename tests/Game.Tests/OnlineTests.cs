@@ -54,27 +54,33 @@ public class OnlineTests
     [Fact]
     public void RemoteRequestsGoToTheServerAndItsRepliesReachTheScreens()
     {
+        const string ChickenB = "CharacterViewModel.CharacterList[1]";
+        const string Level1 = "LevelViewModel.ChapterItemList[0].LevelItemList[0]";
         using (var server = StartServer())
         using (var host = Start(server.Port, true))
         {
+            host.Execute("wait 2");
             Assert.Contains("(RemoteServer), connection Connected, session Login", host.Execute("login"));
-            Assert.Contains("player: Guest (1), icon Icon_juese_touxiang_1, gold 0,", host.Execute("show"));
-            Assert.Equal("ReplyBuyCharacterItem Chicken_B NotEnoughGold", host.Execute("server BuyCharacterItem Chicken_B"));
+            host.Execute("press " + ChickenB + ".SelectCommand");
+            Assert.Equal("ReplyBuyCharacterItem Chicken_B NotEnoughGold", host.Execute("net"));
             Assert.Equal("ReplyCollectGold 150 Success", host.Execute("server CollectGold 150"));
-            Assert.Equal("ReplyBuyCharacterItem Chicken_B Success", host.Execute("server BuyCharacterItem Chicken_B"));
-            Assert.Equal("ReplyChangeCharacter Chicken_B Success", host.Execute("server ChangeCharacter Chicken_B"));
+            host.Execute("press " + ChickenB + ".SelectCommand");
+            Assert.Equal("ReplyBuyCharacterItem Chicken_B Success", host.Execute("net"));
+            host.Execute("press " + ChickenB + ".SelectCommand");
+            Assert.Equal("ReplyChangeCharacter Chicken_B Success", host.Execute("net"));
             Assert.Equal("ReplyClaimDailyReward 20 Success", host.Execute("server ClaimDailyReward 20"));
             Assert.Equal("ReplyClaimDailyReward 20 InvalidPayment", host.Execute("server ClaimDailyReward 20"));
             Assert.Equal("ReplyUnlockLevel 2 ViewAdFail", host.Execute("server UnlockLevel 2"));
             Assert.Equal("ReplyBuyRemoveAd Failed", host.Execute("server BuyRemoveAd"));
 
-            Assert.Equal("ReplyStartGame 2 LockedLevel", host.Execute("server StartGame 2"));
-            Assert.Equal("ReplyStartGame 1 Success", host.Execute("server StartGame 1"));
+            host.Execute("press " + Level1 + ".SelectCommand");
+            Assert.Equal("ReplyStartGame 1 Success", host.Execute("net"));
             Assert.Equal("ReplyEndGame 1 2 Success", host.Execute("server EndGame 1 2"));
             string show = host.Execute("show");
-            Assert.Contains("PlayerInfo: PlayerName=Guest, PlayerIcon=Icon_juese_touxiang_1, Gold=70, Diamond=0, CurrentCharacter=Chicken_B,", show);
-            Assert.Contains("characters: Chicken_A Completed, Chicken_B Completed new\n", show);
-            Assert.Contains("levels: current 1, previous 1, stars 1:2\n", show);
+            Assert.Contains("\nscreens: GameMenu\n", show);
+            Assert.Contains("IsEquiped=True, AvatarName=Chicken_B, IsLock=False,", show);
+            Assert.Contains("LevelItemList[0]: ItemBG=LevelBG_1, IsLock=False, StarNumber=2,", show);
+            Assert.Contains("PlayerInfo: PlayerName=Guest, PlayerIcon=Icon_juese_touxiang_1, Gold=70, Diamond=0, CurrentCharacter=Chicken_B", show);
         }
     }
 
