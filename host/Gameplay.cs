@@ -403,7 +403,8 @@ public partial class GameHost
 
     /// <summary>
     /// Each piece on screen: kind, state, its angle from the player's aim about the level centre
-    /// (positive counter-clockwise), closed shells, and whether a tap now would reach it.
+    /// (positive counter-clockwise) and closed shells; the one a tap now hits (an insect in reach
+    /// first, else the nearest piece in reach) is marked.
     /// </summary>
     private static void ShowPieces(StringBuilder text)
     {
@@ -413,22 +414,26 @@ public partial class GameHost
             return;
         var center = level.transform.position;
         var aim = player.transform.position - center;
-        text.AppendFormat("level {0}\n", level.name.Replace("(Clone)", ""));
+        Func<Transform, float> reach = target => level.HowIsPointIn(target, player.transform.position, level.itemWidth);
         var insect = InGameLevelController.Instance.insectRoot;
-        foreach (var bonus in insect.GetComponentsInChildren<BonusElement>())
-            ShowPiece(text, bonus.name, "", Angle(aim, insect.position - center), level.HowIsPointIn(insect, player.transform.position, level.itemWidth) <= 1f);
-        int index = 0;
-        foreach (var piece in Object.FindObjectsOfType<LevelElement>())
+        var bonuses = insect.GetComponentsInChildren<BonusElement>();
+        var pieces = Object.FindObjectsOfType<LevelElement>();
+        var hit = bonuses.Length > 0 && reach(insect) <= 1f ? null
+            : pieces.Where(p => p.ValidState() && reach(p.transform) <= 1f).OrderBy(p => reach(p.transform)).FirstOrDefault();
+        text.AppendFormat("level {0}\n", level.name.Replace("(Clone)", ""));
+        foreach (var bonus in bonuses)
+            ShowPiece(text, bonus.name, "", Angle(aim, insect.position - center), reach(insect) <= 1f);
+        for (int i = 0; i < pieces.Length; i++)
         {
+            var piece = pieces[i];
             string kind = piece.GetType() == typeof(LevelElement) ? piece.category.ToString() : piece.category + " " + piece.GetType().Name;
-            bool reach = piece.ValidState() && level.HowIsPointIn(piece.transform, player.transform.position, level.itemWidth) <= 1f;
-            ShowPiece(text, "piece " + index++ + ": " + kind, piece.state + (piece.IsLocked() ? " closed" : ""), Angle(aim, piece.transform.position - center), reach);
+            ShowPiece(text, "piece " + i + ": " + kind, piece.state + (piece.IsLocked() ? " closed" : ""), Angle(aim, piece.transform.position - center), piece == hit);
         }
     }
 
-    private static void ShowPiece(StringBuilder text, string kind, string state, float angle, bool reach)
+    private static void ShowPiece(StringBuilder text, string kind, string state, float angle, bool hit)
     {
-        text.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, "  {0} {1}, {2:0} deg{3}\n", kind, state, angle, reach ? ", in reach" : "");
+        text.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, "  {0} {1}, {2:0} deg{3}\n", kind, state, angle, hit ? ", a tap hits it" : "");
     }
 
     private static float Angle(Vector3 from, Vector3 to)
