@@ -7,6 +7,8 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using Gravity.DataBinding;
+using Gravity.Chicken;
+using Spine.Unity;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -20,12 +22,20 @@ public partial class GameHost
 
     partial void BuildScreens()
     {
+        AddShow(ShowScreens);
         var screens = Create("Screens", null, typeof(ScreenManagerEx));
         foreach (var screenName in ScreenNames)
             Create(screenName, screens.transform);
         BuildGameViews(screens.transform);
+        BuildMainMenuView(screens.transform.Find("MainMenu"));
         screens.SetActive(true);
         BuildAudio();
+
+        foreach (var viewModel in new[] { typeof(MainMenuViewModel), typeof(LevelViewModel), typeof(CharacterViewModel), typeof(DailyRewardViewModel), typeof(GamePauseViewModel), typeof(ReviveViewModel) })
+            Create(viewModel.Name, null, viewModel).SetActive(true);
+        ReviveViewModel.Instance.countDuration = 5f;
+        BuildLevelMenuView(screens.transform.Find("LevelMenu"), GameDataSet.Instance.chapterDataDictionary.Count);
+        BuildCharacterMenuView(screens.transform.Find("CharacterMenu"), GameDataSet.Instance.characterDataDictionary.Count);
 
         AddVerb("press", args =>
         {
@@ -36,16 +46,6 @@ public partial class GameHost
             RunFrames(1);
             return null;
         });
-        AddVerb("menu", args =>
-        {
-            var view = ScreenManagerEx.Instance.transform.Find(args[0]);
-            if (view == null)
-                return "no view " + args[0];
-            var items = view.GetComponents<MonoBehaviour>().SelectMany(c => c.GetType().GetMethods().Where(m => m.Name == args[1]
-                && m.GetCustomAttributes(typeof(ContextMenu), true).Length > 0).Select(m => m.Invoke(c, null))).ToList();
-            return items.Count == 0 ? "no menu item " + args[1] : null;
-        });
-        AddShow(ShowScreens);
     }
 
     /// <summary>A view object inside a screen: active, so it starts when its screen is shown.</summary>
@@ -77,6 +77,7 @@ public partial class GameHost
         fade.outAnimation = "Out";
         fade.outDuration = 0.5f;
         fade.animator = ViewAnimator("Effect", fade.transform, "In", "Out");
+        fade.animator.gameObject.SetActive(false);
 
         var stars = View("Stars", screens.Find("GameSuccessMenu"), typeof(StarDownBinder)).GetComponent<StarDownBinder>();
         stars.path = "InGameLevelController.ViewStar";
@@ -85,8 +86,37 @@ public partial class GameHost
         stars.starsAnimator = Enumerable.Range(1, 3).Select(i => ViewAnimator("Star" + i, stars.transform, "Down")).ToArray();
         stars.stars = stars.starsAnimator.Select(a => a.gameObject).ToArray();
 
-        AddShow(text => text.AppendFormat("views: frozen effect {0}, success stars {1}\n", fade.animator.gameObject.activeSelf ? "shown" : "hidden",
-            stars.stars.Count(star => star.activeSelf)));
+        AddShow(text => text.AppendFormat("views: frozen effect {0}, success stars {1}\n", fade.animator.gameObject.activeInHierarchy ? "shown" : "hidden",
+            stars.stars.Count(star => star.activeInHierarchy)));
+    }
+
+    /// <summary>
+    /// The main menu: the character model bound to the menu's avatar and animation, and the gacha
+    /// button (`click`) that plays the attack on the model and its Spine picture.
+    /// </summary>
+    private void BuildMainMenuView(Transform mainMenu)
+    {
+        var gacha = View("Gacha", mainMenu, typeof(GachaController), typeof(SkeletonGraphic)).GetComponent<GachaController>();
+        gacha.skeleton = gacha.GetComponent<SkeletonGraphic>();
+        var binder = View("CharacterModel", mainMenu, typeof(CharacterModelBinder)).GetComponent<CharacterModelBinder>();
+        binder.path = "MainMenuViewModel.CharacterAsset";
+        binder.animationPath = "MainMenuViewModel.SelectAnimation";
+        binder.controllers = new[] { gacha.gameObject };
+        var animations = new[] { "Idle", "Dance02", "Dance03", "Dance04" };
+        binder.preconfigAnimation = animations.Select(name => new CharacterModelBinder.AnimationConfig { animationName = name }).ToList();
+        binder.defaultAnimation = binder.preconfigAnimation[0];
+        binder.randomDefault = new CharacterModelBinder.AnimationConfig[0];
+
+        AddVerb("click", args => { gacha.OnClick(); RunFrames(1); return null; });
+        AddShow(text =>
+        {
+            var model = binder.GetComponentsInChildren<Animator>(true).FirstOrDefault();
+            if (model == null)
+                return;
+            var playing = animations.Concat(new[] { "ATK" }).Where(name => Enumerable.Range(0, 2).Any(layer => model.GetCurrentAnimatorStateInfo(layer).IsName(name)));
+            var spine = gacha.skeleton.AnimationState.GetCurrent(0);
+            text.AppendFormat("main menu model: {0} playing {1}; gacha {2}\n", model.name, string.Join(", ", playing), spine == null ? "idle" : spine.Animation);
+        });
     }
 
     /// <summary>
@@ -225,15 +255,15 @@ public partial class GameHost
     }
 
     /// <summary>
-    /// One line of the object's own public properties (commands by name), then one line per item
-    /// of each list it holds.
+    /// One line of the object's own public values (numbers, text, states; commands by name), then
+    /// one line per item of each list it holds.
     /// </summary>
     private static void ShowValues(StringBuilder text, string indent, string label, object source)
     {
         var properties = source.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
             .Where(p => p.DeclaringType.Namespace != "UnityEngine" && p.DeclaringType.Namespace != "Gravity.DataBinding" && p.GetIndexParameters().Length == 0)
             .ToList();
-        var values = properties.Where(p => !typeof(ICommand).IsAssignableFrom(p.PropertyType) && !typeof(IList).IsAssignableFrom(p.PropertyType))
+        var values = properties.Where(p => p.PropertyType.IsPrimitive || p.PropertyType.IsEnum || p.PropertyType == typeof(string))
             .Select(p => p.Name + "=" + Format(p, source));
         text.Append(indent).Append(label).Append(": ").Append(string.Join(", ", values));
         var commands = properties.Where(p => typeof(ICommand).IsAssignableFrom(p.PropertyType)).Select(p => p.Name).ToList();
