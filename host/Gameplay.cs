@@ -410,7 +410,7 @@ public partial class GameHost
     {
         var level = Object.FindObjectOfType<BaseLevel>();
         var player = Object.FindObjectOfType<PlayerController>();
-        if (level == null || player == null)
+        if (level == null || player == null || !InGameLevelController.Instance.EnableGameScene)
             return;
         var center = level.transform.position;
         var aim = player.transform.position - center;

@@ -20,7 +20,7 @@ public class GameplayTests
             host.RunFrames(1);
     }
 
-    /// <summary>Starts the level of that kind from the level data, as the level menu does once the server agrees.</summary>
+    /// <summary>Starts the level of that kind from the level data as ContinueNextLevel does: server first, then the level.</summary>
     private static int Play(GameHost host, string kind)
     {
         ToMainMenu(host);
