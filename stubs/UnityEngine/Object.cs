@@ -15,7 +15,7 @@ namespace UnityEngine
         private string objectName;
         internal bool destroyed;
 
-        public string name
+        public virtual string name
         {
             get { return objectName; }
             set { objectName = value; }
@@ -335,7 +335,12 @@ namespace UnityEngine
         internal virtual void Attach(GameObject gameObject)
         {
             owner = gameObject;
-            name = gameObject.name;
+        }
+
+        public override string name
+        {
+            get { return owner.name; }
+            set { owner.name = value; }
         }
 
         public GameObject gameObject
