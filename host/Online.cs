@@ -1,7 +1,7 @@
 // The start's online part: the connection to the game server named by --server (ConnectionController's
 // host and port), ServerManager in remote mode with --remote, and the scene's CloudStorageService.
 // Replies come over a real connection, so the verbs below run frames, letting the network answer
-// between them, until the answer is there (at most a second and a half):
+// between them, until the answer is there (for at most 2 s, fewer frames than a login's timeout):
 // `login`, `logout` (the session), `disconnect` (the connection is lost, then made again),
 // `cloud upload|sync` (the save package to the server, whole or as a diff) and `net` (waits for
 // the server's answers to what was sent, e.g. by a `press`, and prints the game's replies that
@@ -126,13 +126,13 @@ public partial class GameHost
         Await(() => onlineReplies.Count > 0);
     }
 
-    /// <summary>Runs frames, each after a moment for the network, until done or 1.5 s have passed.</summary>
+    /// <summary>Runs frames, each after 15 ms for the network, until done or 2 s have passed.</summary>
     private void Await(Func<bool> done)
     {
         var watch = Stopwatch.StartNew();
-        while (!done() && watch.ElapsedMilliseconds < 1500)
+        while (!done() && watch.ElapsedMilliseconds < 2000)
         {
-            Thread.Sleep(10);
+            Thread.Sleep(15);
             RunFrames(1);
         }
     }
