@@ -120,7 +120,7 @@ public partial class GameHost
                 return;
             var playing = animations.Concat(new[] { "ATK" }).Where(name => Enumerable.Range(0, 2).Any(layer => model.GetCurrentAnimatorStateInfo(layer).IsName(name)));
             var spine = gacha.skeleton.AnimationState.GetCurrent(0);
-            text.AppendFormat("main menu model: {0} playing {1}; gacha {2}\n", model.name, string.Join(", ", playing), spine == null ? "idle" : spine.Animation);
+            text.AppendFormat("main menu model: {0} playing {1}; gacha {2}\n", model.gameObject.name.Replace("(Clone)", ""), string.Join(", ", playing), spine == null ? "idle" : spine.Animation);
         });
     }
 
@@ -152,8 +152,14 @@ public partial class GameHost
 
         AddVerb("scroll", args =>
         {
-            effect.scrollrect.verticalNormalizedPosition = float.Parse(args[0], CultureInfo.InvariantCulture);
-            RunFrames(1);
+            // As a finger drags it: a little each frame.
+            var target = float.Parse(args[0], CultureInfo.InvariantCulture);
+            while (effect.scrollrect.verticalNormalizedPosition != target)
+            {
+                var position = effect.scrollrect.verticalNormalizedPosition;
+                effect.scrollrect.verticalNormalizedPosition = position + Mathf.Clamp(target - position, -0.01f, 0.01f);
+                RunFrames(1);
+            }
             return null;
         });
         AddShow(text => text.AppendFormat(CultureInfo.InvariantCulture, "level menu: scroll {0:0.00}, titles {1}\n", effect.scrollrect.verticalNormalizedPosition,

@@ -309,14 +309,14 @@ public class ScreensTests
         {
             host.Execute("press MainMenuViewModel.EnterLevelMenu");
             host.RunFrames(2);
-            host.Execute("scroll 0.1");
-            Assert.Contains("titles 第二章 at 110, 第一章 at 210 pinned", host.Show());
-            host.Execute("scroll 0");
-            Assert.Contains("titles 第一章 at 550, 第二章 at 150 pinned", host.Show());
+            host.Execute("scroll 0.55");
+            Assert.Contains("titles 第二章 at 110, 第三章 at -290, 第一章 at 210 pinned", host.Show());
+            host.Execute("scroll 0.4");
+            Assert.Contains("titles 第一章 at 630, 第三章 at -170, 第二章 at 158 pinned", host.Show());
             host.Execute("scroll 0.9");
-            Assert.Contains("titles 第一章 at 190, 第二章 at 90 pinned", host.Show());
+            Assert.Contains("titles 第一章 at 230, 第三章 at -570, 第二章 at 130 pinned", host.Show());
             host.Execute("scroll 1");
-            Assert.Contains("titles 第二章 at -250, 第一章 at 150 pinned", host.Show());
+            Assert.Contains("titles 第二章 at -250, 第三章 at -650, 第一章 at 150 pinned", host.Show());
         }
     }
 }
