@@ -3,7 +3,8 @@
 // Replies come over a real connection, so the verbs below run frames, letting the network answer
 // between them, until the answer is there (for at most 2 s, fewer frames than a login's timeout):
 // `login`, `logout` (the session), `disconnect` (the connection is lost, then made again),
-// `cloud upload|sync` (the save package to the server, whole or as a diff) and `net` (waits for
+// `cloud` (waits for the replies to the save package the game sends at login and every syncPeriod
+// seconds: whole at first, then as a diff) and `net` (waits for
 // the server's answers to what was sent, e.g. by a `press`, and prints the game's replies that
 // came since the last `server` or `net`). In remote mode the `server` verb waits for them too.
 using System;
@@ -18,6 +19,7 @@ using UnityEngine;
 public partial class GameHost
 {
     private readonly List<string> onlineReplies = new List<string>();
+    private readonly List<string> cloudReplies = new List<string>();
 
     partial void BuildOnline()
     {
@@ -34,12 +36,13 @@ public partial class GameHost
             typeof(ServerManager).GetField("serverMode", BindingFlags.Instance | BindingFlags.NonPublic)
                 .SetValue(ServerManager.Instance, ServerMode.RemoteServer);
         }
-        var cloud = Create("CloudStorageService", null, typeof(CloudStorageService)).GetComponent<CloudStorageService>();
-        cloud.gameObject.SetActive(true);
+        // The cloud save keeps the local server's saves on the game server: a local-mode scene's part.
+        if (!Settings.Remote)
+            Create("CloudStorageService", null, typeof(CloudStorageService)).SetActive(true);
 
         var network = ClientNetworkService.Instance;
-        network.ReplyUploadCloudDocumentEvent += result => onlineReplies.Add("ReplyUploadCloudDocument " + result);
-        network.ReplySyncCloudDocumentEvent += result => onlineReplies.Add("ReplySyncCloudDocument " + result);
+        network.ReplyUploadCloudDocumentEvent += result => cloudReplies.Add("ReplyUploadCloudDocument " + result);
+        network.ReplySyncCloudDocumentEvent += result => cloudReplies.Add("ReplySyncCloudDocument " + result);
         network.ReplyGetServerVersionEvent += version => onlineReplies.Add("ReplyGetServerVersion " + version);
 
         AddVerb("login", args =>
@@ -66,21 +69,12 @@ public partial class GameHost
             Await(() => session.CurrentState != SessionController.SessionState.Invalid);
             return lost + "\n" + OnlineState();
         });
-        bool cloudStarted = false;
         AddVerb("cloud", args =>
         {
-            onlineReplies.Clear();
-            if (args[0] == "upload")
-            {
-                // A new start: nothing is on the server yet, so the first sync sends the whole package.
-                if (cloudStarted)
-                    cloud.Shutdown();
-                cloud.Initialize(null, CloudStorageService.SyncMode.Full);
-                cloudStarted = true;
-            }
-            cloud.Sync();
-            Await(() => onlineReplies.Count > 0);
-            return onlineReplies.Count == 0 ? "no reply" : string.Join("\n", onlineReplies);
+            Await(() => cloudReplies.Count > 0);
+            string replies = cloudReplies.Count == 0 ? "no reply" : string.Join("\n", cloudReplies);
+            cloudReplies.Clear();
+            return replies;
         });
         // The game's replies are printed once: by the `server` verb that asked, or by the next `net`.
         AddVerb("net", args =>

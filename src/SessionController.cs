@@ -209,6 +209,8 @@ public class SessionController : MonoBehaviour
 	{
 		logger.Info ("OnConnected");
 		currentState = SessionState.Logout;
+		// The game logs in with the device id as soon as it first reaches the server.
+		Login ();
 	}
 
 	void OnReconnected ()

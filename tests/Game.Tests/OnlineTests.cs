@@ -85,21 +85,23 @@ public class OnlineTests
     }
 
     [Fact]
-    public void CloudSaveIsUploadedThenSyncedAsADiffAndARefusedSyncFallsBackToAFullUpload()
+    public void CloudSaveIsUploadedAtLoginThenSyncedAsADiffAndARefusedSyncFallsBackToAFullUpload()
     {
         using (var server = StartServer())
         using (var host = Start(server.Port))
         {
             host.Execute("login");
-            Assert.Equal("ReplyUploadCloudDocument Success", host.Execute("cloud upload"));
+            Assert.Equal("ReplyUploadCloudDocument Success", host.Execute("cloud"));
             host.Execute("server CollectGold 10");
-            Assert.Equal("ReplySyncCloudDocument Success", host.Execute("cloud sync"));
+            host.Execute("wait 60");
+            Assert.Equal("ReplySyncCloudDocument Success", host.Execute("cloud"));
 
             host.Execute("logout");
             host.Execute("server CollectGold 10");
-            Assert.Equal("ReplySyncCloudDocument InvalidArgument", host.Execute("cloud sync"));
+            host.Execute("wait 60");
+            Assert.Equal("ReplySyncCloudDocument InvalidArgument", host.Execute("cloud"));
             host.Execute("login");
-            Assert.Equal("ReplyUploadCloudDocument Success", host.Execute("cloud sync"));
+            Assert.Equal("ReplyUploadCloudDocument Success", host.Execute("cloud"));
         }
     }
 }

@@ -28,6 +28,7 @@ namespace Gravity.Chicken
         private WorkerThread worker;
         private Timer timer;
         private Stopwatch sw;
+        private SessionController session;
         private static CloudStorageService instance;
 
         public bool EnableSync
@@ -70,6 +71,33 @@ namespace Gravity.Chicken
             ClientNetworkService.Instance.ReplySyncCloudDocumentEvent += OnReplySyncCloudDocument;
         }
 
+        private void Start()
+        {
+            this.session = ConnectionController.Instance.SessionController;
+            this.session.LoggedIn += OnLoggedIn;
+        }
+
+        private void Update()
+        {
+            if (!this.initialized || !this.enableSync)
+                return;
+
+            this.timer.Update();
+            if (this.timer.Exceed(this.timer.Duration))
+            {
+                this.timer = new Timer { Duration = this.syncPeriod };
+                Sync();
+            }
+        }
+
+        private void OnLoggedIn()
+        {
+            // Nothing is on the server yet at the first login, so the first sync sends it all.
+            if (!this.initialized)
+                Initialize(null, SyncMode.Full);
+            Sync();
+        }
+
         private void OnDisable()
         {
             instance = null;
@@ -77,6 +105,8 @@ namespace Gravity.Chicken
 
         private void OnDestroy()
         {
+            if (this.session != null)
+                this.session.LoggedIn -= OnLoggedIn;
             ClientNetworkService.Instance.ReplyUploadCloudDocumentEvent -= OnReplyUploadCloudDocument;
             ClientNetworkService.Instance.ReplySyncCloudDocumentEvent -= OnReplySyncCloudDocument;
         }
