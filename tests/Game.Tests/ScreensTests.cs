@@ -206,11 +206,13 @@ public class ScreensTests
             Assert.Equal("0 False", Value("PlayerInfo.Gold") + " " + Value("MainMenuViewModel.AdRemoved"));
 
             var target = new Target();
+            var binding = new Binding("MainMenuViewModel.AdRemoved", target, "Text");
             IDataContext context;
-            BindingUtility.AddBinding(new Binding("MainMenuViewModel.AdRemoved", target, "Text"), null, out context);
+            BindingUtility.AddBinding(binding, null, out context);
             JavaServiceProvider.GetInstance().AcceptNextPayment();
             Assert.StartsWith("ReplyBuyRemoveAd Success", host.Execute("press MainMenuViewModel.RemoveAd"));
             Assert.Equal("True", target.Text);
+            BindingUtility.RemoveBinding(binding, context);
         }
     }
 

@@ -23,7 +23,7 @@ namespace Gravity.DataBinding
         }
 
         /// <summary>
-        /// Sources by name, in the order they were added.
+        /// Sources by name.
         /// </summary>
         public IEnumerable<KeyValuePair<string, object>> Sources
         {
