@@ -399,7 +399,7 @@ public class InGameLevelController : BindableMonoBehaviour
     /// </summary>
     void Instance_PropertyChanged(object sender, string property)
     {
-        this.NotifyPropertyChanged(property);
+        this.NotifyPropertyChanged(property == "Gold" ? "GoldNumer" : property);
     }
 
     void Update()

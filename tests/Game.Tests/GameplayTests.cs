@@ -292,9 +292,14 @@ public class GameplayTests
         {
             PlayPieces(host, "Worm");
             long gold = PlayerCharacter.Instance.Gold;
+            var label = new GameObject("Gold").AddComponent<UnityEngine.UI.Text>();
+            var binding = new Gravity.DataBinding.Binding("InGameLevelController.GoldNumer", label, "text");
+            Gravity.DataBinding.BindingManager.Instance.AddBinding(binding);
             TapWhen(host, p => p.state == LevelItemState.Worm);
             host.RunFrames(1);
+            Gravity.DataBinding.BindingManager.Instance.RemoveBinding(binding);
             Assert.Equal(gold + 1, PlayerCharacter.Instance.Gold);
+            Assert.Equal((gold + 1).ToString(), label.text);
             Assert.False(Game.MissionFail);
         }
     }
