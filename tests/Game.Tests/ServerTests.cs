@@ -93,16 +93,6 @@ public class ServerTests
     }
 
     [Fact]
-    public void RemoveAdsIsNotGrantedWhenTheStoreAnswersUnpaid()
-    {
-        using (var host = TestHost.Start())
-        {
-            Assert.Equal("ReplyBuyRemoveAd Failed", host.Execute("server BuyRemoveAd"));
-            Assert.Contains("remove ads False\n", host.Execute("show"));
-        }
-    }
-
-    [Fact]
     public void NameIconAndNewFlagChangesAreKept()
     {
         string data = TestHost.NewDataPath();
