@@ -26,8 +26,7 @@ public partial class GameHost : IDisposable
         Engine.Reset();
         Directory.CreateDirectory(settings.DataPath);
         Application.persistentDataPath = settings.DataPath;
-        if (settings.StreamingAssetsPath != null)
-            Application.streamingAssetsPath = settings.StreamingAssetsPath;
+        Application.streamingAssetsPath = settings.StreamingAssetsPath;
         Application.internetReachability = settings.Offline ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
 
         AddVerb("frames", args => { RunFrames(int.Parse(args[0])); return null; });

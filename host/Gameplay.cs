@@ -320,18 +320,11 @@ public partial class GameHost
         Engine.Assets["Character/" + data.AvatarAsset] = model;
     }
 
-    private static GameObject Child(string name, Transform parent, params Type[] components)
-    {
-        var go = Create(name, parent, components);
-        go.SetActive(true);
-        return go;
-    }
-
     private void BuildGameScene()
     {
         var game = Create("Game", null);
-        var camera = Child("Camera", game.transform, typeof(Camera));
-        var effects = Child("CameraEffects", game.transform, typeof(CameraEffectController)).GetComponent<CameraEffectController>();
+        var camera = View("Camera", game.transform, typeof(Camera));
+        var effects = View("CameraEffects", game.transform, typeof(CameraEffectController)).GetComponent<CameraEffectController>();
         effects.targetCamera = camera.transform;
         var normalShake = Create("NormalShake", effects.transform, typeof(CameraShakeEffect)).GetComponent<CameraShakeEffect>();
         normalShake.factor = 0.3f;
@@ -348,26 +341,26 @@ public partial class GameHost
         zoom.inCurve = zoom.outCurve = AnimationCurve.EaseInOut(0f, 0f, 1f, 1f);
         effects.effectContainer = new[] { normalShake.gameObject, smallShake.gameObject, zoom.gameObject };
 
-        var particles = Child("ParticlePool", game.transform, typeof(ObjectPool), typeof(ParticlePool));
+        var particles = View("ParticlePool", game.transform, typeof(ObjectPool), typeof(ParticlePool));
         var pool = particles.GetComponent<ObjectPool>();
-        pool.freeNode = Child("Free", particles.transform).transform;
+        pool.freeNode = View("Free", particles.transform).transform;
         pool.prefabConfigList = new System.Collections.Generic.List<ObjectPool.PrefabConfig>
         {
             new ObjectPool.PrefabConfig { prefab = fxPrefab, preloadNumber = 8, willGrow = true },
         };
         particles.GetComponent<ParticlePool>().fxPool = pool;
 
-        var controller = Child("InGameLevel", game.transform, typeof(InGameLevelController)).GetComponent<InGameLevelController>();
-        controller.levelPivot = Child("LevelPivot", game.transform).transform;
-        controller.playerHolder = Child("PlayerHolder", game.transform).transform;
-        controller.insectHolder = Child("InsectHolder", game.transform).transform;
-        controller.insectRoot = Child("InsectRoot", controller.insectHolder).transform;
+        var controller = View("InGameLevel", game.transform, typeof(InGameLevelController)).GetComponent<InGameLevelController>();
+        controller.levelPivot = View("LevelPivot", game.transform).transform;
+        controller.playerHolder = View("PlayerHolder", game.transform).transform;
+        controller.insectHolder = View("InsectHolder", game.transform).transform;
+        controller.insectRoot = View("InsectRoot", controller.insectHolder).transform;
         controller.flyInsect = Insect("Fly", controller.insectRoot, true);
         controller.beeInsect = Insect("Bee", controller.insectRoot, false);
 
         var player = Create("Player", controller.playerHolder, typeof(PlayerController)).GetComponent<PlayerController>();
-        player.aimArrow = Art(Child("AimArrow", player.transform), "AimArrow");
-        player.shadowSprite = Child("Shadow", player.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+        player.aimArrow = Art(View("AimArrow", player.transform), "AimArrow");
+        player.shadowSprite = View("Shadow", player.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
         player.shadowSprite.sprite = new Sprite("Shadow");
         player.shadow = player.shadowSprite.transform;
         player.heightRange = new Vector2(0f, 2f);
@@ -382,7 +375,7 @@ public partial class GameHost
         controller.endFx = Create("EndFx", controller.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
         controller.missFxPrefab = fxPrefab;
         controller.thunderEffect = Create("ThunderEffect", controller.transform, typeof(Animator));
-        controller.bgSprite = Child("Background", controller.transform, typeof(Image)).GetComponent<Image>();
+        controller.bgSprite = View("Background", controller.transform, typeof(Image)).GetComponent<Image>();
         controller.colorItemEffect = Create("RainbowEffect", controller.transform, typeof(SkeletonGraphic)).GetComponent<SkeletonGraphic>();
         controller.tutorial = Create("Tutorial", controller.transform, typeof(SkeletonGraphic)).GetComponent<SkeletonGraphic>();
         controller.fog = Create("Fog", controller.transform);

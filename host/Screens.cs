@@ -51,7 +51,7 @@ public partial class GameHost
         });
     }
 
-    /// <summary>A view object inside a screen: active, so it starts when its screen is shown.</summary>
+    /// <summary>An active child object (a view inside a screen): it starts when its parent is shown.</summary>
     private static GameObject View(string name, Transform parent, params System.Type[] components)
     {
         var view = Create(name, parent, components);

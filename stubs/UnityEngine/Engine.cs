@@ -16,7 +16,7 @@ namespace UnityEngine
         private static readonly List<GameObject> gameObjects = new List<GameObject>();
         private static readonly List<Behaviour> behaviours = new List<Behaviour>();
         private static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
-        private static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
+        private static readonly Dictionary<(Type, string, bool), MethodInfo> methodCache = new Dictionary<(Type, string, bool), MethodInfo>();
         private static int suppressLifecycle;
 
         /// <summary>Assets that Resources.Load returns by path (prefabs, level configs, sprites...).</summary>
@@ -43,11 +43,7 @@ namespace UnityEngine
                         ((MonoBehaviour)b).StartCoroutine(routine);
                 }
             }
-            foreach (var b in behaviours.ToArray())
-            {
-                if (b.started && b.isActiveAndEnabled)
-                    Call(b, "Update", null);
-            }
+            SendToStarted("Update");
             foreach (var b in behaviours.OfType<MonoBehaviour>().ToArray())
             {
                 if (b.destroyed || !b.gameObject.activeInHierarchy)
@@ -61,16 +57,8 @@ namespace UnityEngine
                         b.coroutines.Remove(c);
                 }
             }
-            foreach (var b in behaviours.ToArray())
-            {
-                if (b.started && b.isActiveAndEnabled)
-                    Call(b, "LateUpdate", null);
-            }
-            foreach (var b in behaviours.ToArray())
-            {
-                if (b.started && b.isActiveAndEnabled)
-                    Call(b, "OnGUI", null);
-            }
+            SendToStarted("LateUpdate");
+            SendToStarted("OnGUI");
             foreach (var entry in pendingDestroy.ToArray())
             {
                 if (entry.Value <= Time.time)
@@ -80,6 +68,16 @@ namespace UnityEngine
                 }
             }
             Input.EndFrame();
+        }
+
+        /// <summary>Sends a per-frame message to every started, active and enabled behaviour.</summary>
+        private static void SendToStarted(string message)
+        {
+            foreach (var b in behaviours.ToArray())
+            {
+                if (b.started && b.isActiveAndEnabled)
+                    Call(b, message, null);
+            }
         }
 
         /// <summary>Sends OnApplicationPause to every behaviour.</summary>
@@ -280,7 +278,7 @@ namespace UnityEngine
 
         private static MethodInfo FindMethod(Type type, string name, bool withArgument)
         {
-            string key = type.FullName + ":" + name + ":" + withArgument;
+            var key = (type, name, withArgument);
             MethodInfo method = null;
             if (!typeof(MonoBehaviour).IsAssignableFrom(type))
                 return null;
