@@ -16,6 +16,12 @@ public partial class GameHost : IDisposable
     private readonly Dictionary<string, Func<string[], string>> verbs = new Dictionary<string, Func<string[], string>>();
     private readonly List<Action<StringBuilder>> shows = new List<Action<StringBuilder>>();
 
+    /// <summary>
+    /// What reads the game data (the server object, the view models, the menus built from the data):
+    /// started once the start-up tasks' data preload is done, so that it reads the preloaded tables.
+    /// </summary>
+    private Action afterDataPreload;
+
     public HostSettings Settings { get; private set; }
 
     public bool Quit { get; private set; }

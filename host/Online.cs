@@ -1,5 +1,5 @@
 // The start's online part: the connection to the game server named by --server (ConnectionController's
-// host and port), ServerManager in remote mode with --remote, and the scene's CloudStorageService.
+// host and port) and the scene's CloudStorageService.
 // Replies come over a real connection, so the verbs below run frames, letting the network answer
 // between them, until the answer is there (for at most 2 s, fewer frames than a login's timeout):
 // `login`, `logout` (the session), `disconnect` (the connection is lost, then made again),
@@ -10,7 +10,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.Reflection;
 using System.Threading;
 using Gravity;
 using Gravity.Chicken;
@@ -23,22 +22,17 @@ public partial class GameHost
 
     partial void BuildOnline()
     {
-        var connection = ConnectionController.Instance;
-        var session = connection.SessionController;
+        var connection = serverObject.GetComponent<ConnectionController>();
+        var session = serverObject.GetComponent<SessionController>();
         if (Settings.Server != null)
         {
             var address = Settings.Server.Split(':');
             connection.host = address[0];
             connection.port = int.Parse(address[1]);
         }
-        if (Settings.Remote)
-        {
-            typeof(ServerManager).GetField("serverMode", BindingFlags.Instance | BindingFlags.NonPublic)
-                .SetValue(ServerManager.Instance, ServerMode.RemoteServer);
-        }
         // The cloud save keeps the local server's saves on the game server: a local-mode scene's part.
         if (!Settings.Remote)
-            Create("CloudStorageService", null, typeof(CloudStorageService)).SetActive(true);
+            afterDataPreload += () => Create("CloudStorageService", null, typeof(CloudStorageService)).SetActive(true);
 
         var network = ClientNetworkService.Instance;
         network.ReplyUploadCloudDocumentEvent += result => cloudReplies.Add("ReplyUploadCloudDocument " + result);
@@ -91,7 +85,7 @@ public partial class GameHost
                 RoundTrip();
             return TakeServerReplies(output);
         });
-        AddShow(text => text.Append(OnlineState()).Append('\n'));
+        afterDataPreload += () => AddShow(text => text.Append(OnlineState()).Append('\n'));
     }
 
     private string OnlineState()

@@ -1,5 +1,6 @@
 // The start's screens: the screen manager with one child per screen and panel, the view models
 // each on its own object, the menus' views with their binders and effects, and the audio manager.
+// The view models and the menus built from the game data start once it is preloaded.
 // `press SOURCE.COMMAND` runs a bound command as its button would and prints the server replies
 // it brought; `click` taps the main menu's gacha button; `scroll V` scrolls the level
 // menu; `show` prints the screen stack, each binding source's bound values and the views.
@@ -33,11 +34,14 @@ public partial class GameHost
         screens.SetActive(true);
         BuildAudio();
 
-        foreach (var viewModel in new[] { typeof(MainMenuViewModel), typeof(LevelViewModel), typeof(CharacterViewModel), typeof(DailyRewardViewModel), typeof(GamePauseViewModel), typeof(ReviveViewModel) })
-            Create(viewModel.Name, null, viewModel).SetActive(true);
-        ReviveViewModel.Instance.countDuration = 5f;
-        BuildLevelMenuView(screens.transform.Find("LevelMenu"), GameDataSet.Instance.chapterDataDictionary.Count);
-        BuildCharacterMenuView(screens.transform.Find("CharacterMenu"), GameDataSet.Instance.characterDataDictionary.Count);
+        afterDataPreload += () =>
+        {
+            foreach (var viewModel in new[] { typeof(MainMenuViewModel), typeof(LevelViewModel), typeof(CharacterViewModel), typeof(DailyRewardViewModel), typeof(GamePauseViewModel), typeof(ReviveViewModel) })
+                Create(viewModel.Name, null, viewModel).SetActive(true);
+            ReviveViewModel.Instance.countDuration = 5f;
+            BuildLevelMenuView(screens.transform.Find("LevelMenu"), GameDataSet.Instance.chapterDataDictionary.Count);
+            BuildCharacterMenuView(screens.transform.Find("CharacterMenu"), GameDataSet.Instance.characterDataDictionary.Count);
+        };
 
         AddVerb("press", args =>
         {

@@ -1,8 +1,9 @@
 // The start's game server: the scene's EncryptionService (with its settings), the server object
 // (NetworkCore, TimeService, ConnectionController with its SessionController, ServerManager in
-// local mode), and the client's GameDataManager. The `server CALL ARGS...` verb makes a request
-// through ClientService.Instance.ServerService as a screen would and prints the replies it gets;
-// `show` prints the player, inventory and level state the client holds.
+// local mode, remote with --remote), started once the game data is preloaded, and the client's
+// GameDataManager. The `server CALL ARGS...` verb makes a request through
+// ClientService.Instance.ServerService as a screen would and prints the replies it gets; `show`
+// prints the player, inventory and level state the client holds.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -17,6 +18,7 @@ using UnityEngine;
 public partial class GameHost
 {
     private readonly List<string> serverReplies = new List<string>();
+    private GameObject serverObject;
 
     partial void BuildServer()
     {
@@ -30,13 +32,13 @@ public partial class GameHost
         encryption.ivSize = 16;
         encryption.gameObject.SetActive(true);
 
-        var server = Create("ServerManager", null, typeof(NetworkCore), typeof(TimeService), typeof(ConnectionController),
+        serverObject = Create("ServerManager", null, typeof(NetworkCore), typeof(TimeService), typeof(ConnectionController),
             typeof(SessionController), typeof(ServerManager));
         typeof(ServerManager).GetField("serverMode", BindingFlags.Instance | BindingFlags.NonPublic)
-            .SetValue(server.GetComponent<ServerManager>(), ServerMode.LocalServer);
+            .SetValue(serverObject.GetComponent<ServerManager>(), Settings.Remote ? ServerMode.RemoteServer : ServerMode.LocalServer);
         // The client side subscribes to the pushes before the server's first one.
         GameDataManager.GetInstance();
-        server.SetActive(true);
+        afterDataPreload += () => serverObject.SetActive(true);
 
         foreach (var reply in typeof(ClientService).GetEvents().Where(e => e.Name.StartsWith("Reply")))
             reply.AddEventHandler(ClientService.Instance, RecordReply(reply));

@@ -1,7 +1,9 @@
 // The start's tasks: the master server (pointed at the --cdn setting), the message boxes, the log
 // viewer, the splash ad, and the tasks that run one after another: the loading screen, the server
-// config, the patch check, the data preload, then the main menu.
+// config, the patch check, the data preload, then the main menu. What reads the game data starts
+// once the data preload is done.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -50,6 +52,7 @@ public partial class GameHost
         mainMenu.owner = menus;
         tasks.GetComponent<TaskRunner>().tasks = new List<MonoBehaviour> { loadingMenu, downloadConfig, checkPatch, preload, mainMenu };
         tasks.SetActive(true);
+        tasks.GetComponent<TaskRunner>().StartCoroutine(AfterDataPreload(preload));
 
         AddVerb("answer", args =>
         {
@@ -72,5 +75,12 @@ public partial class GameHost
                 text.AppendFormat("message box {0}: {1} | {2} [{3}]\n", box.Key, box.Value.titleText, box.Value.messageText.Replace("\n", " "), box.Value.yesText);
             text.AppendFormat("log viewer: {0}\n", reporter.GetComponent<Reporter>().text);
         });
+    }
+
+    private IEnumerator AfterDataPreload(ITask preload)
+    {
+        while (!preload.IsDone)
+            yield return null;
+        afterDataPreload();
     }
 }

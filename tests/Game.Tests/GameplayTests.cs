@@ -13,17 +13,9 @@ public class GameplayTests
         get { return InGameLevelController.Instance; }
     }
 
-    /// <summary>Runs the start-up tasks (they load the game data) until the main menu shows.</summary>
-    private static void ToMainMenu(GameHost host)
-    {
-        for (int frame = 0; frame < 300 && ScreenManagerEx.Instance.CurrentState.name != "MainMenu"; frame++)
-            host.RunFrames(1);
-    }
-
     /// <summary>Starts the level of that kind from the level data as ContinueNextLevel does: server first, then the level.</summary>
     private static int Play(GameHost host, string kind)
     {
-        ToMainMenu(host);
         int id = GameDataSet.Instance.levelDataDictionary.Values.First(d => d.LevelConfig == GameHost.LevelAssets + kind).ItemID;
         ClientService.Instance.ServerService.StartGame(id);
         Game.StartGame(id);
@@ -34,7 +26,6 @@ public class GameplayTests
     /// <summary>Plays a config the start built as the level picked in the inspector (level -1).</summary>
     private static void PlayPieces(GameHost host, string pieces)
     {
-        ToMainMenu(host);
         Game.currentConfig = Resources.Load<LevelConfig>(GameHost.LevelAssets + "Pieces/" + pieces);
         Game.StartGame(-1);
         host.RunFrames(1);

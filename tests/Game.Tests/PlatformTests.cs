@@ -1,58 +1,11 @@
-using System;
-using System.IO;
-using System.Reflection;
-using System.Runtime.Loader;
 using Xunit;
 
 public class PlatformTests
 {
-    /// <summary>
-    /// The start in a load context of its own. AdvertisementManager is a process-wide singleton
-    /// that keeps the WBServiceProvider of the first start; here it begins fresh, as in a new process.
-    /// </summary>
-    private sealed class FreshStart : AssemblyLoadContext, IDisposable
-    {
-        private readonly object host;
-
-        public FreshStart()
-        {
-            var settings = Activator.CreateInstance(Type("Host", "HostSettings"));
-            settings.GetType().GetField("DataPath").SetValue(settings, TestHost.NewDataPath());
-            host = Activator.CreateInstance(Type("Host", "GameHost"), settings);
-        }
-
-        protected override Assembly Load(AssemblyName name)
-        {
-            string path = Path.Combine(AppContext.BaseDirectory, name.Name + ".dll");
-            return name.Name == "Host" || name.Name == "Game" || name.Name == "Stubs" ? LoadFromAssemblyPath(path) : null;
-        }
-
-        public Type Type(string assembly, string name)
-        {
-            return LoadFromAssemblyName(new AssemblyName(assembly)).GetType(name, true);
-        }
-
-        public object Call(object target, string method, params object[] args)
-        {
-            var type = target as Type ?? target.GetType();
-            return type.GetMethod(method).Invoke(target is Type ? null : target, args);
-        }
-
-        public string Execute(string line)
-        {
-            return (string)Call(host, "Execute", line);
-        }
-
-        public void Dispose()
-        {
-            ((IDisposable)host).Dispose();
-        }
-    }
-
     [Fact]
     public void RewardedAdIsNotReadyWithoutAnAdNetworkUntilATestLoadsIt()
     {
-        using (var start = new FreshStart())
+        using (var start = new FreshStart("--data", TestHost.NewDataPath()))
         {
             Assert.Equal("ad Reward: NotReady", start.Execute("ad Reward"));
             start.Call(start.Call(start.Type("Stubs", "JavaServiceProvider"), "GetInstance"), "LoadAd", "Reward");

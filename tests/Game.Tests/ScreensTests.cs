@@ -14,15 +14,6 @@ public class ScreensTests
         public string Text { get; set; }
     }
 
-    /// <summary>Starts the game and runs the start-up tasks until the main menu shows.</summary>
-    private static GameHost Start(string data = null)
-    {
-        var host = TestHost.Start(data);
-        host.Wait(2f);
-        Assert.Equal("MainMenu", ScreenManagerEx.Instance.CurrentState.name);
-        return host;
-    }
-
     private static string Value(string path)
     {
         return Convert.ToString(BindingManager.Instance.GetValue(path), CultureInfo.InvariantCulture);
@@ -76,7 +67,7 @@ public class ScreensTests
     [Fact]
     public void MainMenuShowsThePlayerOpensTheMenusAndStartsTheNextLevel()
     {
-        using (var host = Start())
+        using (var host = TestHost.Start())
         {
             Assert.Contains("MainMenuViewModel: SelectAnimation=, CharacterAsset=Chicken_A, LevelName=关卡: 0", host.Show());
             host.Execute("server CollectGold 20");
@@ -103,7 +94,7 @@ public class ScreensTests
     [Fact]
     public void LevelMenuStartsOpenLevelsRefusesAdLockedOnesAndShowsStars()
     {
-        using (var host = Start())
+        using (var host = TestHost.Start())
         {
             const string levels = "LevelViewModel.ChapterItemList[0].LevelItemList";
             host.Execute("press MainMenuViewModel.EnterLevelMenu");
@@ -125,7 +116,7 @@ public class ScreensTests
     [Fact]
     public void CharacterMenuBuysWithGoldRefusesAdsAndEquipsForTheMainMenu()
     {
-        using (var host = Start())
+        using (var host = TestHost.Start())
         {
             const string characters = "CharacterViewModel.CharacterList";
             host.Execute("press MainMenuViewModel.EnterCharacter");
@@ -148,7 +139,7 @@ public class ScreensTests
     public void DailyRewardCountsTapsGivesTheGoldOnceAndCountsDownADay()
     {
         var data = TestHost.NewDataPath();
-        using (var host = Start(data))
+        using (var host = TestHost.Start(data))
         {
             host.Execute("press MainMenuViewModel.EnterDailyMenu");
             Assert.Equal("Prepare", Value("DailyRewardViewModel.CurrentState"));
@@ -164,7 +155,7 @@ public class ScreensTests
             Assert.Equal("12", Value("PlayerInfo.Gold"));
             host.Execute("quit");
         }
-        using (var host = Start(data))
+        using (var host = TestHost.Start(data))
         {
             Assert.Equal("DownCount", Value("DailyRewardViewModel.CurrentState"));
             Assert.StartsWith("23:59:", Value("DailyRewardViewModel.RemainTime"));
@@ -198,7 +189,7 @@ public class ScreensTests
     [Fact]
     public void AdForGoldAndRemoveAdsAreRefusedUnlessPaidAndTheMenuHearsTheChange()
     {
-        using (var host = Start())
+        using (var host = TestHost.Start())
         {
             Assert.Null(host.Execute("press MainMenuViewModel.ViewAd"));
             Assert.Equal("ReplyBuyRemoveAd Failed", host.Execute("press MainMenuViewModel.RemoveAd"));
@@ -222,7 +213,7 @@ public class ScreensTests
     [InlineData("EnterCharacter", "MainMenu > CharacterMenu")]
     public void PauseStopsTheLevelAndLeavesToAMenu(string command, string stack)
     {
-        using (var host = Start())
+        using (var host = TestHost.Start())
         {
             host.Execute("press MainMenuViewModel.StartGameCommand");
             host.Execute("press GamePauseViewModel.PauseGame");
@@ -238,7 +229,7 @@ public class ScreensTests
     [Fact]
     public void ReviveOfferGivesUpWithoutAnAdAndTheGameOverScreenFollows()
     {
-        using (var host = Start())
+        using (var host = TestHost.Start())
         {
             host.Execute("press MainMenuViewModel.StartGameCommand");
             // Offered while fewer good pieces are left than this share: here whatever is left.
@@ -255,7 +246,7 @@ public class ScreensTests
     [Fact]
     public void MainMenuModelPlaysTheChosenAnimationAndTheGachaAttack()
     {
-        using (var host = Start())
+        using (var host = TestHost.Start())
         {
             host.Wait(0.1f);
             Assert.Contains("main menu model: Chicken_A playing Idle; gacha idle", host.Show());
@@ -269,7 +260,7 @@ public class ScreensTests
     [Fact]
     public void FrozenEffectAndSuccessStarsFollowTheLevel()
     {
-        using (var host = Start())
+        using (var host = TestHost.Start())
         {
             host.Execute("press MainMenuViewModel.StartGameCommand");
             var game = InGameLevelController.Instance;
@@ -296,7 +287,7 @@ public class ScreensTests
     [Fact]
     public void PriceTextShowsItsCurrencyIconAndTheSortedFitterGroupSizesTheButtonAtOnce()
     {
-        using (var host = Start())
+        using (var host = TestHost.Start())
         {
             host.Execute("press MainMenuViewModel.EnterCharacter");
             host.RunFrames(1);
@@ -307,7 +298,7 @@ public class ScreensTests
     [Fact]
     public void LevelMenuPinsTheTitleOfTheChapterAtTheTop()
     {
-        using (var host = Start())
+        using (var host = TestHost.Start())
         {
             host.Execute("press MainMenuViewModel.EnterLevelMenu");
             host.RunFrames(2);

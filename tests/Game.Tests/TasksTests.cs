@@ -26,13 +26,12 @@ public class TasksTests
         return file;
     }
 
-    private static string CopyStreamingAssets()
+    /// <summary>Copies the shipped bundles (StreamingAssets/AssetBundles) to the folder.</summary>
+    private static void CopyBundles(string target)
     {
-        string target = TestHost.NewDataPath();
-        string source = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+        string source = Path.Combine(AppContext.BaseDirectory, "StreamingAssets", "AssetBundles");
         foreach (var file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
             WriteFile(target, Path.GetRelativePath(source, file), File.ReadAllText(file));
-        return target;
     }
 
     /// <summary>Serves the files of a folder over HTTP on 127.0.0.1 until disposed.</summary>
@@ -103,22 +102,21 @@ public class TasksTests
     }
 
     [Fact]
-    public void DataPreloadHandsEachTableFromItsBundleToTheDataManager()
+    public void TablesPatchedOnTheCdnArePreloadedBeforeTheScreensReadThem()
     {
-        string assets = CopyStreamingAssets();
-        WriteFile(assets, "AssetBundles/data/client/HintData.json", "{\"HintItems\": [{\"Tag\": \"Loading\", \"Description\": \"patched\"}]}");
-        try
+        string cdn = TestHost.NewDataPath();
+        WriteFile(cdn, "config/serverConfig.json", "{\"enablePatchServer\": true, \"patchVersions\": [100]}");
+        CopyBundles(Path.Combine(cdn, "AssetBundles/v100"));
+        string levels = Path.Combine(cdn, "AssetBundles/v100/data/common/LevelData.json");
+        File.WriteAllText(levels, File.ReadAllText(levels).Replace("第一章", "PatchedOne"));
+        string url;
+        using (Serve(cdn, out url))
+        using (var start = new FreshStart("--data", TestHost.NewDataPath(), "--cdn", url))
         {
-            using (var host = Start(TestHost.NewDataPath(), assets))
-            {
-                host.Execute("wait 1");
-                Assert.Equal("patched", DataManager.Instance.Load<HintDataContainer>("Client/HintData").HintItems[0].Description);
-                Assert.DoesNotContain("message box", host.Execute("show"));
-            }
-        }
-        finally
-        {
-            DataManager.Instance.PreLoad("Client/HintData", typeof(HintDataContainer), Resources.Load<TextAsset>("Data/Client/HintData"));
+            start.Execute("wait 2");
+            string show = start.Execute("show");
+            Assert.Contains("ChapterItemList[0]: Title=PatchedOne,", show);
+            Assert.DoesNotContain("message box", show);
         }
     }
 
@@ -127,7 +125,8 @@ public class TasksTests
     [InlineData("AssetBundles/data/common/ProductData.json", "游戏资源读取错误！")]
     public void MissingBundleOrTableShowsTheMessageBoxWhoseYesQuits(string missing, string message)
     {
-        string assets = CopyStreamingAssets();
+        string assets = TestHost.NewDataPath();
+        CopyBundles(Path.Combine(assets, "AssetBundles"));
         File.Delete(Path.Combine(assets, missing));
         using (var host = Start(TestHost.NewDataPath(), assets))
         {
@@ -142,7 +141,7 @@ public class TasksTests
     [Fact]
     public void MenuStepsPushTheLoadingMenuThenTheMainMenuAfterItsDuration()
     {
-        using (var host = TestHost.Start())
+        using (var host = Start(TestHost.NewDataPath()))
         {
             host.Execute("wait 0.9");
             Assert.Contains("screens: LoadingMenu\n", host.Execute("show"));
