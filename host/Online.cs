@@ -10,6 +10,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Threading;
 using Gravity;
 using Gravity.Chicken;
@@ -37,16 +38,22 @@ public partial class GameHost
         var network = ClientNetworkService.Instance;
         network.ReplyUploadCloudDocumentEvent += result => cloudReplies.Add("ReplyUploadCloudDocument " + result);
         network.ReplySyncCloudDocumentEvent += result => cloudReplies.Add("ReplySyncCloudDocument " + result);
-        network.ReplyGetServerVersionEvent += version => onlineReplies.Add("ReplyGetServerVersion " + version);
+        // The player's data that a login asks for comes as pushes.
+        foreach (var service in new object[] { ClientService.Instance, network })
+        {
+            foreach (var push in service.GetType().GetEvents().Where(e => e.Name.StartsWith("Push")))
+                push.AddEventHandler(service, RecordReply(push, onlineReplies));
+        }
 
         AddVerb("login", args =>
         {
+            onlineReplies.Clear();
             Await(() => session.CurrentState != SessionController.SessionState.Invalid);
             session.Login();
             Await(() => session.CurrentState != SessionController.SessionState.LoggingIn);
-            // Logging in asks for the player's data: the answers come before the round trip's.
+            // Logging in asks for the player's data.
             if (session.CurrentState == SessionController.SessionState.Login)
-                RoundTrip();
+                Await(() => onlineReplies.Count > 0);
             return OnlineState();
         });
         AddVerb("logout", args =>
@@ -73,16 +80,16 @@ public partial class GameHost
         // The game's replies are printed once: by the `server` verb that asked, or by the next `net`.
         AddVerb("net", args =>
         {
-            RoundTrip();
+            Await(() => serverReplies.Count > 0);
             return TakeServerReplies(null);
         });
         var request = verbs["server"];
         AddVerb("server", args =>
         {
             string output = request(args);
-            // Over the network the replies come after a round trip.
+            // Over the network the reply comes after a round trip.
             if (Settings.Remote)
-                RoundTrip();
+                Await(() => serverReplies.Count > 0);
             return TakeServerReplies(output);
         });
         afterDataPreload += () => AddShow(text => text.Append(OnlineState()).Append('\n'));
@@ -101,17 +108,6 @@ public partial class GameHost
         string replies = serverReplies.Count == 0 ? none : string.Join("\n", serverReplies);
         serverReplies.Clear();
         return replies;
-    }
-
-    /// <summary>
-    /// Asks the server's version and waits for its reply: the replies to what was sent before have
-    /// come by then, since the server answers in order.
-    /// </summary>
-    private void RoundTrip()
-    {
-        onlineReplies.Clear();
-        ClientNetworkService.Instance.ServerService.GetServerVersion();
-        Await(() => onlineReplies.Count > 0);
     }
 
     /// <summary>Runs frames, each after 15 ms for the network, until done or 2 s have passed.</summary>

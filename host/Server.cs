@@ -41,7 +41,7 @@ public partial class GameHost
         afterDataPreload += () => serverObject.SetActive(true);
 
         foreach (var reply in typeof(ClientService).GetEvents().Where(e => e.Name.StartsWith("Reply")))
-            reply.AddEventHandler(ClientService.Instance, RecordReply(reply));
+            reply.AddEventHandler(ClientService.Instance, RecordReply(reply, serverReplies));
         AddVerb("server", args =>
         {
             var method = typeof(IServerService).GetMethod(args[0]);
@@ -58,11 +58,11 @@ public partial class GameHost
         AddShow(ShowClientState);
     }
 
-    /// <summary>A handler for the reply event that adds "ReplyName value..." to serverReplies.</summary>
-    private Delegate RecordReply(EventInfo reply)
+    /// <summary>A handler for the reply event that adds "ReplyName value..." to the replies.</summary>
+    private static Delegate RecordReply(EventInfo reply, List<string> replies)
     {
         var parameters = reply.EventHandlerType.GetMethod("Invoke").GetParameters().Select(p => Expression.Parameter(p.ParameterType)).ToArray();
-        Action<object[]> record = values => serverReplies.Add(reply.Name.Replace("Event", "") + " " + string.Join(" ", values));
+        Action<object[]> record = values => replies.Add(reply.Name.Replace("Event", "") + " " + string.Join(" ", values));
         var body = Expression.Invoke(Expression.Constant(record),
             Expression.NewArrayInit(typeof(object), parameters.Select(p => Expression.Convert(p, typeof(object)))));
         return Expression.Lambda(reply.EventHandlerType, body, parameters).Compile();
