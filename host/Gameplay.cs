@@ -39,7 +39,15 @@ public partial class GameHost
         Engine.CreatingAssets = false;
         BuildGameScene();
 
-        AddVerb("tap", args => { InGameLevelController.Instance.AttackCommand.Execute(); RunFrames(1); return null; });
+        // The throw is the game screen's button: it is pressed only while that screen is on top.
+        AddVerb("tap", args =>
+        {
+            if (ScreenManagerEx.Instance.CurrentState.name != "GameMenu")
+                return null;
+            InGameLevelController.Instance.AttackCommand.Execute();
+            RunFrames(1);
+            return null;
+        });
         AddVerb("export", args =>
         {
             var config = Resources.Load<LevelConfig>(args[0]);
@@ -124,6 +132,15 @@ public partial class GameHost
         return config;
     }
 
+    /// <summary>A config of a piece with a rule of its own (Pieces/KIND), turning faster than a plain level.</summary>
+    private static T PieceConfig<T>(string kind, BaseLevel level, params LevelConfig.ConfigItem[] items) where T : LevelConfig
+    {
+        var config = Config<T>("Pieces/" + kind, level, items);
+        config.rotateSpeed = 60f;
+        config.playerSpeed = -60f;
+        return config;
+    }
+
     private static LevelConfig.ConfigItem Item(LevelItemCategory category, LevelElement prefab, int count)
     {
         return new LevelConfig.ConfigItem { category = category, prefab = prefab.gameObject, count = count };
@@ -161,7 +178,13 @@ public partial class GameHost
         Config<LevelConfig>("RotatorLevel", rotator, Item(Good, fruit, 4), Item(Bad, rotten, 1));
 
         var pistachio = Piece<PitachioLevelElement>("Pistachio", Good, typeof(Animator));
-        Config<PitachioLevelConfig>("PitachioLevel", Level<PitachioLevel>("PitachioLevel"), Item(Good, pistachio, 4), Item(Bad, rotten, 1));
+        var pitachio = Level<PitachioLevel>("PitachioLevel");
+        Config<PitachioLevelConfig>("PitachioLevel", pitachio, Item(Good, pistachio, 4), Item(Bad, rotten, 1));
+        // The pistachio pieces with a rule of their own, each in a pistachio level.
+        PieceConfig<PitachioLevelConfig>("PitachioBomb", pitachio, Item(Good, pistachio, 4), Item(Bad, rotten, 1),
+            Item(LevelItemCategory.Bomb, Bomb(Piece<PitachioBombItem>("PitachioBomb", LevelItemCategory.Bomb, typeof(Animator))), 1));
+        PieceConfig<PitachioLevelConfig>("PitachioThunder", pitachio, Item(Good, pistachio, 4), Item(Bad, rotten, 1),
+            Item(LevelItemCategory.UFO, Thunder<PitachioThunderItem>("PitachioThunder", typeof(Animator)), 1));
 
         var multiple = Level<MultipleCircleLevel>("MultipleCircleLevel");
         multiple.splitBg = new[] { Art(Node("Split0", multiple.transform), "Split0").transform, Art(Node("Split1", multiple.transform), "Split1").transform };
@@ -172,6 +195,17 @@ public partial class GameHost
             new MultipleLayerConfig.LayerConfig { splitBgScale = 1.5f, radius = 3.5f, itemScale = 1f },
         };
         layers.layerConfigs = new[] { Layer(Item(Good, fruit, 2), Item(Bad, rotten, 1)), Layer(Item(Good, fruit, 3), Item(Bad, rotten, 1)) };
+        // The multiple-circle pieces with a rule of their own, each in the outer layer (where play
+        // starts) of a multiple-circle level.
+        Action<string, LevelConfig.ConfigItem> layered = (kind, special) =>
+        {
+            var config = PieceConfig<MultipleLayerConfig>(kind, multiple);
+            config.scaleConfig = layers.scaleConfig;
+            config.layerConfigs = new[] { layers.layerConfigs[0], Layer(Item(Good, fruit, 3), Item(Bad, rotten, 1), special) };
+        };
+        layered("PitayaColor", Item(LevelItemCategory.Color, Piece<PitayaColorItem>("PitayaColor", LevelItemCategory.Color), 100));
+        layered("PitayaThunder", Item(LevelItemCategory.UFO, Thunder<PitayaThunderItem>("PitayaThunder"), 1));
+        layered("WalnutThunder", Item(LevelItemCategory.UFO, Shells(Thunder<WalnutThunderItem>("WalnutThunder", typeof(Animator))), 1));
 
         var tile = Piece<MeshElement>("Tile", Good);
         tile.meshFilter = Node("Mesh", tile.transform, typeof(MeshFilter), typeof(MeshRenderer)).GetComponent<MeshFilter>();
@@ -236,43 +270,24 @@ public partial class GameHost
     {
         const LevelItemCategory Good = LevelItemCategory.Good, Bad = LevelItemCategory.Bad;
         Func<string, LevelConfig.ConfigItem[], LevelConfig> level = (kind, items) =>
-        {
-            var config = Config<LevelConfig>("Pieces/" + kind, circle, new[] { Item(Good, fruit, 4), Item(Bad, rotten, 1) }.Concat(items).ToArray());
-            config.rotateSpeed = 60f;
-            config.playerSpeed = -60f;
-            return config;
-        };
+            PieceConfig<LevelConfig>(kind, circle, new[] { Item(Good, fruit, 4), Item(Bad, rotten, 1) }.Concat(items).ToArray());
         Func<string, LevelConfig.ConfigItem, LevelConfig> pieces = (kind, special) => level(kind, new[] { special });
 
-        var bomb = Piece<BombLevelItem>("Bomb", LevelItemCategory.Bomb);
-        bomb.explosionRadius = 3.5f;
-        bomb.line = Line(bomb);
-        pieces("Bomb", Item(LevelItemCategory.Bomb, bomb, 1));
+        pieces("Bomb", Item(LevelItemCategory.Bomb, Bomb(Piece<BombLevelItem>("Bomb", LevelItemCategory.Bomb)), 1));
+        pieces("AcornBomb", Item(LevelItemCategory.Bomb, Acorn(Bomb(Piece<AcornBombElement>("AcornBomb", LevelItemCategory.Bomb))), 1));
         pieces("Laser", Item(LevelItemCategory.Laser, Piece<LaserLevelItem>("Laser", LevelItemCategory.Laser), 1));
         pieces("Freeze", Item(LevelItemCategory.Freeze, Piece<LevelElement>("Ice", LevelItemCategory.Freeze), 1));
         pieces("Fire", Item(LevelItemCategory.Fire, Piece<TargetLevelItem>("Fire", LevelItemCategory.Fire), 1));
-        var ufo = Piece<ThunderLevelItem>("Ufo", LevelItemCategory.UFO);
-        ufo.ItemBg = new Sprite("ThunderBackground");
-        ufo.thunerCloudPic = Art(Node("Cloud", ufo.transform, typeof(Animator)), "Cloud");
-        ufo.thunerCloudPic.transform.localPosition = new Vector3(0f, 3f, 0f);
-        ufo.thunerCloudPic.SetActive(false);
-        ufo.thunderFx = fxPrefab;
-        ufo.ufoAni = ufo.thunerCloudPic.GetComponent<Animator>();
-        ufo.aimPoint = Node("Aim", ufo.transform).transform;
-        ufo.cloudOffset = new Vector3(0f, 8f, 0f);
-        ufo.prepareTime = 0.5f;
-        ufo.escapeWaitTime = 0.5f;
-        pieces("Thunder", Item(LevelItemCategory.UFO, ufo, 1));
+        pieces("Thunder", Item(LevelItemCategory.UFO, Thunder<ThunderLevelItem>("Ufo"), 1));
+        pieces("AcornThunder", Item(LevelItemCategory.UFO, Acorn(Thunder<AcornThunderElement>("AcornThunder")), 1));
+        var cherry = Thunder<CheeryUFOItem>("CheeryUFO");
+        cherry.line = Line(cherry);
+        pieces("CheeryUFO", Item(LevelItemCategory.UFO, cherry, 1));
         // A Color entry's count is the chance in a hundred that it stays a colour piece.
         pieces("Color", Item(LevelItemCategory.Color, Piece<LevelElement>("Rainbow", LevelItemCategory.Color), 100));
-        var acorn = Piece<AcornElement>("Acorn", Good);
-        acorn.brokenFx = fxPrefab;
-        acorn.mask = Art(Node("Shell", acorn.transform), "AcornShell");
-        pieces("Acorn", Item(Good, acorn, 1));
-        var walnut = Piece<WalnutTartgetItem>("Walnut", Good, typeof(Animator));
-        walnut.leftShell = Art(Node("LeftShell", walnut.transform), "WalnutShell");
-        walnut.rightShell = Art(Node("RightShell", walnut.transform), "WalnutShell");
-        pieces("Walnut", Item(Good, walnut, 1));
+        pieces("WalnutColor", Item(LevelItemCategory.Color, Shells(Piece<WalnutColorItem>("WalnutColor", LevelItemCategory.Color, typeof(Animator))), 100));
+        pieces("Acorn", Item(Good, Acorn(Piece<AcornElement>("Acorn", Good)), 1));
+        pieces("Walnut", Item(Good, Shells(Piece<WalnutTartgetItem>("Walnut", Good, typeof(Animator))), 1));
         var respawn = Piece<RespawnElement>("Respawn", Good);
         respawn.respawnDuration = 2f;
         pieces("Respawn", Item(Good, respawn, 1));
@@ -290,6 +305,54 @@ public partial class GameHost
         level("Fly", new LevelConfig.ConfigItem[0]).insectState = LevelConfig.InsectState.Fly;
         level("Bee", new LevelConfig.ConfigItem[0]).insectState = LevelConfig.InsectState.Bee;
         level("Tutorial", new LevelConfig.ConfigItem[0]).tutorialSkin = "Tap";
+    }
+
+    // The pieces below share the fields of a rule under the same names, not a base class.
+
+    /// <summary>A bomb piece: its blast reach and the line the shrink level draws.</summary>
+    private static T Bomb<T>(T piece) where T : LevelElement
+    {
+        dynamic bomb = piece;
+        bomb.explosionRadius = 3.5f;
+        bomb.line = Line(piece);
+        return piece;
+    }
+
+    /// <summary>An acorn piece: the shell it hides under and the effect of its breaking.</summary>
+    private T Acorn<T>(T piece) where T : LevelElement
+    {
+        dynamic acorn = piece;
+        acorn.brokenFx = fxPrefab;
+        acorn.mask = Art(Node("Shell", piece.transform), "AcornShell");
+        return piece;
+    }
+
+    /// <summary>A walnut piece: its two shell halves.</summary>
+    private static T Shells<T>(T piece) where T : LevelElement
+    {
+        dynamic walnut = piece;
+        walnut.leftShell = Art(Node("LeftShell", piece.transform), "WalnutShell");
+        walnut.rightShell = Art(Node("RightShell", piece.transform), "WalnutShell");
+        return piece;
+    }
+
+    /// <summary>A UFO piece: its thunder cloud with the cloud's animator, aim point and strike effect.</summary>
+    private T Thunder<T>(string name, params Type[] components) where T : LevelElement
+    {
+        var piece = Piece<T>(name, LevelItemCategory.UFO, components);
+        var cloud = Art(Node("Cloud", piece.transform, typeof(Animator)), "Cloud");
+        cloud.transform.localPosition = new Vector3(0f, 3f, 0f);
+        cloud.SetActive(false);
+        dynamic ufo = piece;
+        ufo.ItemBg = new Sprite("ThunderBackground");
+        ufo.thunerCloudPic = cloud;
+        ufo.thunderFx = fxPrefab;
+        ufo.ufoAni = cloud.GetComponent<Animator>();
+        ufo.aimPoint = Node("Aim", piece.transform).transform;
+        ufo.cloudOffset = new Vector3(0f, 8f, 0f);
+        ufo.prepareTime = 0.5f;
+        ufo.escapeWaitTime = 0.5f;
+        return piece;
     }
 
     /// <summary>

@@ -13,22 +13,15 @@ public class GameplayTests
         get { return InGameLevelController.Instance; }
     }
 
-    /// <summary>Starts the level of that kind from the level data as ContinueNextLevel does: server first, then the level.</summary>
+    /// <summary>Starts the level of that kind from the level data as ContinueNextLevel does: server first, then the level and its screen.</summary>
     private static int Play(GameHost host, string kind)
     {
         int id = GameDataSet.Instance.levelDataDictionary.Values.First(d => d.LevelConfig == GameHost.LevelAssets + kind).ItemID;
         ClientService.Instance.ServerService.StartGame(id);
         Game.StartGame(id);
+        ScreenManagerEx.Instance.PushState("GameMenu");
         host.RunFrames(1);
         return id;
-    }
-
-    /// <summary>Plays a config the start built as the level picked in the inspector (level -1).</summary>
-    private static void PlayPieces(GameHost host, string pieces)
-    {
-        Game.currentConfig = Resources.Load<LevelConfig>(GameHost.LevelAssets + "Pieces/" + pieces);
-        Game.StartGame(-1);
-        host.RunFrames(1);
     }
 
     /// <summary>The piece a tap would hit now: the nearest one in reach.</summary>
@@ -134,7 +127,7 @@ public class GameplayTests
     {
         using (var host = TestHost.Start())
         {
-            PlayPieces(host, "Tutorial");
+            Play(host, "Pieces/Tutorial");
             Assert.True(Game.PauseLevel);
             Assert.Equal(0f, Time.timeScale);
             Assert.Equal("Tap", Game.tutorial.Skeleton.Skin);
@@ -151,14 +144,20 @@ public class GameplayTests
         }
     }
 
-    [Fact]
-    public void BombKnocksOffTheNearestPiecesAndShakesTheCamera()
+    [Theory]
+    [InlineData("Bomb")]
+    [InlineData("AcornBomb")]
+    [InlineData("PitachioBomb")]
+    public void BombKnocksOffTheNearestPiecesAndShakesTheCamera(string pieces)
     {
         using (var host = TestHost.Start())
         {
-            PlayPieces(host, "Bomb");
+            Play(host, "Pieces/" + pieces);
             var effects = CameraEffectController.Instance;
-            TapWhen(host, p => p is BombLevelItem);
+            // An acorn bomb's first hit only breaks its shell.
+            var bomb = Object.FindObjectsOfType<LevelElement>().Single(p => p.category == LevelItemCategory.Bomb);
+            while (bomb.state != LevelItemState.Empty)
+                TapWhen(host, p => p == bomb);
             Assert.Equal(2, Count<LevelElement>(p => p.state == LevelItemState.Explosion));
             Assert.True(effects.effectContainer[1].activeSelf);
             Assert.NotEqual(Vector3.zero, effects.targetCamera.localPosition);
@@ -173,7 +172,7 @@ public class GameplayTests
     {
         using (var host = TestHost.Start())
         {
-            PlayPieces(host, "Laser");
+            Play(host, "Pieces/Laser");
             TapWhen(host, p => p is LaserLevelItem);
             var struck = Object.FindObjectsOfType<LevelElement>().Where(p => p.state == LevelItemState.Empty && !(p is LaserLevelItem)).ToList();
             Assert.InRange(struck.Count, 4, 5);
@@ -187,7 +186,7 @@ public class GameplayTests
     {
         using (var host = TestHost.Start())
         {
-            PlayPieces(host, "Freeze");
+            Play(host, "Pieces/Freeze");
             TapWhen(host, p => p.category == LevelItemCategory.Freeze);
             Assert.Equal(0.4f, Time.timeScale);
             Assert.Equal(InGameLevelController.PropType.Frozen, Game.CurrentProp);
@@ -200,30 +199,44 @@ public class GameplayTests
     [Theory]
     [InlineData("Fire", InGameLevelController.PropType.Acceleration)]
     [InlineData("Thunder", InGameLevelController.PropType.UFOLaunch)]
+    [InlineData("AcornThunder", InGameLevelController.PropType.UFOLaunch)]
+    [InlineData("CheeryUFO", InGameLevelController.PropType.UFOLaunch)]
+    [InlineData("PitachioThunder", InGameLevelController.PropType.UFOLaunch)]
+    [InlineData("PitayaThunder", InGameLevelController.PropType.UFOLaunch)]
+    [InlineData("WalnutThunder", InGameLevelController.PropType.UFOLaunch)]
     public void FireAndThunderClearTheGoodPiecesWithoutTaps(string pieces, InGameLevelController.PropType prop)
     {
         using (var host = TestHost.Start())
         {
-            PlayPieces(host, pieces);
-            TapWhen(host, p => p is TargetLevelItem || p is ThunderLevelItem);
+            Play(host, "Pieces/" + pieces);
+            TapWhen(host, p => (p.category == LevelItemCategory.Fire || p.category == LevelItemCategory.UFO) && !p.IsLocked());
             Assert.Equal(prop, Game.CurrentProp);
-            host.Wait(12f);
+            // A cloud passes over closed shells, so a pistachio level takes longer.
+            for (int second = 0; second < 60 && !Game.MissionSuccess; second++)
+                host.Wait(1f);
             Assert.True(Game.MissionSuccess);
             Assert.False(Game.MissionFail);
         }
     }
 
-    [Fact]
-    public void RainbowMakesBadPiecesCountAsGood()
+    [Theory]
+    [InlineData("Color")]
+    [InlineData("PitayaColor")]
+    [InlineData("WalnutColor")]
+    public void RainbowMakesBadPiecesCountAsGood(string pieces)
     {
         using (var host = TestHost.Start())
         {
-            PlayPieces(host, "Color");
-            TapWhen(host, p => p.category == LevelItemCategory.Color);
-            var rotten = Object.FindObjectsOfType<LevelElement>().Single(p => p.category == LevelItemCategory.Bad);
-            Assert.Equal(rotten.good, rotten.renderRoot.GetComponent<SpriteRenderer>().sprite);
+            Play(host, "Pieces/" + pieces);
+            TapWhen(host, p => p.category == LevelItemCategory.Color && !p.IsLocked());
+            // In a multiple-circle level, the rotten piece of the layer in play.
+            var rotten = Object.FindObjectsOfType<LevelElement>().First(p => p.category == LevelItemCategory.Bad && p.state == LevelItemState.Default
+                && p.renderRoot.GetComponent<SpriteRenderer>().sprite == p.good);
             TapWhen(host, p => p == rotten);
             Assert.False(Game.MissionFail);
+            // A multiple-circle level ends the rainbow on the layer in play then: it ends first.
+            while (Game.CurrentProp == InGameLevelController.PropType.Color)
+                host.RunFrames(1);
             PlayToSuccess(host);
         }
     }
@@ -233,7 +246,7 @@ public class GameplayTests
     {
         using (var host = TestHost.Start())
         {
-            PlayPieces(host, "Acorn");
+            Play(host, "Pieces/Acorn");
             var acorn = Object.FindObjectOfType<AcornElement>();
             Assert.Equal(LevelItemState.Hide, acorn.state);
             TapWhen(host, p => p == acorn);
@@ -243,7 +256,7 @@ public class GameplayTests
             TapWhen(host, p => p == acorn);
             Assert.Equal(LevelItemState.Empty, acorn.state);
 
-            PlayPieces(host, "Walnut");
+            Play(host, "Pieces/Walnut");
             var walnut = Object.FindObjectOfType<WalnutTartgetItem>();
             TapWhen(host, p => p == walnut && !p.IsLocked());
             Assert.Equal(LevelItemState.Empty, walnut.state);
@@ -268,7 +281,7 @@ public class GameplayTests
     {
         using (var host = TestHost.Start())
         {
-            PlayPieces(host, "Respawn");
+            Play(host, "Pieces/Respawn");
             var piece = TapWhen(host, p => p is RespawnElement);
             Assert.Equal(LevelItemState.Respawn, piece.state);
             host.Wait(2.5f);
@@ -281,7 +294,7 @@ public class GameplayTests
     {
         using (var host = TestHost.Start())
         {
-            PlayPieces(host, "Worm");
+            Play(host, "Pieces/Worm");
             long gold = PlayerCharacter.Instance.Gold;
             var label = new GameObject("Gold").AddComponent<UnityEngine.UI.Text>();
             var binding = new Gravity.DataBinding.Binding("InGameLevelController.GoldNumer", label, "text");
@@ -300,14 +313,14 @@ public class GameplayTests
     {
         using (var host = TestHost.Start())
         {
-            PlayPieces(host, "Fly");
+            Play(host, "Pieces/Fly");
             long gold = PlayerCharacter.Instance.Gold;
             TapInsect(host);
             host.RunFrames(1);
             Assert.Equal(gold + 5, PlayerCharacter.Instance.Gold);
             Assert.False(Game.flyInsect.activeSelf);
 
-            PlayPieces(host, "Bee");
+            Play(host, "Pieces/Bee");
             TapInsect(host);
             Assert.True(Game.MissionFail);
         }
@@ -339,7 +352,7 @@ public class GameplayTests
     {
         using (var host = TestHost.Start())
         {
-            PlayPieces(host, "Bomb");
+            Play(host, "Pieces/Bomb");
             var camera = CameraEffectController.Instance.MainCamera;
             CameraEffectController.Instance.AddCameraEffect(CameraEffectController.AttackZoom);
             host.Wait(0.15f);

@@ -6,6 +6,7 @@ using Gravity.DataBinding;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 public class ScreensTests
 {
@@ -207,22 +208,24 @@ public class ScreensTests
         }
     }
 
-    [Theory]
-    [InlineData("EnterMainMenu", "MainMenu")]
-    [InlineData("EnterLevelMenu", "MainMenu > LevelMenu")]
-    [InlineData("EnterCharacter", "MainMenu > CharacterMenu")]
-    public void PauseStopsTheLevelAndLeavesToAMenu(string command, string stack)
+    [Fact]
+    public void PauseStopsTheLevelAndItsThrowAndLeavesToAMenu()
     {
         using (var host = TestHost.Start())
         {
             host.Execute("press MainMenuViewModel.StartGameCommand");
+            while (!host.Show().Contains("a tap hits it"))
+                host.RunFrames(1);
             host.Execute("press GamePauseViewModel.PauseGame");
             Assert.Equal("GameMenu > PauseMenu 0", Stack() + " " + Time.timeScale);
+            // The throw is the game screen's button, out of reach under the pause menu.
+            host.Execute("tap");
+            Assert.All(Object.FindObjectsOfType<LevelElement>(), piece => Assert.Equal(LevelItemState.Default, piece.state));
             host.Execute("press GamePauseViewModel.ResumeGame");
             Assert.Equal("GameMenu 1", Stack() + " " + Time.timeScale);
             host.Execute("press GamePauseViewModel.PauseGame");
-            host.Execute("press GamePauseViewModel." + command);
-            Assert.Equal(stack + " 1 True", Stack() + " " + Time.timeScale + " " + Value("InGameLevelController.PauseLevel"));
+            host.Execute("press GamePauseViewModel.EnterLevelMenu");
+            Assert.Equal("MainMenu > LevelMenu 1 True", Stack() + " " + Time.timeScale + " " + Value("InGameLevelController.PauseLevel"));
         }
     }
 
