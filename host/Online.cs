@@ -4,7 +4,7 @@
 // between them, until the answer is there (for at most 2 s, fewer frames than a login's timeout):
 // `login`, `logout` (the session), `disconnect` (the connection is lost, then made again),
 // `cloud` (waits for the replies to the save package the game sends at login and every syncPeriod
-// seconds: whole at first, then as a diff) and `net` (waits for
+// seconds: a diff against the server's copy, whole when it has none) and `net` (waits for
 // the server's answers to what was sent, e.g. by a `press`, and prints the game's replies that
 // came since the last `server` or `net`). In remote mode the `server` verb waits for them too.
 using System;

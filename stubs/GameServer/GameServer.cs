@@ -74,6 +74,7 @@ public class GameServer : IDisposable
         On(ServerNetworkServiceMsgType.Login, Login, false);
         On(ServerNetworkServiceMsgType.Reconnect, Reconnect, false);
         On(ServerNetworkServiceMsgType.GetServerVersion, GetServerVersion, false);
+        On(ServerNetworkServiceMsgType.DownloadCloudDocument, DownloadCloudDocument, false);
         On(ServerNetworkServiceMsgType.UploadCloudDocument, UploadCloudDocument, false);
         On(ServerNetworkServiceMsgType.SyncCloudDocument, SyncCloudDocument, false);
         On(ServerNetworkServiceMsgType.Logout, Logout);
@@ -431,6 +432,17 @@ public class GameServer : IDisposable
     private static CloudDocument[] Documents(CloudDocumentPackage package)
     {
         return new[] { package.player, package.inventory, package.state, package.version };
+    }
+
+    /// <summary>Answers with the package kept for the session's account; a new account has none.</summary>
+    private void DownloadCloudDocument(NetIncomingMessage request)
+    {
+        var kept = account == null ? null : account.cloud;
+        Send(ClientNetworkServiceMsgType.ReplyDownloadCloudDocument, buffer =>
+        {
+            buffer.Write((int)(kept == null ? CloudStorageResult.InvalidArgument : CloudStorageResult.Success));
+            buffer.WriteObject(kept);
+        });
     }
 
     /// <summary>Keeps the whole package of a session when each document's hash is that of its data.</summary>

@@ -11,9 +11,9 @@ public class OnlineTests
         return server;
     }
 
-    private static GameHost Start(int port, bool remote = false)
+    private static GameHost Start(int port, bool remote = false, string data = null)
     {
-        return new GameHost(new HostSettings { DataPath = TestHost.NewDataPath(), Server = "127.0.0.1:" + port, Remote = remote });
+        return new GameHost(new HostSettings { DataPath = data ?? TestHost.NewDataPath(), Server = "127.0.0.1:" + port, Remote = remote });
     }
 
     [Fact]
@@ -85,23 +85,34 @@ public class OnlineTests
     }
 
     [Fact]
-    public void CloudSaveIsUploadedAtLoginThenSyncedAsADiffAndARefusedSyncFallsBackToAFullUpload()
+    public void CloudSaveSyncsFromTheServersCopyAtEachLoginAndStopsAtLogout()
     {
+        string data = TestHost.NewDataPath();
         using (var server = StartServer())
-        using (var host = Start(server.Port))
         {
-            host.Execute("login");
-            Assert.Equal("ReplyUploadCloudDocument Success", host.Execute("cloud"));
-            host.Execute("server CollectGold 10");
-            host.Execute("wait 60");
-            Assert.Equal("ReplySyncCloudDocument Success", host.Execute("cloud"));
+            using (var host = Start(server.Port, false, data))
+            {
+                // A new account has no copy on the server: the whole save goes up, then diffs.
+                host.Execute("login");
+                Assert.Equal("ReplyUploadCloudDocument Success", host.Execute("cloud"));
+                host.Execute("server CollectGold 10");
+                host.Execute("wait 60");
+                Assert.Equal("ReplySyncCloudDocument Success", host.Execute("cloud"));
 
-            host.Execute("logout");
-            host.Execute("server CollectGold 10");
-            host.Execute("wait 60");
-            Assert.Equal("ReplySyncCloudDocument InvalidArgument", host.Execute("cloud"));
-            host.Execute("login");
-            Assert.Equal("ReplyUploadCloudDocument Success", host.Execute("cloud"));
+                host.Execute("logout");
+                host.Execute("server CollectGold 10");
+                host.Execute("wait 60");
+                Assert.Equal("no reply", host.Execute("cloud"));
+                host.Execute("login");
+                Assert.Equal("ReplySyncCloudDocument Success", host.Execute("cloud"));
+            }
+            using (var host = Start(server.Port, false, data))
+            {
+                host.Execute("login");
+                host.Execute("server CollectGold 1");
+                host.Execute("wait 60");
+                Assert.Equal("ReplySyncCloudDocument Success", host.Execute("cloud"));
+            }
         }
     }
 }

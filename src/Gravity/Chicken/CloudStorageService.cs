@@ -67,6 +67,7 @@ namespace Gravity.Chicken
             this.timer.Duration = this.syncPeriod;
             this.jdp = new JsonDiffPatch();
             this.sw = new Stopwatch();
+            ClientNetworkService.Instance.ReplyDownloadCloudDocumentEvent += OnReplyDownloadCloudDocument;
             ClientNetworkService.Instance.ReplyUploadCloudDocumentEvent += OnReplyUploadCloudDocument;
             ClientNetworkService.Instance.ReplySyncCloudDocumentEvent += OnReplySyncCloudDocument;
         }
@@ -75,6 +76,7 @@ namespace Gravity.Chicken
         {
             this.session = ConnectionController.Instance.SessionController;
             this.session.LoggedIn += OnLoggedIn;
+            this.session.LoggedOut += OnLoggedOut;
         }
 
         private void Update()
@@ -92,8 +94,22 @@ namespace Gravity.Chicken
 
         private void OnLoggedIn()
         {
-            // Nothing is on the server yet at the first login, so the first sync sends it all.
-            if (!this.initialized)
+            // Each session syncs anew, from the server's copy.
+            ClientNetworkService.Instance.ServerService.DownloadCloudDocument();
+        }
+
+        private void OnLoggedOut()
+        {
+            if (this.initialized)
+                Shutdown();
+        }
+
+        private void OnReplyDownloadCloudDocument(CloudStorageResult result, CloudDocumentPackage package)
+        {
+            // Without the server's copy, the first sync sends it all.
+            if (result == CloudStorageResult.Success)
+                Initialize(package, SyncMode.Diff);
+            else
                 Initialize(null, SyncMode.Full);
             Sync();
         }
@@ -106,7 +122,11 @@ namespace Gravity.Chicken
         private void OnDestroy()
         {
             if (this.session != null)
+            {
                 this.session.LoggedIn -= OnLoggedIn;
+                this.session.LoggedOut -= OnLoggedOut;
+            }
+            ClientNetworkService.Instance.ReplyDownloadCloudDocumentEvent -= OnReplyDownloadCloudDocument;
             ClientNetworkService.Instance.ReplyUploadCloudDocumentEvent -= OnReplyUploadCloudDocument;
             ClientNetworkService.Instance.ReplySyncCloudDocumentEvent -= OnReplySyncCloudDocument;
         }
