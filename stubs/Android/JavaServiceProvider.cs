@@ -1,7 +1,7 @@
 // Stand-in for the Java side of the game's WBServiceProvider (the Android plug-in class that the game
 // names in WBServiceProvider.JavaClassName): it answers as a device without an ad network or store.
 // Ads are never ready, a pay request always replies with a failure, the exit dialog answers "no
-// exit", events and other calls are recorded, getters give zero or false. Replies reach the game
+// exit", events and other calls are recorded. Replies reach the game
 // through UnitySendMessage(ReceiverName, "NotifyCallback", {"method":..., "args":...}). Only a
 // test's own call (LoadAd, AcceptNextPayment) makes an ad finish or a payment succeed.
 using System.Collections.Generic;
@@ -95,65 +95,5 @@ public class JavaServiceProvider
     public void SendEvent(string eventId)
     {
         Record("SendEvent", eventId);
-    }
-
-    public void SendEvent(string eventId, string label)
-    {
-        Record("SendEvent", eventId, label);
-    }
-
-    public void UserExchangeCode(string code)
-    {
-        Record("UserExchangeCode", code);
-    }
-
-    public void OpenActivityPage()
-    {
-        Record("OpenActivityPage");
-    }
-
-    public void OpenNoticePage()
-    {
-        Record("OpenNoticePage");
-    }
-
-    public void OpenRank()
-    {
-        Record("OpenRank");
-    }
-
-    public void OpenUserLisence()
-    {
-        Record("OpenUserLisence");
-    }
-
-    public void OpenMoreGame()
-    {
-        Record("OpenMoreGame");
-    }
-
-    public int GetPaymentButtonType(int payID)
-    {
-        return 0;
-    }
-
-    public int GetMarketType()
-    {
-        return 0;
-    }
-
-    public int GetGiftControl(int ctrl)
-    {
-        return 0;
-    }
-
-    public bool IsMoreGame()
-    {
-        return false;
-    }
-
-    public int GetVideoLimitOpenNum()
-    {
-        return 0;
     }
 }
