@@ -294,7 +294,7 @@ namespace UnityEngine
             return method;
         }
 
-        internal static Object Clone(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation)
+        internal static Object Clone(Object original, Transform parent)
         {
             var component = original as Component;
             var sourceObject = component != null ? component.gameObject : original as GameObject;
@@ -318,12 +318,7 @@ namespace UnityEngine
                 }
                 clone.name = sourceObject.name + "(Clone)";
                 if (parent != null)
-                    clone.transform.SetParent(parent, worldPositionStays);
-                if (position.HasValue)
-                {
-                    clone.transform.position = position.Value;
-                    clone.transform.rotation = rotation.Value;
-                }
+                    clone.transform.SetParent(parent, false);
             }
             finally
             {

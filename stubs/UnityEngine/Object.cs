@@ -81,12 +81,12 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Engine.Clone(original, null, false, null, null);
+            return (T)Engine.Clone(original, null);
         }
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
-            return (T)Engine.Clone(original, parent, false, null, null);
+            return (T)Engine.Clone(original, parent);
         }
 
         public static T FindObjectOfType<T>() where T : Object
