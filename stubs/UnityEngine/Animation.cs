@@ -11,16 +11,10 @@ namespace UnityEngine
     {
         public int shortNameHash;
         public int tagHash;
-        public float normalizedTime;
 
         public bool IsName(string name)
         {
             return shortNameHash == Animator.StringToHash(name);
-        }
-
-        public bool IsTag(string tag)
-        {
-            return tagHash == Animator.StringToHash(tag);
         }
     }
 
@@ -41,7 +35,6 @@ namespace UnityEngine
         private readonly Dictionary<int, string> playing = new Dictionary<int, string>();
         private readonly Dictionary<int, float> startTimes = new Dictionary<int, float>();
         private readonly Dictionary<string, int> integers = new Dictionary<string, int>();
-        private readonly HashSet<string> triggers = new HashSet<string>();
 
         public int layerCount
         {
@@ -88,18 +81,16 @@ namespace UnityEngine
                 playing[layerIndex] = name = state.next;
                 state = Find(name, layerIndex);
             }
-            float length = Length(name, layerIndex);
             return new AnimatorStateInfo
             {
                 shortNameHash = StringToHash(name),
                 tagHash = StringToHash(state != null ? state.tag : ""),
-                normalizedTime = length > 0f ? (Time.time - startTimes[layerIndex]) / length : 0f,
             };
         }
 
+        /// <summary>No transition here reads a trigger.</summary>
         public void SetTrigger(string name)
         {
-            triggers.Add(name);
         }
 
         public void SetInteger(string name, int value)
@@ -111,12 +102,6 @@ namespace UnityEngine
         {
             int value;
             return integers.TryGetValue(name, out value) ? value : 0;
-        }
-
-        /// <summary>A trigger reads as set once set: no transition consumes it here.</summary>
-        public bool GetBool(string name)
-        {
-            return triggers.Contains(name);
         }
 
         private State Find(string name, int layer)
