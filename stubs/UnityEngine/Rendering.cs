@@ -48,12 +48,6 @@ namespace UnityEngine
             colors[name] = value;
         }
 
-        public Color GetColor(string name)
-        {
-            Color value;
-            return colors.TryGetValue(name, out value) ? value : new Color();
-        }
-
         internal void CopyFrom(MaterialPropertyBlock other)
         {
             colors.Clear();
@@ -118,24 +112,16 @@ namespace UnityEngine
 
     public class LineRenderer : Renderer
     {
-        public int positionCount = 2;
         private Dictionary<int, Vector3> positions = new Dictionary<int, Vector3>();
 
         public void SetPosition(int index, Vector3 position)
         {
             positions[index] = position;
         }
-
-        public Vector3 GetPosition(int index)
-        {
-            Vector3 position;
-            return positions.TryGetValue(index, out position) ? position : Vector3.zero;
-        }
     }
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
     }
 
