@@ -43,12 +43,6 @@ namespace UnityEngine
             set { localScl = value; }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return localRot.eulerAngles; }
-            set { localRot = Quaternion.Euler(value); }
-        }
-
         public Vector3 position
         {
             get { return parentTransform == null ? localPos : parentTransform.TransformPoint(localPos); }
