@@ -213,11 +213,6 @@ namespace UnityEngine.UI
             get { return Layout(new VertexHelper()); }
         }
 
-        public float preferredHeight
-        {
-            get { return size; }
-        }
-
         protected override void OnPopulateMesh(VertexHelper vh)
         {
             Layout(vh);
@@ -333,8 +328,8 @@ namespace UnityEngine.UI
     }
 
     /// <summary>
-    /// Sizes its rect to the preferred size: a text's own size, else the largest of its active
-    /// children.
+    /// Sizes its rect's width to the preferred width: a text's own width, else the widest of its
+    /// active children. There is no vertical fit.
     /// </summary>
     [RequireComponent(typeof(RectTransform))]
     public class ContentSizeFitter : UIBehaviour
@@ -342,12 +337,10 @@ namespace UnityEngine.UI
         public enum FitMode
         {
             Unconstrained,
-            MinSize,
             PreferredSize
         }
 
         public FitMode horizontalFit = FitMode.Unconstrained;
-        public FitMode verticalFit = FitMode.Unconstrained;
 
         private RectTransform Rect
         {
@@ -369,27 +362,24 @@ namespace UnityEngine.UI
         {
             var size = Rect.sizeDelta;
             if (horizontalFit != FitMode.Unconstrained)
-                Rect.sizeDelta = new Vector2(horizontalFit == FitMode.PreferredSize ? Preferred(0) : 0f, size.y);
+                Rect.sizeDelta = new Vector2(Preferred(), size.y);
         }
 
         public virtual void SetLayoutVertical()
         {
-            var size = Rect.sizeDelta;
-            if (verticalFit != FitMode.Unconstrained)
-                Rect.sizeDelta = new Vector2(size.x, verticalFit == FitMode.PreferredSize ? Preferred(1) : 0f);
         }
 
-        private float Preferred(int axis)
+        private float Preferred()
         {
             var text = GetComponent<Text>();
             if (text != null)
-                return axis == 0 ? text.preferredWidth : text.preferredHeight;
+                return text.preferredWidth;
             float largest = 0f;
             foreach (Transform child in transform)
             {
                 var rect = child as RectTransform;
                 if (rect != null && child.gameObject.activeSelf)
-                    largest = Math.Max(largest, axis == 0 ? rect.sizeDelta.x : rect.sizeDelta.y);
+                    largest = Math.Max(largest, rect.sizeDelta.x);
             }
             return largest;
         }
