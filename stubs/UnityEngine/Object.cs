@@ -179,11 +179,8 @@ namespace UnityEngine
         {
             foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (var required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
-                {
-                    if (required != null && GetComponent(required) == null)
-                        AddComponent(required);
-                }
+                if (GetComponent(require.m_Type0) == null)
+                    AddComponent(require.m_Type0);
             }
             if (typeof(Transform).IsAssignableFrom(componentType))
             {
