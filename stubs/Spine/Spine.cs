@@ -22,8 +22,6 @@ namespace Spine
     public class TrackEntry
     {
         public string Animation;
-        public bool Loop;
-        public float Delay;
     }
 
     public class AnimationState
@@ -39,7 +37,7 @@ namespace Spine
 
         public TrackEntry AddAnimation(int trackIndex, string animationName, bool loop, float delay)
         {
-            var entry = new TrackEntry { Animation = animationName, Loop = loop, Delay = delay };
+            var entry = new TrackEntry { Animation = animationName };
             Track(trackIndex).Add(entry);
             return entry;
         }
