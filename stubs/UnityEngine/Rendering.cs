@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine's rendering types: renderers, materials, meshes, sprites, line
 // renderers and the camera. They hold the state the game sets on them; nothing is drawn.
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -39,36 +38,24 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>Nothing reads its colours back, so none are kept.</summary>
     public class MaterialPropertyBlock
     {
-        private readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-
         public void SetColor(string name, Color value)
         {
-            colors[name] = value;
-        }
-
-        internal void CopyFrom(MaterialPropertyBlock other)
-        {
-            colors.Clear();
-            foreach (var pair in other.colors)
-                colors[pair.Key] = pair.Value;
         }
     }
 
     public class Renderer : Component
     {
         public Material sharedMaterial;
-        private readonly MaterialPropertyBlock properties = new MaterialPropertyBlock();
 
         public void GetPropertyBlock(MaterialPropertyBlock dest)
         {
-            dest.CopyFrom(properties);
         }
 
         public void SetPropertyBlock(MaterialPropertyBlock source)
         {
-            properties.CopyFrom(source);
         }
     }
 
@@ -110,13 +97,11 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>Nothing reads its positions back, so none are kept.</summary>
     public class LineRenderer : Renderer
     {
-        private Dictionary<int, Vector3> positions = new Dictionary<int, Vector3>();
-
         public void SetPosition(int index, Vector3 position)
         {
-            positions[index] = position;
         }
     }
 
