@@ -1,6 +1,6 @@
-// Stand-in for the Unity engine's Animator: the parameters set on it and the state each layer
-// plays. The controller asset is reduced to a list of states with their layer, tag, and, for a
-// state that ends by itself, its length and the state it goes on to. Nothing is animated.
+// Stand-in for the Unity engine's Animator: the integer parameters set on it and the state each
+// layer plays. The controller asset is reduced to a list of states with their layer, tag, and,
+// for a state that ends by itself, its length and the state it goes on to. Nothing is animated.
 using System;
 using System.Collections.Generic;
 using System.Linq;

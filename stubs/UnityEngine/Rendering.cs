@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's rendering types: renderers, materials, meshes, sprites, line
-// renderers and the camera. They hold the state the game sets on them; nothing is drawn.
+// renderers and the camera. They hold the state the game sets on them, except line positions and
+// property block colours, which nothing reads; nothing is drawn.
 
 namespace UnityEngine
 {
