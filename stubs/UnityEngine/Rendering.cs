@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's rendering types: renderers, materials, meshes, sprites, line
-// renderers and the camera. They hold the state the game sets on them; nothing is drawn.
-using System.Collections.Generic;
+// renderers and the camera. They hold the state the game sets on them, except line positions and
+// property block colours, which nothing reads; nothing is drawn.
 
 namespace UnityEngine
 {
@@ -39,42 +39,24 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>Nothing reads its colours back, so none are kept.</summary>
     public class MaterialPropertyBlock
     {
-        private readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-
         public void SetColor(string name, Color value)
         {
-            colors[name] = value;
-        }
-
-        public Color GetColor(string name)
-        {
-            Color value;
-            return colors.TryGetValue(name, out value) ? value : new Color();
-        }
-
-        internal void CopyFrom(MaterialPropertyBlock other)
-        {
-            colors.Clear();
-            foreach (var pair in other.colors)
-                colors[pair.Key] = pair.Value;
         }
     }
 
     public class Renderer : Component
     {
         public Material sharedMaterial;
-        private readonly MaterialPropertyBlock properties = new MaterialPropertyBlock();
 
         public void GetPropertyBlock(MaterialPropertyBlock dest)
         {
-            dest.CopyFrom(properties);
         }
 
         public void SetPropertyBlock(MaterialPropertyBlock source)
         {
-            properties.CopyFrom(source);
         }
     }
 
@@ -116,26 +98,16 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>Nothing reads its positions back, so none are kept.</summary>
     public class LineRenderer : Renderer
     {
-        public int positionCount = 2;
-        private Dictionary<int, Vector3> positions = new Dictionary<int, Vector3>();
-
         public void SetPosition(int index, Vector3 position)
         {
-            positions[index] = position;
-        }
-
-        public Vector3 GetPosition(int index)
-        {
-            Vector3 position;
-            return positions.TryGetValue(index, out position) ? position : Vector3.zero;
         }
     }
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
     }
 
