@@ -396,13 +396,7 @@ public partial class GameHost
         var smallShake = Create(CameraEffectController.SmallShake, effects.transform, typeof(CameraShakeEffect)).GetComponent<CameraShakeEffect>();
         smallShake.factor = 0.1f;
         smallShake.duration = 0.2f;
-        var zoom = Create(CameraEffectController.AttackZoom, effects.transform, typeof(CameraZoomInOutEffect)).GetComponent<CameraZoomInOutEffect>();
-        zoom.zoomInDuration = 0.1f;
-        zoom.holdDuration = 0.1f;
-        zoom.zoomOutDuration = 0.2f;
-        zoom.targetSize = 4.5f;
-        zoom.inCurve = zoom.outCurve = AnimationCurve.EaseInOut(0f, 0f, 1f, 1f);
-        effects.effectContainer = new[] { normalShake.gameObject, smallShake.gameObject, zoom.gameObject };
+        effects.effectContainer = new[] { normalShake.gameObject, smallShake.gameObject };
 
         var particles = View("ParticlePool", game.transform, typeof(ObjectPool), typeof(ParticlePool));
         var pool = particles.GetComponent<ObjectPool>();

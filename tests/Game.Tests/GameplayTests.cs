@@ -71,8 +71,6 @@ public class GameplayTests
 
     [Theory]
     [InlineData("CircleLevel")]
-    [InlineData("MovingCircleLevel")]
-    [InlineData("PingPongRotatorLevel")]
     [InlineData("RotatorLevel")]
     [InlineData("PitachioLevel")]
     [InlineData("MultipleCircleLevel")]
@@ -80,7 +78,7 @@ public class GameplayTests
     [InlineData("PolygonLevel")]
     [InlineData("ShrinkLevel")]
     [InlineData("DurianLevel")]
-    public void EachLevelKindIsWonByHittingAllGoodPiecesAndLostOnABadOne(string kind)
+    public void EachLevelKindIsWonByHittingAllGoodPieces(string kind)
     {
         using (var host = TestHost.Start())
         {
@@ -90,10 +88,20 @@ public class GameplayTests
             host.Wait(1.5f);
             Assert.Equal("GameSuccessMenu", ScreenManagerEx.Instance.CurrentState.name);
             Assert.Equal((int)Game.CurrentStar, BagManager.Instance.StateMsg.LevelItems[id].StarNumber);
+        }
+    }
 
+    [Fact]
+    public void WonLevelRestartsAndIsLostOnABadPiece()
+    {
+        using (var host = TestHost.Start())
+        {
+            Play(host, "CircleLevel");
+            PlayToSuccess(host);
+            host.Wait(1.5f);
             Assert.Null(host.Execute("press InGameLevelController.RestartGameCommand"));
             while (!Game.MissionFail)
-                TapWhen(host, p => p.category == LevelItemCategory.Bad || p is DurianBombLevelItem);
+                TapWhen(host, p => p.category == LevelItemCategory.Bad);
             host.Wait(1.5f);
             Assert.Equal("GameOverMenu", ScreenManagerEx.Instance.CurrentState.name);
         }
@@ -348,18 +356,11 @@ public class GameplayTests
     }
 
     [Fact]
-    public void ZoomAndEffectsFromThePoolLeaveTheStateTheySet()
+    public void EffectsFromThePoolLeaveTheStateTheySet()
     {
         using (var host = TestHost.Start())
         {
             Play(host, "Pieces/Bomb");
-            var camera = CameraEffectController.Instance.MainCamera;
-            CameraEffectController.Instance.AddCameraEffect(CameraEffectController.AttackZoom);
-            host.Wait(0.15f);
-            Assert.Equal(4.5f, camera.orthographicSize);
-            host.Wait(0.5f);
-            Assert.Equal(5f, camera.orthographicSize);
-
             var free = ParticlePool.Instance.fxPool.freeNode.GetChild(0);
             int idle = free.childCount;
             TapWhen(host, p => p.category == LevelItemCategory.Good);

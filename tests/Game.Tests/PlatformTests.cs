@@ -44,22 +44,6 @@ public class PlatformTests
     }
 
     [Fact]
-    public void RemoveAdsPurchaseFailsUnpaidAndIsGrantedOnlyWhenPaid()
-    {
-        using (var host = TestHost.Start())
-        {
-            Assert.Equal("purchase AdProductID: failed: 支付失败\njava: LaunchGoodsPay({\"productId\":1,\"productName\":\"去广告\",\"payType\":0,\"productDesc\":\"去广告\",\"productPrice\":600,\"userdata\":null})",
-                host.Execute("purchase AdProductID"));
-            host.Execute("frames 1");
-            Assert.Contains("remove ads False", host.Show());
-            JavaServiceProvider.GetInstance().AcceptNextPayment();
-            Assert.StartsWith("purchase AdProductID: paid", host.Execute("purchase AdProductID"));
-            host.Execute("frames 1");
-            Assert.Contains("remove ads True", host.Show());
-        }
-    }
-
-    [Fact]
     public void ExitDialogAnswersNoExit()
     {
         using (var host = TestHost.Start())

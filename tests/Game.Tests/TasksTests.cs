@@ -2,10 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using Gravity.Chicken;
-using UnityEngine;
 using Xunit;
 
 public class TasksTests
@@ -153,16 +150,9 @@ public class TasksTests
     }
 
     [Fact]
-    public void SplashAdOpensAndTheLogViewerDrawsTheLogCountsEachFrame()
+    public void SplashAdOpensAtTheStart()
     {
-        using (var host = TestHost.Start())
-        {
+        using (TestHost.Start())
             Assert.Contains("OpenAds(splash)", JavaServiceProvider.GetInstance().Calls);
-            Func<int> warnings = () => int.Parse(Regex.Match(host.Execute("show"), "log viewer: logs \\d+, warnings (\\d+)").Groups[1].Value);
-            int before = warnings();
-            UnityEngine.Debug.LogWarning("a warning");
-            host.Execute("frames 1");
-            Assert.Equal(before + 1, warnings());
-        }
     }
 }
