@@ -331,7 +331,9 @@ public class MultipleCircleLevel : CircleLevel
                 continue;
             foreach (var element in layerBadItems[i])
             {
-                if (!element.ValidState())
+                // Only pieces the rainbow's start turned are taken back; a ring cleared under the
+                // rainbow leaves the next ring's pieces and counts as they were.
+                if (!element.ValidState() || !element.colorEffected)
                     continue;
                 element.OnColorItemEffected(false);
                 count++;

@@ -18,8 +18,9 @@ public class PitayaThunderItem : ThunderLevelItem
 		// lossyScale.x turns a world radius into local units.
 		aimPoint.localPosition = new Vector3(0f, num / aimPoint.transform.lossyScale.x, 0f);
 		int i = 0;
-		int count = owner.itemsList.Count;
-		while (i < count)
+		// A strike can drop the ring and swap itemsList for the next ring's, so the end is read
+		// from the list on each pass.
+		while (i < owner.itemsList.Count)
 		{
 			LevelElement levelElement = owner.itemsList[i];
 			if (levelElement.ValidState() && !levelElement.IsLocked())

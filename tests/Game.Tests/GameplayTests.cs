@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Gravity.Chicken;
 using Newtonsoft.Json.Linq;
@@ -58,10 +59,16 @@ public class GameplayTests
         host.Execute("tap");
     }
 
-    private static void PlayToSuccess(GameHost host)
+    /// <summary>Taps pieces that are not bad until the level is won; gives how many good pieces were left before the winning tap.</summary>
+    private static int PlayToSuccess(GameHost host)
     {
+        int left = 0;
         while (!Game.MissionSuccess)
+        {
+            left = Count<LevelElement>(p => p.category == LevelItemCategory.Good && p.ValidState());
             TapWhen(host, p => p.category != LevelItemCategory.Bad && !p.IsLocked());
+        }
+        return left;
     }
 
     private static int Count<T>(Func<T, bool> match) where T : Object
@@ -219,9 +226,18 @@ public class GameplayTests
             Play(host, "Pieces/" + pieces);
             TapWhen(host, p => (p.category == LevelItemCategory.Fire || p.category == LevelItemCategory.UFO) && !p.IsLocked());
             Assert.Equal(prop, Game.CurrentProp);
+            var exceptions = new List<string>();
+            Application.LogCallback record = (message, stackTrace, type) =>
+            {
+                if (type == LogType.Exception)
+                    exceptions.Add(message);
+            };
+            Application.logMessageReceived += record;
             // A cloud passes over closed shells, so a pistachio level takes longer.
             for (int second = 0; second < 60 && !Game.MissionSuccess; second++)
                 host.Wait(1f);
+            Application.logMessageReceived -= record;
+            Assert.Empty(exceptions);
             Assert.True(Game.MissionSuccess);
             Assert.False(Game.MissionFail);
         }
@@ -237,15 +253,25 @@ public class GameplayTests
         {
             Play(host, "Pieces/" + pieces);
             TapWhen(host, p => p.category == LevelItemCategory.Color && !p.IsLocked());
-            // In a multiple-circle level, the rotten piece of the layer in play.
-            var rotten = Object.FindObjectsOfType<LevelElement>().First(p => p.category == LevelItemCategory.Bad && p.state == LevelItemState.Default
-                && p.renderRoot.GetComponent<SpriteRenderer>().sprite == p.good);
-            TapWhen(host, p => p == rotten);
+            var multiple = Object.FindObjectOfType<MultipleCircleLevel>();
+            if (multiple == null)
+            {
+                TapWhen(host, p => p.category == LevelItemCategory.Bad);
+            }
+            else
+            {
+                // The layer in play (the only one in reach) is cleared, good and rotten pieces
+                // alike, while the rainbow lasts; the next layer is won after it ends, by its last
+                // good piece.
+                int layer = multiple.currentLayer;
+                while (multiple.currentLayer == layer)
+                    TapWhen(host, p => !p.IsLocked());
+                Assert.Equal(InGameLevelController.PropType.Color, Game.CurrentProp);
+                while (Game.CurrentProp == InGameLevelController.PropType.Color)
+                    host.RunFrames(1);
+            }
             Assert.False(Game.MissionFail);
-            // A multiple-circle level ends the rainbow on the layer in play then: it ends first.
-            while (Game.CurrentProp == InGameLevelController.PropType.Color)
-                host.RunFrames(1);
-            PlayToSuccess(host);
+            Assert.Equal(1, PlayToSuccess(host));
         }
     }
 
