@@ -632,7 +632,11 @@ public class GameAudioManager : BindableMonoBehaviour {
         if (mutipleAudioDictionary.ContainsKey (audioName)) {
             List<MultipleAudioUnit> units = mutipleAudioDictionary [audioName];
         }
-        PlayMultipleAudio (audioName, owner);
+        if (play) {
+            PlayMultipleAudio (audioName, owner);
+        } else {
+            StopMultipleAudio (audioName, owner);
+        }
     }
 
     public void PlaySingleAudio (string audioName)
@@ -683,10 +687,7 @@ public class GameAudioManager : BindableMonoBehaviour {
         if (string.IsNullOrEmpty (audioName)) {
             return;
         }
-        // While effects are off the loop is left running muted rather than stopped.
-        if (isSoundMute) {
-            return;
-        }
+        // Stops the loop even while effects are off, so it does not come back when they are on.
         if (mutipleAudioDictionary.ContainsKey (audioName)) {
             MultipleAudioUnit unit = mutipleAudioDictionary [audioName] [0];
             if (!unit.audio.isPlaying) {

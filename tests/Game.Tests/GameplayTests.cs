@@ -349,10 +349,13 @@ public class GameplayTests
         {
             Play(host, "Pieces/Fly");
             long gold = PlayerCharacter.Instance.Gold;
+            host.Execute("press GameAudioManager.EffectSwitchCommand");
             TapInsect(host);
             host.RunFrames(1);
+            host.Execute("press GameAudioManager.EffectSwitchCommand");
             Assert.Equal(gold + 5, PlayerCharacter.Instance.Gold);
             Assert.False(Game.flyInsect.activeSelf);
+            Assert.DoesNotContain(Object.FindObjectsOfType<AudioSource>(), audio => audio.name == AudioName.Fly && audio.isPlaying);
 
             Play(host, "Pieces/Bee");
             TapInsect(host);
@@ -395,6 +398,11 @@ public class GameplayTests
             Assert.Contains(Object.FindObjectsOfType<AudioSource>(), audio => audio.name == AudioName.Fruitblasted && audio.isPlaying);
             host.Wait(1f);
             Assert.Equal(idle, free.childCount);
+
+            var owner = new object();
+            GameAudioManager.Instance.PlayMultipleAudio(AudioName.Pressbutton, owner, true);
+            GameAudioManager.Instance.PlayMultipleAudio(AudioName.Pressbutton, owner, false);
+            Assert.DoesNotContain(Object.FindObjectsOfType<AudioSource>(), audio => audio.name == AudioName.Pressbutton && audio.isPlaying);
         }
     }
 }
