@@ -58,7 +58,7 @@ public class ObjectPool : MonoBehaviour, IObjectPool
 
         /// <summary>
         /// Only free instances are queued for destruction, and the owner destroys one per frame.
-        /// Instances in use stay alive and still map to this config.
+        /// Instances in use stay alive; the owner unmaps them, so they are destroyed when returned.
         /// </summary>
         public void ReleaseAllInstance()
         {
@@ -141,9 +141,11 @@ public class ObjectPool : MonoBehaviour, IObjectPool
                 return;
             }
             // A poolCapacity of zero means no cap. Past the cap the instance is destroyed instead
-            // of parked.
+            // of parked, and the pool forgets it.
             if ((poolCapacity != 0 && (freeQueue.Count >= poolCapacity)))
             {
+                activeQueue.Remove(instance);
+                owner.instanceDictionary.Remove(instance);
                 GameObject.Destroy(instance);
                 return;
             }
@@ -291,21 +293,32 @@ public class ObjectPool : MonoBehaviour, IObjectPool
     }
 
     /// <summary>
-    /// Unregisters the prefab after queuing its free instances for destruction, so the next request
-    /// for it is instantiated outside the pool.
+    /// Unregisters the prefab after queuing its free instances and free node for destruction, so the
+    /// next request for it is instantiated outside the pool and instances in use are destroyed when
+    /// returned.
     /// </summary>
     public void ReleaseInstance(GameObject prefab) {
         PrefabConfig config;
         if (!prefabDictionary.TryGetValue(prefab, out config)) {
             return;
         }
+        foreach (var item in config.freeQueue)
+        {
+            instanceDictionary.Remove(item);
+        }
+        foreach (var item in config.activeQueue)
+        {
+            instanceDictionary.Remove(item);
+        }
         config.ReleaseAllInstance();
+        releaseQueue.Enqueue(config.parentNode.gameObject);
         prefabDictionary.Remove(prefab);
     }
 
     /// <summary>
     /// Iterates per instance, so a config is released once per instance it owns. Repeated calls are
-    /// harmless since the free queue is emptied on the first.
+    /// harmless since the free queue is emptied on the first. Every prefab is unregistered, so
+    /// instances in use are destroyed when returned.
     /// </summary>
     public void ReleaseAllInstance() {
         foreach (var item in instanceDictionary)
@@ -313,6 +326,7 @@ public class ObjectPool : MonoBehaviour, IObjectPool
             item.Value.ReleaseAllInstance();
         }
         instanceDictionary.Clear();
+        prefabDictionary.Clear();
         prefabConfigList.Clear();
     }
 }

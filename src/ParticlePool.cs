@@ -65,8 +65,7 @@ public class ParticlePool : MonoBehaviour
 
     // 创建特效并设置世界位置和旋转
     public GameObject CreateFxWithoutDynamicGroup(GameObject prefab, Vector3 position, Quaternion rotation) {
-        // Logging reads prefab.name before the null check, so a null prefab with debug on throws.
-        if (enableDebug) {
+        if (enableDebug && prefab != null) {
             Debug.Log("CreateFx " + prefab.name, prefab);
         }
 
@@ -85,7 +84,7 @@ public class ParticlePool : MonoBehaviour
 
     // 创建特效，ignorePlay为true时播放
     public GameObject CreateFx(GameObject prefab, Vector3 position, Quaternion rotation,bool ignorePlay=false) {
-        if (enableDebug) {
+        if (enableDebug && prefab != null) {
             Debug.Log("CreateFx " + prefab.name, prefab);
         }
 
@@ -107,7 +106,7 @@ public class ParticlePool : MonoBehaviour
 
     // 创建特效并播放 prefab.parent = parent
     public GameObject CreateFx(Transform parent, GameObject prefab) {
-        if (enableDebug) {
+        if (enableDebug && prefab != null) {
             Debug.Log("CreateFx " + prefab.name, prefab);
         }
 
@@ -152,7 +151,7 @@ public class ParticlePool : MonoBehaviour
 
     //创建特效
     public GameObject CreateFx(GameObject prefab) {
-        if (enableDebug) {
+        if (enableDebug && prefab != null) {
             Debug.Log("CreateFx " + prefab.name, prefab);
         }
 

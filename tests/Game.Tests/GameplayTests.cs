@@ -403,6 +403,15 @@ public class GameplayTests
             GameAudioManager.Instance.PlayMultipleAudio(AudioName.Pressbutton, owner, true);
             GameAudioManager.Instance.PlayMultipleAudio(AudioName.Pressbutton, owner, false);
             Assert.DoesNotContain(Object.FindObjectsOfType<AudioSource>(), audio => audio.name == AudioName.Pressbutton && audio.isPlaying);
+
+            // A pool that does not grow, released while its effect is out, hands out no destroyed one after.
+            var prefab = Game.missFxPrefab;
+            ParticlePool.Instance.ClearPrefabInstance(prefab);
+            ParticlePool.Instance.RegisterPrefab(prefab, 1);
+            ParticlePool.Instance.CreateFx(prefab, Vector3.zero, Quaternion.identity, true);
+            ParticlePool.Instance.fxPool.ReleaseAllInstance();
+            host.Wait(1f);
+            Assert.True(ParticlePool.Instance.CreateFx(prefab, Vector3.zero, Quaternion.identity, true));
         }
     }
 }
