@@ -112,14 +112,13 @@ public class VertexParticle : MonoBehaviour
         {
             var shadow = shadowsArray[i];
 
-            // Shadows whose lifetime has run out are hidden and parented back. With loop on, their
-            // emit flag is cleared so they can be reused.
+            // Shadows whose lifetime has run out are hidden and parented back (they stay queued
+            // from their emit). With loop on, their emit flag is cleared so they can be reused.
             if (shadow.lifeTime < 0 && shadow.isAlive)
             {
                 shadow.isAlive = false;
                 shadow.instance.SetActive(false);
                 shadow.instance.transform.SetParent(transform);
-                shadows.Enqueue(shadow);
                 if (loop)
                 {
                     shadow.emit = false;
@@ -203,6 +202,7 @@ public class VertexParticle : MonoBehaviour
         foreach (var shadow in shadows)
         {
             Destroy(shadow.instance);
+            Destroy(shadow.mesh);
         }
         shadows.Clear();
     }
