@@ -169,8 +169,9 @@ public class MainMenuViewModel : BindableMonoBehaviour
             nextLevelID = BagManager.Instance.StateMsg.CurrentLevelID;
         }
         ClientService.Instance.ServerService.StartGame(nextLevelID);
-        // Subscribed per request and removed in the reply handler; each press adds a handler until
-        // a reply arrives.
+        // Subscribed per request and removed in the reply handler; a press before the reply keeps
+        // the one handler, so one reply starts the game once.
+        ClientService.Instance.ReplyStartGameEvent -= Instance_ReplyStartGameEvent;
         ClientService.Instance.ReplyStartGameEvent += Instance_ReplyStartGameEvent;
     }
 

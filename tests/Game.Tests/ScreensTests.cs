@@ -86,9 +86,13 @@ public class ScreensTests
             Assert.Equal("ExitGame()", JavaServiceProvider.GetInstance().Calls.Last());
             Assert.False(Engine.QuitRequested);
 
+            // Tapped twice before the reply: the level starts once.
+            int calls = JavaServiceProvider.GetInstance().Calls.Count;
+            ((ICommand)BindingManager.Instance.GetValue("MainMenuViewModel.StartGameCommand")).Execute();
             Assert.StartsWith("ReplyStartGame 1 Success", host.Execute("press MainMenuViewModel.StartGameCommand"));
             Assert.Equal("GameMenu", Stack());
             Assert.Equal("关卡: 1", Value("InGameLevelController.LevelName"));
+            Assert.Single(JavaServiceProvider.GetInstance().Calls.Skip(calls), call => call == "OpenAds(MainMenuBanner)");
         }
     }
 
