@@ -40,7 +40,7 @@ public class FadeInoutBinder : MonoBehaviour
             }
             else
             {
-                if (!playing)
+                if (!playing || targetInfo == value)
                     return;
 
                 animator.Play(outAnimation);

@@ -274,6 +274,9 @@ public class ScreensTests
             game.CurrentProp = InGameLevelController.PropType.Frozen;
             host.RunFrames(1);
             Assert.Contains("views: frozen effect shown", host.Show());
+            // A restart sets every bound value again, the prop still Frozen: the effect stays in.
+            host.Execute("press InGameLevelController.RestartGameCommand");
+            Assert.True(Object.FindObjectOfType<FadeInoutBinder>().animator.GetCurrentAnimatorStateInfo(0).IsName("In"));
             game.CurrentProp = InGameLevelController.PropType.None;
             host.Wait(0.6f);
             Assert.Contains("views: frozen effect hidden", host.Show());
