@@ -36,7 +36,8 @@ public class CheckPatchTask : MonoBehaviour, ITask
 		AssetBundleManager.logMode = AssetBundleManager.LogMode.JustErrors;
 
 		string localPath = string.Format("{0}/AssetBundles/", Application.streamingAssetsPath);
-		if (Application.platform == RuntimePlatform.Android)
+		// Android's streaming assets path has its own scheme (jar:file://); elsewhere it is a plain path.
+		if (Application.platform != RuntimePlatform.Android)
 		{
 			localPath = string.Format("file://{0}", localPath);
 		}

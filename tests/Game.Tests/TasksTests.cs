@@ -93,7 +93,7 @@ public class TasksTests
         using (var host = Start(url, null, offline))
         {
             host.Execute("frames 4");
-            string bundles = server ? url + "/AssetBundles/v100/" : host.Settings.StreamingAssetsPath + "/AssetBundles/";
+            string bundles = server ? url + "/AssetBundles/v100/" : "file://" + host.Settings.StreamingAssetsPath + "/AssetBundles/";
             Assert.Contains("asset bundles: " + bundles + "\n", host.Execute("show"));
         }
     }
