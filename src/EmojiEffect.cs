@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text.RegularExpressions;
 
 using UnityEngine;
@@ -239,14 +240,14 @@ public class EmojiEffect : BaseMeshEffect
             Group group = match.Groups["offsetx"];
             if (group.Success)
             {
-                // float.Parse uses the current culture. The regex allows several signs, dots or
-                // digits in a row, which can make this throw.
-                offsetx = float.Parse(group.Value);
+                // Read with a dot for decimals whatever the device's culture. The regex allows
+                // several signs or dots in a row; such a run leaves the offset 0.
+                float.TryParse(group.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out offsetx);
             }
             group = match.Groups["offsety"];
             if (group.Success)
             {
-                offsety = float.Parse(group.Value);
+                float.TryParse(group.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out offsety);
             }
             // 缓存Tag到列表中
             var tag = new TagItem();
