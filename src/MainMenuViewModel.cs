@@ -101,7 +101,7 @@ public class MainMenuViewModel : BindableMonoBehaviour
 
     private void Update()
     {
-        // pressEscapeKey is only ever set false here, so it never blocks the exit path.
+        // pressEscapeKey holds the back key while the exit flow is open.
         if (UnityEngine.Input.GetKeyUp(UnityEngine.KeyCode.Escape) && !pressEscapeKey)
         {
             // Back only exits from the main menu screen; other screens ignore it here.
@@ -221,12 +221,12 @@ public class MainMenuViewModel : BindableMonoBehaviour
 
     private void GameExit()
     {
+        pressEscapeKey = true;
         OpenExitGameAd();
 
         // The exit ad is opened first, then the platform exit flow; its answer comes back through
-        // OnGameExitComplete.
+        // OnGameExitComplete or OnShowGameExitComplete, which let the back key through again.
         ServiceProviderManager.Instance.ExitGame();
-        pressEscapeKey = false;
     }
 
     private void OnGameExitComplete(bool isExit)
