@@ -63,7 +63,7 @@ public class DataPreloadTask : MonoBehaviour, ITask
             var item = this.dataList[i];
             yield return StartCoroutine(LoadFromAssetBundle(item));
 
-            this.progress = (float)i / this.dataList.Count;
+            this.progress = (float)(i + 1) / this.dataList.Count;
             yield return null;
         }
 
