@@ -45,6 +45,7 @@ public class StarDownBinder : MonoBehaviour
             return;
 
         this.markDirty = false;
+        StopAllCoroutines();
         StartCoroutine(DoStarDown());
     }
 
