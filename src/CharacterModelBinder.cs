@@ -161,8 +161,9 @@ public class CharacterModelBinder : MonoBehaviour
 
         dirty = false;
 
-        // Uses the assetPath current at this frame. A later change sets dirty again and starts
-        // another coroutine.
+        // Uses the assetPath current at this frame. A later change sets dirty again, stops a load
+        // still running and starts another, so a stale model cannot replace the newer one.
+        StopAllCoroutines();
         StartCoroutine(DoChangeModel(assetPath));
     }
 
@@ -203,9 +204,11 @@ public class CharacterModelBinder : MonoBehaviour
         currentModel.transform.localRotation = Quaternion.identity;
 
         var customConfig = currentModel.GetComponent<CustomConfig>();
-        // The first SkinnedMeshRenderer's shared material is captured before any swap, so
-        // unlocking can restore it.
+        // The first SkinnedMeshRenderer's shared material and the weapon's are captured before
+        // any swap, so unlocking can restore them.
         customConfig.originalMaterial = currentModel.GetComponentInChildren<SkinnedMeshRenderer>().sharedMaterial;
+        if (blackMaterial != null && customConfig.weapon != null)
+            customConfig.originalWeaponMaterial = customConfig.weapon.GetComponent<Renderer>().sharedMaterial;
         ChangeMaterial(isLocked, customConfig);
         // Waits one frame after instantiating before the Animator is told to play.
         yield return null;
@@ -271,8 +274,7 @@ public class CharacterModelBinder : MonoBehaviour
         }
         else
         {
-            // The weapon is restored to the body's original material, not to its own.
-            meshRenderer.sharedMaterial = customConfig.originalMaterial;
+            meshRenderer.sharedMaterial = customConfig.originalWeaponMaterial;
         }
     }
 }

@@ -18,4 +18,9 @@ public class CustomConfig : MonoBehaviour
     /// Filled in at runtime by CharacterModelBinder.
     /// </summary>
     internal Material originalMaterial;
+
+    /// <summary>
+    /// The weapon's own material, filled in at runtime by CharacterModelBinder.
+    /// </summary>
+    internal Material originalWeaponMaterial;
 }
