@@ -113,14 +113,16 @@ public class CharacterItemModel : BindableObject {
 	}
 
 	/// <summary>
-	/// A null message is ignored and the previous one kept; calling again with a new message leaves
-	/// the old handler attached.
+	/// A null message is ignored and the previous one kept; calling again with a new message moves
+	/// the handler from the old message to the new one.
 	/// </summary>
 	public void SetMessage(CharacterItem message)
 	{
 		if (message == null)
 			return;
 
+		if (nestMessage != null)
+			nestMessage.PropertyChanged -= nestMessage_PropertyChanged;
 		nestMessage = message;
 		nestMessage.PropertyChanged += nestMessage_PropertyChanged;
 

@@ -106,8 +106,12 @@ public class LevelItemModel : BindableObject
 		{
 			return;
 		}
+		// The handler moves from a message set before to this one.
+		if (nestMessage != null)
+		{
+			nestMessage.PropertyChanged -= nestMessage_PropertyChanged;
+		}
 		nestMessage = message;
-		// The handler is added each time a message is set and is never removed.
 		nestMessage.PropertyChanged += nestMessage_PropertyChanged;
 		base.NotifyAllPropertiesChanged();
 	}
