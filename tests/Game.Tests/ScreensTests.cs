@@ -86,9 +86,13 @@ public class ScreensTests
             Assert.Equal("ExitGame()", JavaServiceProvider.GetInstance().Calls.Last());
             Assert.False(Engine.QuitRequested);
 
+            // Tapped twice before the reply: the level starts once.
+            int calls = JavaServiceProvider.GetInstance().Calls.Count;
+            ((ICommand)BindingManager.Instance.GetValue("MainMenuViewModel.StartGameCommand")).Execute();
             Assert.StartsWith("ReplyStartGame 1 Success", host.Execute("press MainMenuViewModel.StartGameCommand"));
             Assert.Equal("GameMenu", Stack());
             Assert.Equal("关卡: 1", Value("InGameLevelController.LevelName"));
+            Assert.Single(JavaServiceProvider.GetInstance().Calls.Skip(calls), call => call == "OpenAds(MainMenuBanner)");
         }
     }
 
@@ -270,6 +274,9 @@ public class ScreensTests
             game.CurrentProp = InGameLevelController.PropType.Frozen;
             host.RunFrames(1);
             Assert.Contains("views: frozen effect shown", host.Show());
+            // A restart sets every bound value again, the prop still Frozen: the effect stays in.
+            host.Execute("press InGameLevelController.RestartGameCommand");
+            Assert.True(Object.FindObjectOfType<FadeInoutBinder>().animator.GetCurrentAnimatorStateInfo(0).IsName("In"));
             game.CurrentProp = InGameLevelController.PropType.None;
             host.Wait(0.6f);
             Assert.Contains("views: frozen effect hidden", host.Show());
