@@ -1,4 +1,6 @@
+using System.Collections.Concurrent;
 using System.IO;
+using UnityEngine;
 using Xunit;
 
 public class ServerTests
@@ -49,8 +51,27 @@ public class ServerTests
             Assert.Equal("ReplyStartGame 2 Success", host.Execute("server StartGame 2"));
             Assert.Equal("ReplyStartGame 1 InvalidLevelID", host.Execute("server EndGame 1 2"));
         }
+        var exceptions = new ConcurrentQueue<string>();
+        Application.LogCallback record = (message, stackTrace, type) =>
+        {
+            if (type == LogType.Exception)
+                exceptions.Enqueue(message);
+        };
         using (var host = TestHost.Start(data))
+        {
             Assert.Contains("levels: current 1, previous 2, stars 1:3\n", host.Execute("show"));
+            // Levels ended one after another, each while the last one's save is written.
+            Application.logMessageReceived += record;
+            for (int level = 2; level <= 1000; level++)
+            {
+                host.Execute("server StartGame " + level);
+                host.Execute("server EndGame " + level + " 3");
+            }
+        }
+        Application.logMessageReceived -= record;
+        Assert.Empty(exceptions);
+        using (var host = TestHost.Start(data))
+            Assert.Contains("levels: current 1000, previous 1000, stars 1:3 2:3 ", host.Execute("show"));
     }
 
     [Fact]

@@ -1,4 +1,6 @@
 using Gravity.Network;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -22,6 +24,14 @@ namespace Gravity.Chicken
         private bool saveInventory;
         private bool saveState;
         private bool saveVersion;
+
+        // The documents as each Update found them: the worker writes these while the game goes on
+        // changing the documents. saveLock guards them, the flags and the metadata counters.
+        private JRaw playerSave;
+        private JRaw inventorySave;
+        private JRaw stateSave;
+        private JRaw versionSave;
+        private readonly object saveLock = new object();
 
         private WorkerThread worker;
         private EncryptionService encryptionService;
@@ -273,36 +283,39 @@ namespace Gravity.Chicken
             }
 
 
-            if (this.savePlayer)
+            lock (this.saveLock)
             {
-                this.savePlayer = false;
-                this.SaveToJson(this.playerDoc, this.PlayerDocPath);
-                this.metadataDoc.playerDocVersion++;
+                if (this.savePlayer)
+                {
+                    this.savePlayer = false;
+                    this.SaveToJson(this.playerSave, this.PlayerDocPath);
+                    this.metadataDoc.playerDocVersion++;
 
+                }
+
+                if (this.saveInventory)
+                {
+                    this.saveInventory = false;
+                    this.SaveToJson(this.inventorySave, this.InventoryDocPath);
+                    this.metadataDoc.inventoryDocVersion++;
+                }
+
+                if (this.saveState)
+                {
+                    this.saveState = false;
+                    this.SaveToJson(this.stateSave, this.StateDocPath);
+                    this.metadataDoc.stateDocVersion++;
+                }
+
+                if (this.saveVersion)
+                {
+                    this.saveVersion = false;
+                    this.SaveToJson(this.versionSave, this.VersionDocPath);
+                    this.metadataDoc.versionDocVersion++;
+                }
+
+                this.SaveToJson(this.metadataDoc, this.MetadataDocPath);
             }
-
-            if (this.saveInventory)
-            {
-                this.saveInventory = false;
-                this.SaveToJson(this.inventoryDoc, this.InventoryDocPath);
-                this.metadataDoc.inventoryDocVersion++;
-            }
-
-            if (this.saveState)
-            {
-                this.saveState = false;
-                this.SaveToJson(this.stateDoc, this.StateDocPath);
-                this.metadataDoc.stateDocVersion++;
-            }
-
-            if (this.saveVersion)
-            {
-                this.saveVersion = false;
-                this.SaveToJson(this.versionDoc, this.VersionDocPath);
-                this.metadataDoc.versionDocVersion++;
-            }
-
-            this.SaveToJson(this.metadataDoc, this.MetadataDocPath);
             if (this.enableDebug)
             {
                 this.sw.Stop();
@@ -315,7 +328,11 @@ namespace Gravity.Chicken
         {
             if (this.enableDebug)
                 UnityEngine.Debug.LogFormat("Update {0}", doc.GetType().Name);
-            this.savePlayer = true;
+            lock (this.saveLock)
+            {
+                this.playerSave = new JRaw(JsonConvert.SerializeObject(this.playerDoc, this.enumConverter));
+                this.savePlayer = true;
+            }
             this.worker.DoWork();
         }
 
@@ -323,7 +340,11 @@ namespace Gravity.Chicken
         {
             if (this.enableDebug)
                 UnityEngine.Debug.LogFormat("Update {0}", doc.GetType().Name);
-            this.saveInventory = true;
+            lock (this.saveLock)
+            {
+                this.inventorySave = new JRaw(JsonConvert.SerializeObject(this.inventoryDoc, this.enumConverter));
+                this.saveInventory = true;
+            }
             this.worker.DoWork();
         }
 
@@ -331,7 +352,11 @@ namespace Gravity.Chicken
         {
             if (this.enableDebug)
                 UnityEngine.Debug.LogFormat("Update {0}", doc.GetType().Name);
-            this.saveState = true;
+            lock (this.saveLock)
+            {
+                this.stateSave = new JRaw(JsonConvert.SerializeObject(this.stateDoc, this.enumConverter));
+                this.saveState = true;
+            }
             this.worker.DoWork();
         }
 
@@ -339,17 +364,28 @@ namespace Gravity.Chicken
         {
             if (this.enableDebug)
                 UnityEngine.Debug.LogFormat("Update {0}", doc.GetType().Name);
-            this.saveVersion = true;
+            lock (this.saveLock)
+            {
+                this.versionSave = new JRaw(JsonConvert.SerializeObject(this.versionDoc, this.enumConverter));
+                this.saveVersion = true;
+            }
             this.worker.DoWork();
         }
 
         public void UpdateAll()
         {
-            this.savePlayer = true;
-            this.saveInventory = true;
-            this.saveState = true;
-            this.saveVersion = true;
-            SaveDocuments();
+            lock (this.saveLock)
+            {
+                this.playerSave = new JRaw(JsonConvert.SerializeObject(this.playerDoc, this.enumConverter));
+                this.inventorySave = new JRaw(JsonConvert.SerializeObject(this.inventoryDoc, this.enumConverter));
+                this.stateSave = new JRaw(JsonConvert.SerializeObject(this.stateDoc, this.enumConverter));
+                this.versionSave = new JRaw(JsonConvert.SerializeObject(this.versionDoc, this.enumConverter));
+                this.savePlayer = true;
+                this.saveInventory = true;
+                this.saveState = true;
+                this.saveVersion = true;
+                SaveDocuments();
+            }
         }
 
 
