@@ -198,8 +198,9 @@ public class SessionController : MonoBehaviour
 	{
 		logger.Info ("OnDisconnected");
 		// Invalid blocks Login and Logout until OnConnected. hasLoggedIn is kept so OnReconnected
-		// can restore the session.
+		// can restore the session; a pending request's timeout is cancelled so it cannot leave Invalid.
 		currentState = SessionState.Invalid;
+		StopTimeout ();
 		if (LoggedOut != null) {
 			LoggedOut ();
 		}
@@ -283,6 +284,7 @@ public class SessionController : MonoBehaviour
 		logger.Info ("StartTimeout");
 		if (timeoutTask != null) {
 			logger.Error ("Task is already started");
+			TimeService.Instance.StopTask (timeoutTask);
 		}
 		timeoutTask = TimeService.Instance.CreateScheduledAction (action, System.TimeSpan.FromSeconds (timeout));
 		TimeService.Instance.StartTask (timeoutTask);

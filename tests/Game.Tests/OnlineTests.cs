@@ -24,6 +24,15 @@ public class OnlineTests
         {
             Assert.EndsWith("connection Connected, session Login, local server Online", host.Execute("login"));
             Assert.EndsWith("session Logout, local server Offline", host.Execute("logout"));
+            // A login may go out before a logout's reply; the logout's timeout must not log in again later.
+            var session = ConnectionController.Instance.SessionController;
+            host.Execute("login");
+            session.Logout();
+            host.Execute("login");
+            host.Execute("net");
+            Assert.EndsWith("session Logout, local server Offline", host.Execute("logout"));
+            host.Execute("wait 10");
+            Assert.Contains("session Logout,", host.Execute("show"));
             host.Execute("login");
             string[] lines = host.Execute("disconnect").Split('\n');
             Assert.EndsWith("connection Disconnected, session Invalid, local server Offline", lines[0]);
@@ -43,6 +52,13 @@ public class OnlineTests
                 Assert.Contains("session LoggingIn,", host.Execute("login"));
                 host.Execute("wait 10");
                 Assert.Contains("session Logout,", host.Execute("show"));
+
+                // The connection is lost while a login waits, and is not made again.
+                host.Execute("login");
+                silent.Stop();
+                host.Execute("disconnect");
+                host.Execute("wait 10");
+                Assert.Contains("connection Disconnected, session Invalid,", host.Execute("show"));
             }
         }
         finally
