@@ -46,7 +46,7 @@ public class VIAnalyticsProvider : IAnalyticsProvider
             {
                 var fieldType = field.FieldType;
                 var name = field.Name;
-                var value = field.GetValue(obj).ToString();
+                var value = System.Convert.ToString(field.GetValue(obj));
 
                 if (fieldType.IsEnum)
                 {

@@ -40,6 +40,8 @@ public class PlatformTests
         {
             Assert.Equal("event LevelSuccess: no answer\njava: SendEvent({\"eventId\":\"LevelSuccess\",\"attributes\":{\"levelID\":\"3\"}})",
                 host.Execute("event LevelSuccess levelID=3"));
+            Assert.Equal("event LevelSuccess: no answer\njava: SendEvent({\"eventId\":\"LevelSuccess\",\"attributes\":{\"levelID\":\"\"}})",
+                host.Execute("event LevelSuccess"));
         }
     }
 
