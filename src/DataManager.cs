@@ -64,10 +64,10 @@ public class DataManager
             return objcetData;
         }
 
-        // A failed load caches null, and the next Load of that path hits the cache and fails
-        // GetType with NullReferenceException.
+        // A failed load gives null and is not cached, so the next Load of that path tries again.
         object newData = LoadData(path, type);
-        dataDictionary.Add(path, newData);
+        if (newData != null)
+            dataDictionary.Add(path, newData);
         return newData;
     }
 

@@ -147,10 +147,11 @@ namespace Gravity.Chicken
         {
             this.initialized = false;
             this.enableSync = false;
+
+            // The worker may be building a patch from the packages: it ends before they go.
+            this.worker.Stop();
             this.serverPackage = null;
             this.localPackage = null;
-
-            this.worker.Stop();
         }
 
         public void Sync()
