@@ -161,10 +161,9 @@ public partial class GameHost
         Config<LevelConfig>("CircleLevel", circle, Item(Good, fruit, 4), Item(Bad, rotten, 1));
 
         var moving = Level<MovingCircleLevel>("MovingCircleLevel");
+        // It drifts on one axis only.
         moving.horizontalAmplitude = 0.5f;
         moving.horizontalPeriod = 3f;
-        moving.verticalAmplitude = 0.3f;
-        moving.verticalPeriod = 2f;
         Config<LevelConfig>("MovingCircleLevel", moving, Item(Good, fruit, 4), Item(Bad, rotten, 1));
 
         var pingPong = Level<PingPongRotatorLevel>("PingPongRotatorLevel");
@@ -273,18 +272,22 @@ public partial class GameHost
             PieceConfig<LevelConfig>(kind, circle, new[] { Item(Good, fruit, 4), Item(Bad, rotten, 1) }.Concat(items).ToArray());
         Func<string, LevelConfig.ConfigItem, LevelConfig> pieces = (kind, special) => level(kind, new[] { special });
 
-        pieces("Bomb", Item(LevelItemCategory.Bomb, Bomb(Piece<BombLevelItem>("Bomb", LevelItemCategory.Bomb)), 1));
+        var bomb = Item(LevelItemCategory.Bomb, Bomb(Piece<BombLevelItem>("Bomb", LevelItemCategory.Bomb)), 1);
+        pieces("Bomb", bomb);
         pieces("AcornBomb", Item(LevelItemCategory.Bomb, Acorn(Bomb(Piece<AcornBombElement>("AcornBomb", LevelItemCategory.Bomb))), 1));
-        pieces("Laser", Item(LevelItemCategory.Laser, Piece<LaserLevelItem>("Laser", LevelItemCategory.Laser), 1));
+        var laser = Item(LevelItemCategory.Laser, Piece<LaserLevelItem>("Laser", LevelItemCategory.Laser), 1);
+        pieces("Laser", laser);
         pieces("Freeze", Item(LevelItemCategory.Freeze, Piece<LevelElement>("Ice", LevelItemCategory.Freeze), 1));
-        pieces("Fire", Item(LevelItemCategory.Fire, Piece<TargetLevelItem>("Fire", LevelItemCategory.Fire), 1));
+        // The fire's sweep passes a bomb too.
+        level("Fire", new[] { Item(LevelItemCategory.Fire, Piece<TargetLevelItem>("Fire", LevelItemCategory.Fire), 1), bomb });
         pieces("Thunder", Item(LevelItemCategory.UFO, Thunder<ThunderLevelItem>("Ufo"), 1));
         pieces("AcornThunder", Item(LevelItemCategory.UFO, Acorn(Thunder<AcornThunderElement>("AcornThunder")), 1));
         var cherry = Thunder<CheeryUFOItem>("CheeryUFO");
         cherry.line = Line(cherry);
         pieces("CheeryUFO", Item(LevelItemCategory.UFO, cherry, 1));
         // A Color entry's count is the chance in a hundred that it stays a colour piece.
-        pieces("Color", Item(LevelItemCategory.Color, Piece<LevelElement>("Rainbow", LevelItemCategory.Color), 100));
+        var rainbow = Item(LevelItemCategory.Color, Piece<LevelElement>("Rainbow", LevelItemCategory.Color), 100);
+        pieces("Color", rainbow);
         pieces("WalnutColor", Item(LevelItemCategory.Color, Shells(Piece<WalnutColorItem>("WalnutColor", LevelItemCategory.Color, typeof(Animator))), 100));
         pieces("Acorn", Item(Good, Acorn(Piece<AcornElement>("Acorn", Good)), 1));
         pieces("Walnut", Item(Good, Shells(Piece<WalnutTartgetItem>("Walnut", Good, typeof(Animator))), 1));
@@ -299,9 +302,12 @@ public partial class GameHost
         wormBonus.rewardNumber = 1;
         wormBonus.deadFx = fxPrefab;
         wormBonus.audioName = AudioName.Worm;
-        var wormLevel = level("Worm", new LevelConfig.ConfigItem[0]);
+        // The worm level has a rainbow and a laser beside the worm.
+        var wormLevel = level("Worm", new[] { rainbow, laser });
         wormLevel.wormPrefab = worm;
         wormLevel.maxWormCount = 1;
+        // The worm stays hidden longer than it shows.
+        circle.wormInvisibleTime = 4f;
         level("Fly", new LevelConfig.ConfigItem[0]).insectState = LevelConfig.InsectState.Fly;
         level("Bee", new LevelConfig.ConfigItem[0]).insectState = LevelConfig.InsectState.Bee;
         level("Tutorial", new LevelConfig.ConfigItem[0]).tutorialSkin = "Tap";

@@ -135,8 +135,8 @@ public class BaseLevel : MonoBehaviour
             WormLifecycle = owner.ValidState() ? WormLifecycle : WormLiftcycle.Invisible;
         }
         // The animator is looked up every frame, which keeps it matching the current worm
-        // instance.
-        wormAniController = worm.GetComponentInChildren<Animator>();
+        // instance; a worm left inactive (no owner took it) still has one.
+        wormAniController = worm.GetComponentInChildren<Animator>(true);
         switch (wormLifecycle)
         {
             case WormLiftcycle.Init:

@@ -116,19 +116,27 @@ public class LevelConfig : ScriptableObject
         layaData.configItems = new LayaConfigItem[configItems.Length];
 
         List<string> assets = new List<string>();
-        // levelRoot must carry a BaseLevel with a background; the log names the level before the
-        // name lookup below throws.
+        // levelRoot must carry a BaseLevel; a level with no background is logged by name and
+        // exported without one.
         BaseLevel baseLevel = levelRoot.GetComponent<BaseLevel>();
         if(baseLevel.background == null)
         {
             Debug.Log(levelRoot.name);
         }
-        assets.Add("SceneAssets/Background/" + baseLevel.background.name + ".jpg");
+        else
+        {
+            assets.Add("SceneAssets/Background/" + baseLevel.background.name + ".jpg");
+        }
         // Passing true also gathers sprites on inactive children, so disabled decorations still
         // get exported.
         var sRenderers = levelRoot.GetComponentsInChildren<SpriteRenderer>(true);
         foreach (var sr in sRenderers)
         {
+            // A renderer with no sprite adds no asset.
+            if (sr.sprite == null)
+            {
+                continue;
+            }
             string path = "SceneAssets/" + sr.sprite.name + ".png";
             if (assets.Contains(path))
             {
@@ -148,6 +156,10 @@ public class LevelConfig : ScriptableObject
             var sRenderers1 = configItems[i].prefab.GetComponentsInChildren<SpriteRenderer>(true);
             foreach (var sr in sRenderers1)
             {
+                if (sr.sprite == null)
+                {
+                    continue;
+                }
                 string path = "SceneAssets/" + sr.sprite.name + ".png";
                 if (assets.Contains(path))
                 {

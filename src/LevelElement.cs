@@ -359,11 +359,14 @@ public class LevelElement : MonoBehaviour
     public virtual IEnumerator DoLaserExplode()
     {
         // Set to Empty at once so later sweeps in the same delay skip this piece before it
-        // explodes.
+        // explodes; a worm it carries is collected when it explodes.
+        bool carriesWorm = state == LevelItemState.Worm;
         state = LevelItemState.Empty;
 
         yield return new WaitForSeconds(LaserDelay);
 
+        if (carriesWorm)
+            state = LevelItemState.Worm;
         DoExplode();
     }
 
@@ -468,7 +471,7 @@ public class LevelElement : MonoBehaviour
         // After the flight the visual is hidden and put back under this piece, or the whole piece
         // goes back under the level, so it is cleaned up with the level.
         renderRoot.SetActive(false);
-        if (onlyRenderFalling)
+        if (root != transform)
         {
             root.SetParent(transform);
         }
@@ -525,7 +528,7 @@ public class LevelElement : MonoBehaviour
                 InGameLevelController.Instance.ItemProgress = 1f - ((float)fadeNumberTarget / (float)TargetItemCount);
             }
         }
-        else
+        else if (startAcceleration)
         {
             startAcceleration = false;
             InGameLevelController.Instance.RemovePropEffect(PropType.Acceleration);
@@ -594,6 +597,14 @@ public class LevelElement : MonoBehaviour
         {
             startCountColor = false;
             OnColorItemEnd();
+        }
+
+        // Likewise a falling piece ends its own freeze, which its Update would end no more.
+        if (startCountFreeze)
+        {
+            startCountFreeze = false;
+            TimeController.GetInstance().SetTimeScale("FreezeTimeScale", 1f);
+            InGameLevelController.Instance.RemovePropEffect(PropType.Frozen);
         }
 
         // Pieces already hit have nothing left to show and are destroyed at once.

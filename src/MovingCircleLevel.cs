@@ -24,11 +24,13 @@ public class MovingCircleLevel : CircleLevel
         playerHolder.localRotation *= Quaternion.Euler(0, 0, config.playerSpeed * Time.deltaTime);
 
         // Sin(PI * t / period) repeats every 2 * period, so period is the half cycle; with 2
-        // seconds, x returns to 0 at 2 and 4 seconds.
+        // seconds, x returns to 0 at 2 and 4 seconds. An axis with no period does not move.
         timeSinceStart += Time.deltaTime;
         Vector3 pos = Vector3.zero;
-        pos.x = Mathf.Sin(Mathf.PI * (timeSinceStart / horizontalPeriod))*horizontalAmplitude;
-        pos.y = Mathf.Sin(Mathf.PI * (timeSinceStart / verticalPeriod))*verticalAmplitude;
+        if (horizontalPeriod != 0)
+            pos.x = Mathf.Sin(Mathf.PI * (timeSinceStart / horizontalPeriod))*horizontalAmplitude;
+        if (verticalPeriod != 0)
+            pos.y = Mathf.Sin(Mathf.PI * (timeSinceStart / verticalPeriod))*verticalAmplitude;
         this.transform.localPosition = pos;
         // The player holder and insect holder copy the same offset, so they stay centred on the
         // moving circle.

@@ -297,6 +297,8 @@ public class MultipleCircleLevel : CircleLevel
         base.DoGameOverExplode();
         foreach (var item in splitBg)
         {
+            if (item == null)
+                continue;
             item.gameObject.SetActive(false);
         }
     }
@@ -366,8 +368,9 @@ public class MultipleCircleLevel : CircleLevel
                 InGameLevelController.Instance.OnGameSuccess();
                 break;
             }
-            // Items other than Good or Bad always fall, while Good and Bad items fall only if
-            // still valid.
+            // Good and Bad items always fall (those already hit or exploded are cleared away),
+            // while other items fall only if still valid, so a hit power-up runs on into the next
+            // layer.
             foreach (var i in itemsList)
             {
                 bool status = i.category != LevelItemCategory.Bad && i.category != LevelItemCategory.Good;
@@ -380,8 +383,9 @@ public class MultipleCircleLevel : CircleLevel
                     i.StartFalling();
                 }
             }
-            // Backgrounds are hidden from index 0 up while layers count down.
-            splitBg[currentBgIndex].gameObject.SetActive(false);
+            // The finished layer's background is hidden; a layer may have none.
+            if (splitBg.Length > currentLayer && splitBg[currentLayer] != null)
+                splitBg[currentLayer].gameObject.SetActive(false);
             currentLayer--;
             currentBgIndex++;
             badItemList = layerBadItems[currentLayer];

@@ -129,8 +129,8 @@ public class PitachioLevelElement : LevelElement
             }
             ani.SetInteger("openShell", -1);
 
-            // Starts a delay coroutine on every closed frame; the last one to finish sets the
-            // closed logic state.
+            // Starts a delay coroutine on every closed frame; each one sets the closed logic
+            // state if the shell is still closed when it finishes.
             StartCoroutine(DoPitachioClosedDelay());
         }
 
@@ -141,6 +141,8 @@ public class PitachioLevelElement : LevelElement
     {
         yield return new WaitForSeconds(PitachioClosedShellDelay);
 
-        logicOpenState = false;
+        // A shell that has opened again, or is held open, stays open.
+        if (!isOpen && !lockUpdateOpenState)
+            logicOpenState = false;
     }
 }

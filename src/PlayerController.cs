@@ -51,6 +51,12 @@ public class PlayerController : BindableMonoBehaviour
 
     private void Update()
     {
+        // Nothing to animate before the first model is loaded.
+        if (animator == null)
+        {
+            return;
+        }
+
         // Layer 1 carries attack states; the aim arrow is hidden only while a state tagged
         // "Attack" plays there.
         var state = animator.GetCurrentAnimatorStateInfo(1);
@@ -78,12 +84,12 @@ public class PlayerController : BindableMonoBehaviour
         }
 
         var height = currentConfig.shadowAnchor.localPosition.y;
-        // Updates only when the anchor rose by at least 0.01 since previousHeight; previousHeight
-        // is never written.
-        if (height - previousHeight < 0.01f)
+        // Updates only when the anchor moved by at least 0.01 since the last update.
+        if (Mathf.Abs(height - previousHeight) < 0.01f)
         {
             return;
         }
+        previousHeight = height;
 
         // Maps height into heightRange; with range (0, 2) and height 0.5 the ratio is 0.25, then
         // the curve gives alpha.

@@ -11,9 +11,9 @@ public class PolygonLevelConfig : LevelConfig
     public float insectTurnDuration;
 
     /// <summary>
-    /// Exports to the LayaAir format with an asset list. The background comes first as .jpg, then
-    /// each sprite as .png under SceneAssets by sprite name, each path once in first-seen order.
-    /// Inactive children are included.
+    /// Exports to the LayaAir format with an asset list. The background comes first as .jpg (none
+    /// when the level has none), then each sprite as .png under SceneAssets by sprite name, each
+    /// path once in first-seen order. Inactive children are included.
     /// </summary>
     public override LayaLevelConfig CreateLayaData()
     {
@@ -31,12 +31,17 @@ public class PolygonLevelConfig : LevelConfig
         {
             Debug.Log(levelRoot.name);
         }
-        resourceList.Add("SceneAssets/Background/" + bg.background.name + ".jpg");
+        else
+        {
+            resourceList.Add("SceneAssets/Background/" + bg.background.name + ".jpg");
+        }
 
         var bgRenderers = levelRoot.GetComponentsInChildren<SpriteRenderer>(true);
         foreach(var renderer in bgRenderers)
         {
-            // Sprites with the same name map to one entry.
+            // Sprites with the same name map to one entry; a renderer with no sprite adds none.
+            if (renderer.sprite == null)
+                continue;
             string src = "SceneAssets/" + renderer.sprite.name + ".png";
             if (resourceList.Contains(src))
                 continue;
@@ -50,6 +55,8 @@ public class PolygonLevelConfig : LevelConfig
             var renderers = configItems[i].prefab.GetComponentsInChildren<SpriteRenderer>(true);
             foreach (var renderer in renderers)
             {
+                if (renderer.sprite == null)
+                    continue;
                 string src = "SceneAssets/" + renderer.sprite.name + ".png";
                 if (resourceList.Contains(src))
                     continue;
@@ -84,6 +91,8 @@ public class PolygonLevelConfig : LevelConfig
                 var renderers = sconfig.configItems[i].prefab.GetComponentsInChildren<SpriteRenderer>(true);
                 foreach (var renderer in renderers)
                 {
+                    if (renderer.sprite == null)
+                        continue;
                     string src = "SceneAssets/" + renderer.sprite.name + ".png";
                     if (resourceList.Contains(src))
                         continue;

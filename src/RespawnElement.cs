@@ -19,11 +19,14 @@ public class RespawnElement : LevelElement
 			return;
 		}
 		respawnTimer += Time.deltaTime;
-		// At the end the piece counts as a Good piece again and the timer is reset for its next
-		// clear.
+		// At the end a Good piece counts again (its clear lowered the count; a Bad or colour-affected
+		// one never did) and the timer is reset for its next clear.
 		if (respawnTimer > respawnDuration)
 		{
-			owner.IncreaseGoodItemCount();
+			if (category == LevelItemCategory.Good)
+			{
+				owner.IncreaseGoodItemCount();
+			}
 			renderRoot.transform.localScale = Vector3.one;
 			state = LevelItemState.Default;
 			respawnTimer = 0f;

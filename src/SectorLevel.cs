@@ -133,7 +133,7 @@ public class SectorLevel : BaseLevel
                     Vector3 dir = cornerList[1] - cornerList[3];
                     // The pivot faces outward, perpendicular to the outer edge running from corner
                     // 3 to corner 1.
-                    mesh.wormPivot.up = new Vector3(dir.y, -dir.x, 0).normalized;
+                    mesh.wormPivot.up = new Vector3(-dir.y, dir.x, 0).normalized;
                 }
 
                 mesh.CreateMesh(cornerList, null);
@@ -289,9 +289,11 @@ public class SectorLevel : BaseLevel
         playerAngle += Time.deltaTime * currentPlayerSpeed;
         levelAngle += Time.deltaTime * currentRotateSpeed;
 
-        // Both speeds flip together once the combined swing passes angleAmplitude. Because the
-        // check runs after the step, the swing can overshoot by one frame.
-        if (Mathf.Abs(playerAngle) + Mathf.Abs(levelAngle) > angleAmplitude)
+        // Both speeds flip together once the combined swing passes angleAmplitude while it still
+        // moves outward. Because the check runs after the step, the swing can overshoot by one
+        // frame; it flips once and swings back however long that frame was.
+        if (Mathf.Abs(playerAngle) + Mathf.Abs(levelAngle) > angleAmplitude &&
+            playerAngle * currentPlayerSpeed + levelAngle * currentRotateSpeed > 0)
         {
             currentRotateSpeed = -currentRotateSpeed;
             currentPlayerSpeed = -currentPlayerSpeed;

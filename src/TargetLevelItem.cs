@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -11,6 +12,8 @@ public class TargetLevelItem : LevelElement
 	private bool startAcceleration;
 
 	private int fadeNumberTarget;
+
+	private HashSet<LevelElement> passedItems = new HashSet<LevelElement>();
 
 	public override void OnAttacked(BaseLevel owner, bool bombAttack)
 	{
@@ -73,18 +76,23 @@ public class TargetLevelItem : LevelElement
 								owner.itemsList[num].state = LevelItemState.Empty;
 								fadeNumberTarget++;
 								break;
-							// These pieces are counted toward the five but left as they are.
+							// These pieces are counted toward the five, each once, but left as they
+							// are.
 							case LevelItemCategory.Bomb:
-								fadeNumberTarget++;
+								if (passedItems.Add(levelElement2))
+									fadeNumberTarget++;
 								break;
 							case LevelItemCategory.Freeze:
-								fadeNumberTarget++;
+								if (passedItems.Add(levelElement2))
+									fadeNumberTarget++;
 								break;
 							case LevelItemCategory.Laser:
-								fadeNumberTarget++;
+								if (passedItems.Add(levelElement2))
+									fadeNumberTarget++;
 								break;
 							case LevelItemCategory.UFO:
-								fadeNumberTarget++;
+								if (passedItems.Add(levelElement2))
+									fadeNumberTarget++;
 								break;
 							}
 						}

@@ -78,6 +78,7 @@ public class GameplayTests
 
     [Theory]
     [InlineData("CircleLevel")]
+    [InlineData("MovingCircleLevel")]
     [InlineData("RotatorLevel")]
     [InlineData("PitachioLevel")]
     [InlineData("MultipleCircleLevel")]
@@ -266,6 +267,9 @@ public class GameplayTests
                 int layer = multiple.currentLayer;
                 while (multiple.currentLayer == layer)
                     TapWhen(host, p => !p.IsLocked());
+                // The cleared layer's background goes; the one in play stays.
+                Assert.False(multiple.splitBg[layer].gameObject.activeSelf);
+                Assert.True(multiple.splitBg[multiple.currentLayer].gameObject.activeSelf);
                 Assert.Equal(InGameLevelController.PropType.Color, Game.CurrentProp);
                 while (Game.CurrentProp == InGameLevelController.PropType.Color)
                     host.RunFrames(1);
@@ -304,6 +308,12 @@ public class GameplayTests
         using (var host = TestHost.Start())
         {
             Play(host, "PitachioLevel");
+            // A shell shown open, one that has just opened again too, is open to a hit.
+            for (int frame = 0; frame < 360; frame++)
+            {
+                host.RunFrames(1);
+                Assert.All(Object.FindObjectsOfType<PitachioLevelElement>(), p => Assert.False(p.ani.GetInteger("openShell") == 1 && p.IsLocked()));
+            }
             var shell = (PitachioLevelElement)TapWhen(host, p => p.IsLocked());
             Assert.Equal(-1, shell.ani.GetInteger("openShell"));
             Assert.True(Game.MissionFail);
@@ -339,6 +349,39 @@ public class GameplayTests
             Assert.Equal(gold + 1, PlayerCharacter.Instance.Gold);
             Assert.Equal((gold + 1).ToString(), label.text);
             Assert.False(Game.MissionFail);
+
+            // A laser that breaks the piece under the worm collects the worm: with four pieces
+            // left to break, it breaks them all.
+            Play(host, "Pieces/Worm");
+            var level = Object.FindObjectOfType<BaseLevel>();
+            var rotten = level.itemHolder.GetComponentsInChildren<LevelElement>().Single(p => p.category == LevelItemCategory.Bad);
+            TapWhen(host, p => p.category == LevelItemCategory.Good);
+            TapWhen(host, p => p.category == LevelItemCategory.Good);
+            TapWhen(host, p => p is LaserLevelItem && rotten.state == LevelItemState.Worm);
+            host.Wait(1f);
+            Assert.Equal(gold + 2, PlayerCharacter.Instance.Gold);
+
+            // A worm that the rainbow keeps off the rotten piece (the rainbow is hit while the
+            // worm hides) comes back to it once the rainbow ends.
+            Play(host, "Pieces/Worm");
+            level = Object.FindObjectOfType<BaseLevel>();
+            rotten = level.itemHolder.GetComponentsInChildren<LevelElement>().Single(p => p.category == LevelItemCategory.Bad);
+            var exceptions = new List<string>();
+            Application.LogCallback record = (message, stackTrace, type) =>
+            {
+                if (type == LogType.Exception)
+                    exceptions.Add(message);
+            };
+            Application.logMessageReceived += record;
+            while (level.WormLifecycle != BaseLevel.WormLiftcycle.Invisible)
+                host.RunFrames(1);
+            host.Wait(0.5f);
+            TapWhen(host, p => p.category == LevelItemCategory.Color && level.WormLifecycle == BaseLevel.WormLiftcycle.Invisible);
+            for (int frame = 0; frame < 450 && rotten.state != LevelItemState.Worm; frame++)
+                host.RunFrames(1);
+            Application.logMessageReceived -= record;
+            Assert.Empty(exceptions);
+            Assert.Equal(LevelItemState.Worm, rotten.state);
         }
     }
 
@@ -372,8 +415,14 @@ public class GameplayTests
             var polygon = JObject.Parse(host.Execute("export Levels/PolygonLevel"));
             Assert.Equal(4, polygon["sideConfig"].Count());
             Assert.Equal((int)LevelItemCategory.Bad, (int)polygon["sideConfig"][0]["configItems"][1]["category"]);
+            // A level with no background exports without one.
+            Resources.Load<LevelConfig>("Levels/PolygonLevel").levelRoot.GetComponent<BaseLevel>().background = null;
+            Assert.Equal("SceneAssets/PolygonLevelCenter.png", (string)JObject.Parse(host.Execute("export Levels/PolygonLevel"))["assets"][0]);
 
             Play(host, "SectorLevel");
+            // Each tile's worm pivot faces away from the centre.
+            var sector = Object.FindObjectOfType<SectorLevel>().transform.position;
+            Assert.All(Object.FindObjectsOfType<MeshElement>(), p => Assert.True(Vector3.Dot(p.wormPivot.up, p.transform.position - sector) > 0));
             int tiles = Count<MeshElement>(p => true);
             Assert.Null(host.Execute("menu SectorLevel GenerateTestItems"));
             Assert.Null(host.Execute("menu SectorLevel GenerateMultipleLayer"));
