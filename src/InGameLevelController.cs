@@ -653,7 +653,12 @@ public class InGameLevelController : BindableMonoBehaviour
 
         
         // A tutorial skin pauses the level and sets timeScale to 0. The exit coroutine waits in
-        // real seconds for that reason.
+        // real seconds for that reason; one still pending from the last start is stopped first.
+        if (tutorialTask != null)
+        {
+            StopCoroutine(tutorialTask);
+            tutorialTask = null;
+        }
         this.tutorial.gameObject.SetActive(!string.IsNullOrEmpty(this.currentConfig.tutorialSkin));
         if (!string.IsNullOrEmpty(this.currentConfig.tutorialSkin))
         {
@@ -927,7 +932,9 @@ public class InGameLevelController : BindableMonoBehaviour
 
         }
         yield return new WaitForSeconds(thunderFadetime);
-        thunderEffect.SetActive(false);
+        // A UFO power-up picked up during the fade keeps the effect.
+        if (this.currentProp != PropType.UFOLaunch)
+            thunderEffect.SetActive(false);
 
     }
 

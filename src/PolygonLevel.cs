@@ -402,10 +402,10 @@ public class PolygonLevel : BaseLevel
         List<int> selectedIndexList = new List<int>();
         List<int> itemTmpIndexList = new List<int>();
 
-        // Reseeds the shared UnityEngine.Random once per side from the wall-clock second only (0
-        // to 59000 in steps of 1000). Sides built within the same second therefore draw the same
-        // sequence.
-        Random.InitState((Mathf.RoundToInt(System.DateTime.Now.Second * 1000)));
+        // Reseeds the shared UnityEngine.Random once per side from the wall-clock second (0 to
+        // 59000 in steps of 1000) plus the side index, so sides built within the same second draw
+        // different sequences.
+        Random.InitState((Mathf.RoundToInt(System.DateTime.Now.Second * 1000)) + sideIndex);
 
         //generate indexlist
         LevelConfig.MultipleLayerConfig Config = polygonConfig.sideConfig[sideIndex];

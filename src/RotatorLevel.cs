@@ -21,14 +21,14 @@ public class RotatorLevel : CircleLevel
 
     /// <summary>
     /// Collecting a good item adds rotationSpeedStep, capped at topSpeed. The extra speed decays at
-    /// rotationSpeedStep / timeToStop per second, so each step fades in timeToStop seconds; with
-    /// step 30 and timeToStop 2 it drops 15 per second.
+    /// rotationSpeedStep / timeToStop per second, down to rotateSpeed, so each step fades in
+    /// timeToStop seconds; with step 30 and timeToStop 2 it drops 15 per second.
     /// </summary>
     public override void OnUpdate()
     {
         if (currentRotationSpeed > config.rotateSpeed)
         {
-            currentRotationSpeed -= Time.deltaTime * (rotationSpeedStep/ timeToStop);
+            currentRotationSpeed = Mathf.Max(currentRotationSpeed - Time.deltaTime * (rotationSpeedStep/ timeToStop), config.rotateSpeed);
         }
         
         transform.localRotation *= Quaternion.Euler(0, 0, currentRotationSpeed * Time.deltaTime);
