@@ -171,8 +171,9 @@ public class MultipleCircleLevel : CircleLevel
     void GetSectorLevelPrefabConfig(out int count, out LevelConfig.PrefabConfig[] selectedConfig, int layerIndex)
     {
         List<int> prefabConfigList = new List<int>();
-        // Reseeds from the current second, so builds within the same second use the same sequence.
-        UnityEngine.Random.InitState(Mathf.RoundToInt(DateTime.Now.Second*1000));
+        // Reseeds from the current second plus the layer index, so layers built within the same
+        // second use different sequences.
+        UnityEngine.Random.InitState(Mathf.RoundToInt(DateTime.Now.Second*1000) + layerIndex);
         LevelConfig.MultipleLayerConfig layerConfigItem = layerConfig.layerConfigs[layerIndex];
         int totalForSector = 0;
         GameObject findOneGoodItem = null;

@@ -172,9 +172,9 @@ public class SectorLevel : BaseLevel
         List<int> seedList = new List<int>();
         List<int> randomList = new List<int>();
         List<int> colorList = new List<int>();
-        // The seed comes from the current second, so two calls within the same second give the
-        // same layout.
-        Random.InitState(Mathf.RoundToInt(System.DateTime.Now.Second * 1000));
+        // The seed comes from the current second plus the layer index, so layers built within the
+        // same second get different layouts.
+        Random.InitState(Mathf.RoundToInt(System.DateTime.Now.Second * 1000) + layerIndex);
 
         LevelConfig.MultipleLayerConfig layerConfig = sectorConfig.layerConfigs[layerIndex];
         int number = 0;
