@@ -330,7 +330,7 @@ namespace Gravity.Chicken
                 UnityEngine.Debug.LogFormat("Update {0}", doc.GetType().Name);
             lock (this.saveLock)
             {
-                this.playerSave = new JRaw(JsonConvert.SerializeObject(this.playerDoc, this.enumConverter));
+                this.playerSave = this.Snapshot(this.playerDoc);
                 this.savePlayer = true;
             }
             this.worker.DoWork();
@@ -342,7 +342,7 @@ namespace Gravity.Chicken
                 UnityEngine.Debug.LogFormat("Update {0}", doc.GetType().Name);
             lock (this.saveLock)
             {
-                this.inventorySave = new JRaw(JsonConvert.SerializeObject(this.inventoryDoc, this.enumConverter));
+                this.inventorySave = this.Snapshot(this.inventoryDoc);
                 this.saveInventory = true;
             }
             this.worker.DoWork();
@@ -354,7 +354,7 @@ namespace Gravity.Chicken
                 UnityEngine.Debug.LogFormat("Update {0}", doc.GetType().Name);
             lock (this.saveLock)
             {
-                this.stateSave = new JRaw(JsonConvert.SerializeObject(this.stateDoc, this.enumConverter));
+                this.stateSave = this.Snapshot(this.stateDoc);
                 this.saveState = true;
             }
             this.worker.DoWork();
@@ -366,20 +366,26 @@ namespace Gravity.Chicken
                 UnityEngine.Debug.LogFormat("Update {0}", doc.GetType().Name);
             lock (this.saveLock)
             {
-                this.versionSave = new JRaw(JsonConvert.SerializeObject(this.versionDoc, this.enumConverter));
+                this.versionSave = this.Snapshot(this.versionDoc);
                 this.saveVersion = true;
             }
             this.worker.DoWork();
+        }
+
+        // The document as it is now, written later by the worker as it is saved.
+        private JRaw Snapshot(object doc)
+        {
+            return new JRaw(JsonConvert.SerializeObject(doc, this.enumConverter));
         }
 
         public void UpdateAll()
         {
             lock (this.saveLock)
             {
-                this.playerSave = new JRaw(JsonConvert.SerializeObject(this.playerDoc, this.enumConverter));
-                this.inventorySave = new JRaw(JsonConvert.SerializeObject(this.inventoryDoc, this.enumConverter));
-                this.stateSave = new JRaw(JsonConvert.SerializeObject(this.stateDoc, this.enumConverter));
-                this.versionSave = new JRaw(JsonConvert.SerializeObject(this.versionDoc, this.enumConverter));
+                this.playerSave = this.Snapshot(this.playerDoc);
+                this.inventorySave = this.Snapshot(this.inventoryDoc);
+                this.stateSave = this.Snapshot(this.stateDoc);
+                this.versionSave = this.Snapshot(this.versionDoc);
                 this.savePlayer = true;
                 this.saveInventory = true;
                 this.saveState = true;
