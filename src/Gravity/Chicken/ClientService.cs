@@ -74,30 +74,30 @@ namespace Gravity.Chicken
 		/// </summary>
 		private void RegisterHandlers ()
 		{
-			RegisterHandler (12565, NotifyError);
-			RegisterHandler (39017, ReplyCreateAccount);
-			RegisterHandler (60295, ReplyLogin);
-			RegisterHandler (46145, ReplyLogout);
-			RegisterHandler (38905, ReplySetUsername);
-			RegisterHandler (17426, ReplySetUserIcon);
+			RegisterHandler ((ushort)ClientServiceMsgType.NotifyError, NotifyError);
+			RegisterHandler ((ushort)ClientServiceMsgType.ReplyCreateAccount, ReplyCreateAccount);
+			RegisterHandler ((ushort)ClientServiceMsgType.ReplyLogin, ReplyLogin);
+			RegisterHandler ((ushort)ClientServiceMsgType.ReplyLogout, ReplyLogout);
+			RegisterHandler ((ushort)ClientServiceMsgType.ReplySetUsername, ReplySetUsername);
+			RegisterHandler ((ushort)ClientServiceMsgType.ReplySetUserIcon, ReplySetUserIcon);
 
-			RegisterHandler (10033, PushPlayerData);
-			RegisterHandler (65508, PushInventoryData);
-			RegisterHandler (27345, PushStateData);
+			RegisterHandler ((ushort)ClientServiceMsgType.PushPlayerData, PushPlayerData);
+			RegisterHandler ((ushort)ClientServiceMsgType.PushInventoryData, PushInventoryData);
+			RegisterHandler ((ushort)ClientServiceMsgType.PushStateData, PushStateData);
 		
-			RegisterHandler (42922, ReplyBuyCharacterItem);
+			RegisterHandler ((ushort)ClientServiceMsgType.ReplyBuyCharacterItem, ReplyBuyCharacterItem);
 		
-			RegisterHandler (63233, ReplyStartGame);
-			RegisterHandler (65066, ReplyEndGame);
+			RegisterHandler ((ushort)ClientServiceMsgType.ReplyStartGame, ReplyStartGame);
+			RegisterHandler ((ushort)ClientServiceMsgType.ReplyEndGame, ReplyEndGame);
 
-			RegisterHandler (28820, ReplyChangeCharacter);
-			RegisterHandler (37837, ReplyRemoveItemNewFlag);
-			RegisterHandler (25010, ReplyCollectGold);
-			RegisterHandler (24051, ReplyUnlockLevel);
+			RegisterHandler ((ushort)ClientServiceMsgType.ReplyChangeCharacter, ReplyChangeCharacter);
+			RegisterHandler ((ushort)ClientServiceMsgType.ReplyRemoveItemNewFlag, ReplyRemoveItemNewFlag);
+			RegisterHandler ((ushort)ClientServiceMsgType.ReplyCollectGold, ReplyCollectGold);
+			RegisterHandler ((ushort)ClientServiceMsgType.ReplyUnlockLevel, ReplyUnlockLevel);
 
-			RegisterHandler (3026, ReplyClaimDailyReward);
+			RegisterHandler ((ushort)ClientServiceMsgType.ReplyClaimDailyReward, ReplyClaimDailyReward);
 
-			RegisterHandler (41649, ReplyBuyRemoveAd);
+			RegisterHandler ((ushort)ClientServiceMsgType.ReplyBuyRemoveAd, ReplyBuyRemoveAd);
 			
 		}
 
@@ -174,26 +174,22 @@ namespace Gravity.Chicken
 		{
 			// The message is passed on unread, so subscribers decode the whole body themselves
 			// from the current read position.
-			var data = im;
-
 			if (PushPlayerDataEvent != null) {
-				PushPlayerDataEvent (data);
+				PushPlayerDataEvent (im);
 			}
 		}
 
 		void PushInventoryData (NetIncomingMessage im)
 		{
-			var buffer = im;
 			if (PushInventoryDataEvent != null) {
-				PushInventoryDataEvent (buffer);
+				PushInventoryDataEvent (im);
 			}
 		}
 
 		void PushStateData (NetIncomingMessage im)
 		{
-			var buffer = im;
 			if (PushStateDataEvent != null) {
-				PushStateDataEvent (buffer);
+				PushStateDataEvent (im);
 			}
 		}
 
