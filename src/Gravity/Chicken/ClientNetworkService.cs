@@ -245,30 +245,26 @@ namespace Gravity.Chicken
         {
             // The buffer is the message itself, not a copy, so its read position moves for every
             // subscriber that reads it.
-            var buffer = (NetBuffer)im;
             if (PushAccountDataEvent != null)
-                PushAccountDataEvent(buffer);
+                PushAccountDataEvent(im);
         }
 
         void PushGameStateData(NetIncomingMessage im)
         {
-            var buffer = (NetBuffer)im;
             if (PushGameStateDataEvent != null)
-                PushGameStateDataEvent(buffer);
+                PushGameStateDataEvent(im);
         }
 
         void PushMailboxData(NetIncomingMessage im)
         {
-            var buffer = (NetBuffer)im;
             if (PushMailboxDataEvent != null)
-                PushMailboxDataEvent(buffer);
+                PushMailboxDataEvent(im);
         }
 
         void PushSocialData(NetIncomingMessage im)
         {
-            var buffer = (NetBuffer)im;
             if (PushSocialDataEvent != null)
-                PushSocialDataEvent(buffer);
+                PushSocialDataEvent(im);
         }
 
         void PushSystemEvent(NetIncomingMessage im)
