@@ -29,7 +29,7 @@ namespace Gravity.Chicken
             // Every request begins with a ushort code that tells the server which request this is.
             // The code and the field order after it must match the server's reader exactly, and
             // each code must stay unique across this class.
-            message.Write((ushort)3795);
+            message.Write((ushort)ServerServiceMsgType.CreateAccount);
             message.Write(username);
             message.Write(password);
             this.SendMessage(message, NetDeliveryMethod.ReliableOrdered);
@@ -37,7 +37,7 @@ namespace Gravity.Chicken
         public void Login(string username, string password)
         {
             NetOutgoingMessage message = this.CreateMessage();
-            message.Write((ushort)47378);
+            message.Write((ushort)ServerServiceMsgType.Login);
             message.Write(username);
             message.Write(password);
             this.SendMessage(message, NetDeliveryMethod.ReliableOrdered);
@@ -45,60 +45,60 @@ namespace Gravity.Chicken
         public void Logout()
         {
             NetOutgoingMessage message = this.CreateMessage();
-            message.Write((ushort)56275);
+            message.Write((ushort)ServerServiceMsgType.Logout);
             this.SendMessage(message, NetDeliveryMethod.ReliableOrdered);
         }
         
         public void SetUsername(string username)
         {
             NetOutgoingMessage message = this.CreateMessage();
-            message.Write((ushort)24157);
+            message.Write((ushort)ServerServiceMsgType.SetUsername);
             message.Write(username);
             this.SendMessage(message, NetDeliveryMethod.ReliableOrdered);
         }
         public void SetUserIcon(string icon)
         {
             NetOutgoingMessage message = this.CreateMessage();
-            message.Write((ushort)36278);
+            message.Write((ushort)ServerServiceMsgType.SetUserIcon);
             message.Write(icon);
             this.SendMessage(message, NetDeliveryMethod.ReliableOrdered);
         }
         public void GetPlayerData()
         {
             NetOutgoingMessage message = this.CreateMessage();
-            message.Write((ushort)41605);
+            message.Write((ushort)ServerServiceMsgType.GetPlayerData);
             this.SendMessage(message, NetDeliveryMethod.ReliableOrdered);
         }
         public void GetInventoryData()
         {
             NetOutgoingMessage message = this.CreateMessage();
-            message.Write((ushort)18886);
+            message.Write((ushort)ServerServiceMsgType.GetInventoryData);
             this.SendMessage(message, NetDeliveryMethod.ReliableOrdered);
         }
         public void GetStateData()
         {
             NetOutgoingMessage message = this.CreateMessage();
-            message.Write((ushort)24355);
+            message.Write((ushort)ServerServiceMsgType.GetStateData);
             this.SendMessage(message, NetDeliveryMethod.ReliableOrdered);
         }
         public void BuyCharacterItem(string itemID)
         {
             NetOutgoingMessage message = this.CreateMessage();
-            message.Write((ushort)58084);
+            message.Write((ushort)ServerServiceMsgType.BuyCharacterItem);
             message.Write(itemID);
             this.SendMessage(message, NetDeliveryMethod.ReliableOrdered);
         }
         public void StartGame(int levelID)
         {
             NetOutgoingMessage message = this.CreateMessage();
-            message.Write((ushort)60045);
+            message.Write((ushort)ServerServiceMsgType.StartGame);
             message.Write(levelID);
             this.SendMessage(message, NetDeliveryMethod.ReliableOrdered);
         }
         public void EndGame(int levelID, int starNumber)
         {
             NetOutgoingMessage message = this.CreateMessage();
-            message.Write((ushort)21444);
+            message.Write((ushort)ServerServiceMsgType.EndGame);
             message.Write(levelID);
             // The level ID comes before the star count, and the server reads them in that order.
             // Swapping them would still parse but would mix up the two values.
@@ -108,14 +108,14 @@ namespace Gravity.Chicken
         public void ChangeCharacter(string itemID)
         {
             NetOutgoingMessage message = this.CreateMessage();
-            message.Write((ushort)32359);
+            message.Write((ushort)ServerServiceMsgType.ChangeCharacter);
             message.Write(itemID);
             this.SendMessage(message, NetDeliveryMethod.ReliableOrdered);
         }
         public void RemoveItemNewFlag(string itemID,ItemType itemType)
         {
             NetOutgoingMessage message = this.CreateMessage();
-            message.Write((ushort)42760);
+            message.Write((ushort)ServerServiceMsgType.RemoveItemNewFlag);
             message.Write(itemID);
             // The enum is sent as its int value, so reordering or renumbering ItemType changes
             // what the server receives.
@@ -125,14 +125,14 @@ namespace Gravity.Chicken
         public void CollectGold(int gold)
         {
             NetOutgoingMessage message = this.CreateMessage();
-            message.Write((ushort)43030);
+            message.Write((ushort)ServerServiceMsgType.CollectGold);
             message.Write(gold);
             this.SendMessage(message, NetDeliveryMethod.ReliableOrdered);
         }
         public void UnlockLevel(int levelID)
         {
             NetOutgoingMessage message = this.CreateMessage();
-            message.Write((ushort)37975);
+            message.Write((ushort)ServerServiceMsgType.UnlockLevel);
             message.Write(levelID);
             this.SendMessage(message, NetDeliveryMethod.ReliableOrdered);
         }
@@ -140,7 +140,7 @@ namespace Gravity.Chicken
         public void ClaimDailyReward(int count)
         {
             NetOutgoingMessage message = this.CreateMessage();
-            message.Write((ushort)20124);
+            message.Write((ushort)ServerServiceMsgType.ClaimDailyReward);
             message.Write(count);
             this.SendMessage(message, NetDeliveryMethod.ReliableOrdered);
         }
@@ -148,7 +148,7 @@ namespace Gravity.Chicken
         public void BuyRemoveAd()
         {
             NetOutgoingMessage message = this.CreateMessage();
-            message.Write((ushort)27413);
+            message.Write((ushort)ServerServiceMsgType.BuyRemoveAd);
             this.SendMessage(message, NetDeliveryMethod.ReliableOrdered);
         }
 
