@@ -32,19 +32,13 @@ namespace Gravity.Chicken
 
         public void CreateAccount(string username, string password)
         {
-            // Arguments are copied into locals that the queued lambda captures, and the call runs
-            // later with these values.
-            string _username = username;
-            string _password = password;
-
-            SendMessage(() => serverService.CreateAccount(_username, _password));
+            // The queued lambda captures the arguments, and the call runs later with these values.
+            SendMessage(() => serverService.CreateAccount(username, password));
         }
 
         public void Login(string username, string password)
         {
-            string _username = username;
-            string _password = password;
-            SendMessage(()=>serverService.Login(_username, _password));
+            SendMessage(()=>serverService.Login(username, password));
         }
 
         public void Logout()
@@ -56,14 +50,12 @@ namespace Gravity.Chicken
 
         public void SetUsername(string username)
         {
-            string _username = username;
-            SendMessage(()=>serverService.SetUsername(_username));
+            SendMessage(()=>serverService.SetUsername(username));
         }
 
         public void SetUserIcon(string icon)
         {
-            string _icon = icon;
-            SendMessage(()=>serverService.SetUserIcon(_icon));
+            SendMessage(()=>serverService.SetUserIcon(icon));
         }
         public void GetPlayerData()
         {
@@ -82,52 +74,42 @@ namespace Gravity.Chicken
 
         public void BuyCharacterItem(string itemID)
         {
-            string _itemID = itemID;
-            SendMessage(()=>serverService.BuyCharacterItem(_itemID));
+            SendMessage(()=>serverService.BuyCharacterItem(itemID));
         }
 
         public void StartGame(int levelID)
         {
-            int _levelID = levelID;
-            SendMessage(()=>serverService.StartGame(_levelID));
+            SendMessage(()=>serverService.StartGame(levelID));
         }
 
         public void EndGame(int levelID, int starNumber)
         {
-            int _levelID = levelID;
-            int _starNumber = starNumber;
-            SendMessage(() => serverService.EndGame(_levelID, _starNumber));
+            SendMessage(() => serverService.EndGame(levelID, starNumber));
         }
 
         public void ChangeCharacter(string itemID)
         {
-            string _itemID = itemID;
-            SendMessage(()=>serverService.ChangeCharacter(_itemID));
+            SendMessage(()=>serverService.ChangeCharacter(itemID));
         }
 
         public void RemoveItemNewFlag(string itemID, ItemType itemType)
         {
-            string _itemID = itemID;
-            ItemType _itemType = itemType;
-            SendMessage(() => serverService.RemoveItemNewFlag(_itemID, _itemType));
+            SendMessage(() => serverService.RemoveItemNewFlag(itemID, itemType));
         }
 
         public void CollectGold(int gold)
         {
-            int _gold = gold;
-            SendMessage(() => serverService.CollectGold(_gold));
+            SendMessage(() => serverService.CollectGold(gold));
         }
 
         public void UnlockLevel(int levelID)
         {
-            int _levelID = levelID;
-            SendMessage(() => serverService.UnlockLevel(_levelID));
+            SendMessage(() => serverService.UnlockLevel(levelID));
         }
 
         public void ClaimDailyReward(int count)
         {
-            int _count = count;
-            SendMessage(() => serverService.ClaimDailyReward(_count));
+            SendMessage(() => serverService.ClaimDailyReward(count));
         }
 
         public void BuyRemoveAd()
