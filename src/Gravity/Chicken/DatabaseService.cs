@@ -111,7 +111,7 @@ namespace Gravity.Chicken
                     Debug.Log("Create new save files.");
                 // A DataManager of its own, so each new save starts from the file, not from the
                 // documents of an earlier run that the shared cache would hand back.
-                this.newUserData = (NewUserData)new DataManager().Load<NewUserData>("Local/NewUserData");
+                this.newUserData = new DataManager().Load<NewUserData>("Local/NewUserData");
 
                 this.versionDoc = this.newUserData.version;
                 this.playerDoc = this.newUserData.player;

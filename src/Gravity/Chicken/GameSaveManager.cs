@@ -46,9 +46,9 @@ namespace Gravity.Chicken
 
             // Starts after the loaded handler. Example: loaded index 1 of 4 runs Update on 2 and
             // then 3.
-            var prevIndex = versionList.IndexOf(saveHandler) + 1;
+            var nextIndex = versionList.IndexOf(saveHandler) + 1;
 
-            for (int i = prevIndex; i < versionList.Count; i++)
+            for (int i = nextIndex; i < versionList.Count; i++)
             {
                 currSave = versionList[i];
 

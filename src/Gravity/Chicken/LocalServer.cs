@@ -144,7 +144,7 @@ namespace Gravity.Chicken {
         public void Serialize(NetBuffer buffer) {
             // The flags fit in a single byte, so at most eight scalar fields can be tracked; the
             // reader must read them in this same order.
-            buffer.Write((byte)dirtyFlags);
+            buffer.Write(dirtyFlags);
             if((dirtyFlags & 1) != 0) {
                 buffer.Write(this.CurrentLevelID);
             }

@@ -16,9 +16,9 @@ namespace Gravity.Chicken
 
         public NetBuffer GetMessageBuffer()
         {
-            NetOutgoingMessage message = NetworkCore.Instance.Client.CreateMessage();
-            this.message.Serialize(message);
-            return message;
+            NetOutgoingMessage buffer = NetworkCore.Instance.Client.CreateMessage();
+            this.message.Serialize(buffer);
+            return buffer;
         }
 
 
