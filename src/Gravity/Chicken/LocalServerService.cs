@@ -565,7 +565,7 @@ namespace Gravity.Chicken {
         /// caller.
         /// </summary>
         public void ClaimDailyReward(int count) {
-            TimeSpan timeSpan = new TimeSpan(24, 0, 0);
+            TimeSpan timeSpan = new TimeSpan(Config.DailyRewardSpan, 0, 0);
             if(TimeUtility.Now() - player.GotRewardTime < timeSpan) {
                 clientService.RaiseReplyClaimDailyRewardEvent(count, InventoryResult.InvalidPayment);
                 return;
