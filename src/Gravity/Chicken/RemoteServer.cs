@@ -21,10 +21,10 @@ namespace Gravity.Chicken
 
 			serverServiceProxy = new ServerServiceProxy (networkClient.Client);
 
-			var client = ClientService.Instance;
+			var clientService = ClientService.Instance;
 			// From here on, requests made through ClientService go to the remote server through
 			// this proxy.
-			client.ServerService = serverServiceProxy;
+			clientService.ServerService = serverServiceProxy;
 			ClientNetworkService.Instance.ServerService = new ServerNetworkServiceProxy (networkClient.Client);
 
 			// The session's replies first; the game's replies take the codes left.
@@ -32,7 +32,7 @@ namespace Gravity.Chicken
 			networkClient.Handlers.AddHandlers (ClientNetworkService.Instance.handlers);
 			foreach (ClientServiceMsgType msgType in System.Enum.GetValues (typeof(ClientServiceMsgType))) {
 				if (networkClient.Handlers.GetHandler ((ushort)msgType) == null)
-					networkClient.Handlers.RegisterHandler ((ushort)msgType, client.handlers.GetHandler ((ushort)msgType));
+					networkClient.Handlers.RegisterHandler ((ushort)msgType, clientService.handlers.GetHandler ((ushort)msgType));
 			}
 
 			ConnectionController.Instance.SessionController.LoggedIn += OnLoggedIn;
