@@ -82,7 +82,7 @@ public class AdvertisementManager
         {
             callback(result);
             // Cleared after one call, so a later close without a new Show reaches no callback.
-            callback = null; ;
+            callback = null;
         }
 
         ChooseNextProvider();

@@ -84,14 +84,14 @@ public class VIGameProvider : IAdProvider
             return;
         }
 
-        var ret = serviceProvider.CheckAdIsReady(adSceneID);
+        var isReady = serviceProvider.CheckAdIsReady(adSceneID);
 
         if (enableDebug)
         {
-            Debug.LogFormat("serviceProvider.CheckAdIsReady = {0}, {1}", adSceneID, ret);
+            Debug.LogFormat("serviceProvider.CheckAdIsReady = {0}, {1}", adSceneID, isReady);
         }
 
-        if (!ret)
+        if (!isReady)
         {
             CloseEvent(AdsResult.NotReady);
             return;

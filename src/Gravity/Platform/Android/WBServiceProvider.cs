@@ -316,10 +316,10 @@ namespace Gravity.Platform.Android
 			{
 				Debug.Log("OnAdsRequestAddGameCoin : " + json);
 			}
-			RequestAdsAddGameCoinResult statusChanged = json.FromJson<RequestAdsAddGameCoinResult>();
+			RequestAdsAddGameCoinResult result = json.FromJson<RequestAdsAddGameCoinResult>();
 			if (RequestAdsAddGameCoinEvent != null)
 			{
-				RequestAdsAddGameCoinEvent.Invoke(statusChanged);
+				RequestAdsAddGameCoinEvent.Invoke(result);
 			}
 		}
 
@@ -329,10 +329,10 @@ namespace Gravity.Platform.Android
 			{
 				Debug.Log("OnAdsOpenResult : " + json);
 			}
-			AdsOpenResult statusChanged = json.FromJson<AdsOpenResult>();
+			AdsOpenResult openResult = json.FromJson<AdsOpenResult>();
 			if (AdsOpenResultEvent != null)
 			{
-				AdsOpenResultEvent.Invoke(statusChanged);
+				AdsOpenResultEvent.Invoke(openResult);
 			}
 		}
 
