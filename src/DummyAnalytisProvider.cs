@@ -5,12 +5,12 @@ public class DummyAnalytisProvider : IAnalyticsProvider
 {
     public bool EnableDebug { get; set; }
 
-    public void SendEvent(object obj)
+    public void SendEvent(object e)
     {
 
     }
 
-    public void SendStandardEvent(object obj)
+    public void SendStandardEvent(object e)
     {
 
     }

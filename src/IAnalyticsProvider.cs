@@ -5,7 +5,7 @@ public interface IAnalyticsProvider
 {
     bool EnableDebug { get; set; }
 
-    void SendEvent(object obj);
+    void SendEvent(object e);
 
-    void SendStandardEvent(object obj);
+    void SendStandardEvent(object e);
 }

@@ -18,35 +18,35 @@ public class VIAnalyticsProvider : IAnalyticsProvider
 
     public bool EnableDebug { get; set; }
 
-    public void SendEvent(object obj)
+    public void SendEvent(object e)
     {
         if (EnableDebug)
         {
-            Debug.LogFormat("SendUnityEvent. event={0}", obj.ToJson());
+            Debug.LogFormat("SendUnityEvent. event={0}", e.ToJson());
         }
 
-        var objType = obj.GetType();
+        var eventType = e.GetType();
         Dictionary<string, string> args = null;
         string eventName = null;
 
         // An enum or string becomes the event name and sends no arguments.
-        if (objType.IsEnum || objType == typeof(string))
+        if (eventType.IsEnum || eventType == typeof(string))
         {
-            eventName = obj.ToString();
+            eventName = e.ToString();
         }
         else
         {
             // Other objects send their type name with each public instance field as a name/value
             // string. Properties and non-public fields are left out.
-            eventName = objType.Name;
+            eventName = eventType.Name;
             args = new Dictionary<string, string>();
-            var fields = objType.GetFields((BindingFlags.Instance | BindingFlags.Public));
+            var fields = eventType.GetFields(BindingFlags.Instance | BindingFlags.Public);
 
             foreach (var field in fields)
             {
                 var fieldType = field.FieldType;
                 var name = field.Name;
-                var value = System.Convert.ToString(field.GetValue(obj));
+                var value = System.Convert.ToString(field.GetValue(e));
 
                 if (fieldType.IsEnum)
                 {
@@ -63,7 +63,7 @@ public class VIAnalyticsProvider : IAnalyticsProvider
     /// <summary>
     /// Standard events are dropped by this provider.
     /// </summary>
-    public void SendStandardEvent(object obj)
+    public void SendStandardEvent(object e)
     {
 
     }
