@@ -33,8 +33,8 @@ public class BagManager
 		if (ClientService.Instance != null)
 		{
 			var service = ClientService.Instance;
-            service.PushInventoryDataEvent += this.clientService_PushInventoryInfoEvent;
-		    service.PushStateDataEvent += this.client_PushStateDataEvent;
+            service.PushInventoryDataEvent += this.OnPushInventoryDataEvent;
+		    service.PushStateDataEvent += this.OnPushStateDataEvent;
 		}
 	}
 
@@ -43,17 +43,17 @@ public class BagManager
 	    if (ClientService.Instance != null)
 		{
 			var service = ClientService.Instance;
-		    service.PushStateDataEvent -= this.client_PushStateDataEvent;
-		    service.PushInventoryDataEvent -= this.clientService_PushInventoryInfoEvent;
+		    service.PushStateDataEvent -= this.OnPushStateDataEvent;
+		    service.PushInventoryDataEvent -= this.OnPushInventoryDataEvent;
 		}
 	}
 
-    private void clientService_PushInventoryInfoEvent(Lidgren.Network.NetBuffer buffer)
+    private void OnPushInventoryDataEvent(Lidgren.Network.NetBuffer buffer)
     {
         this.inventoryMsg.Deserialize(buffer);
     }
 
-    private void client_PushStateDataEvent(Lidgren.Network.NetBuffer buffer)
+    private void OnPushStateDataEvent(Lidgren.Network.NetBuffer buffer)
 	{
 	    this.stateMsg.Deserialize(buffer);
 	}

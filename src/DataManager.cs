@@ -54,14 +54,14 @@ public class DataManager
         // check and gives null.
         if (dataDictionary.ContainsKey(path))
         {
-            var objcetData = dataDictionary[path];
-            var loadedType = objcetData.GetType();
+            var cachedData = dataDictionary[path];
+            var loadedType = cachedData.GetType();
             if (loadedType != type)
             {
-                Debug.LogErrorFormat("Type not match, loaded={0}, expected={1}", objcetData.GetType(), type);
+                Debug.LogErrorFormat("Type not match, loaded={0}, expected={1}", cachedData.GetType(), type);
                 return null;
             }
-            return objcetData;
+            return cachedData;
         }
 
         // A failed load gives null and is not cached, so the next Load of that path tries again.

@@ -108,7 +108,7 @@ public class PlayerCharacter : BindableObject
 		this.playerMsg.Deserialize(buffer);
 	}
 
-	private void OnPlayerMsgPropertyChanged(object obj, string property)
+	private void OnPlayerMsgPropertyChanged(object sender, string property)
 	{
 		this.NotifyPropertyChanged(property);
 	}
