@@ -63,12 +63,7 @@ namespace Gravity.Platform
 		/// Always picks WBServiceProvider.
 		/// </summary>
 		IServiceProvider CreateServiceProvider(){
-			IServiceProvider sp = null;
-			
-			sp  = WBServiceProvider.Instance;
-			
-			return sp;
-
+			return WBServiceProvider.Instance;
 		}
 
 		/// <summary>
