@@ -68,7 +68,6 @@ public class AcornThunderElement : AcornElement
             renderRoot.SetActive(false);
             thunerCloudPic.SetActive(true);
             Vector3 prepPosition = transform.position;
-            Vector3 aimPosition = transform.TransformPoint(cloudOffset);
             // The cloud is moved to the level centre and turns by rotating there; aimPoint marks
             // the spot where it strikes.
             transform.SetParent(owner.transform);
@@ -110,8 +109,8 @@ public class AcornThunderElement : AcornElement
     {
         base.transform.localRotation *= Quaternion.Euler(0, 0, -cloudMoveSpeed * Time.deltaTime);
         // The count is read once, so pieces added to the list during this loop are not checked.
-        var forloopDelegate = owner.itemsList.Count;
-        for (int itemIndex = 0; itemIndex < forloopDelegate; itemIndex++)
+        var itemCount = owner.itemsList.Count;
+        for (int itemIndex = 0; itemIndex < itemCount; itemIndex++)
         {
             var item = owner.itemsList[itemIndex];
             if (!item.ValidState())
@@ -122,24 +121,23 @@ public class AcornThunderElement : AcornElement
             {
                 continue;
             }
-            float distANBSqr = owner.HowIsPointIn(item.transform, aimPoint.position, owner.itemWidth);
+            float distance = owner.HowIsPointIn(item.transform, aimPoint.position, owner.itemWidth);
 
-            if (distANBSqr > 0.5f)
+            if (distance > 0.5f)
             {
                 continue;
             }
-            LevelElement tTarget = owner.itemsList[itemIndex];
-            if (tTarget.renderRoot.activeSelf)
+            if (item.renderRoot.activeSelf)
             {
-                if (tTarget.category == LevelItemCategory.Bad)
+                if (item.category == LevelItemCategory.Bad)
                 {
                     // Passing over a bad piece speeds the cloud up; after a strike it drops back
                     // to 40.
                     cloudMoveSpeed = 90;
                 }
-                else if (tTarget.category == LevelItemCategory.Good)
+                else if (item.category == LevelItemCategory.Good)
                 {
-                    Vector3 dir = tTarget.transform.position - thunerCloudPic.transform.position;
+                    Vector3 dir = item.transform.position - thunerCloudPic.transform.position;
                     dir.Normalize();
                     if (thunderFx)
                     {
@@ -149,9 +147,9 @@ public class AcornThunderElement : AcornElement
                         fxObj.transform.SetParent(thunerCloudPic.transform);
                     }
                     ufoAni.SetTrigger("attack");
-                    tTarget.StartCoroutine(tTarget.DelayPlayDeadFx(delayFx));
-                    tTarget.state = LevelItemState.Empty;
-                    owner.DecreaseGoodItemCount(false, tTarget);
+                    item.StartCoroutine(item.DelayPlayDeadFx(delayFx));
+                    item.state = LevelItemState.Empty;
+                    owner.DecreaseGoodItemCount(false, item);
                     // After a strike, the aim moves to the owner's radius, with the lossy scale
                     // taken out.
                     aimPoint.localPosition = new Vector3(0, owner.radius / aimPoint.transform.lossyScale.x, 0);

@@ -88,7 +88,6 @@ public class PitachioThunderItem : PitachioLevelElement
             thunerCloudPic.SetActive(true);
             // original aimPos
             Vector3 cloudfatherPos = transform.position;
-            Vector3 cloudStart = transform.TransformPoint(cloudOffset);
             // Moved to the level centre so turning this piece swings the cloud around the level.
             transform.SetParent(owner.transform);
             transform.localPosition = Vector3.zero;
@@ -140,8 +139,6 @@ public class PitachioThunderItem : PitachioLevelElement
     {
         transform.localRotation *= Quaternion.Euler(0, 0, -cloudMoveSpeed * Time.deltaTime);
 
-        int count = 0;
-
         for (int i = 0, n = owner.itemsList.Count; i < n; i++)
         {
             LevelElement item = owner.itemsList[i];
@@ -157,38 +154,35 @@ public class PitachioThunderItem : PitachioLevelElement
             if (distance > 0.5f)
                 continue;
 
-            count = i;
-            LevelElement levelItem = owner.itemsList[count];
-
-            if (levelItem.renderRoot.activeSelf)
+            if (item.renderRoot.activeSelf)
             {
                 // Over a non-good piece the cloud speeds up to 90 to pass it; a strike sets it
                 // back to 40.
-                if (levelItem.category != LevelItemCategory.Good)
+                if (item.category != LevelItemCategory.Good)
                 {
                     // speed up
                     cloudMoveSpeed = 90f;
                 }
                 else
                 {
-                    Vector3 direction1 = levelItem.transform.position - thunerCloudPic.transform.position;
-                    direction1.Normalize();
+                    Vector3 direction = item.transform.position - thunerCloudPic.transform.position;
+                    direction.Normalize();
 
                     if (thunderFx)
                     {
                         GameObject effectFx = ParticlePool.Instance.CreateFx(thunderFx, thunerCloudPic.transform.position, Quaternion.identity);
-                        effectFx.transform.up = direction1 * -1;
+                        effectFx.transform.up = direction * -1;
                         effectFx.transform.position = new Vector3(effectFx.transform.position.x, effectFx.transform.position.y, 1.5f);
                         effectFx.transform.SetParent(thunerCloudPic.transform); // destroy with the clound
                     }
 
                     ufoAni.SetTrigger("attack");
 
-                    levelItem.StartCoroutine(levelItem.DelayPlayDeadFx(delayFx));
+                    item.StartCoroutine(item.DelayPlayDeadFx(delayFx));
                     // Set to Empty at once so this piece is not struck again during the dead
                     // effect delay.
-                    levelItem.state = LevelItemState.Empty;
-                    owner.DecreaseGoodItemCount(false, levelItem);
+                    item.state = LevelItemState.Empty;
+                    owner.DecreaseGoodItemCount(false, item);
 
                     // aim will be far from item own before
                     aimPoint.localPosition = new Vector3(0, owner.radius / aimPoint.transform.lossyScale.x, 0);
@@ -201,7 +195,7 @@ public class PitachioThunderItem : PitachioLevelElement
 
         }
 
-        InGameLevelController.Instance.ItemProgress = 1f - ((float)thunderFadeNumber / (float)ThunderTargetCount);
+        InGameLevelController.Instance.ItemProgress = 1f - thunderFadeNumber / ThunderTargetCount;
         if (thunderFadeNumber >= ThunderTargetCount)
         {
             ufoAni.SetTrigger("start");

@@ -12,11 +12,11 @@ public class PitayaThunderItem : ThunderLevelItem
 		// the next line throws.
 		MultipleCircleLevel circleLevel = (owner as MultipleCircleLevel);
 		int currentLayer = circleLevel.currentLayer;
-		float num = circleLevel.layerRadius[currentLayer];
+		float layerRadius = circleLevel.layerRadius[currentLayer];
 		base.transform.localRotation *= Quaternion.Euler(0f, 0f, -cloudMoveSpeed * Time.deltaTime);
 		// The aim point is re-placed every frame because the current layer can change; dividing by
 		// lossyScale.x turns a world radius into local units.
-		aimPoint.localPosition = new Vector3(0f, num / aimPoint.transform.lossyScale.x, 0f);
+		aimPoint.localPosition = new Vector3(0f, layerRadius / aimPoint.transform.lossyScale.x, 0f);
 		int i = 0;
 		// A strike can drop the ring and swap itemsList for the next ring's, so the end is read
 		// from the list on each pass.
@@ -25,33 +25,32 @@ public class PitayaThunderItem : ThunderLevelItem
 			LevelElement levelElement = owner.itemsList[i];
 			if (levelElement.ValidState() && !levelElement.IsLocked())
 			{
-				float num2 = owner.HowIsPointIn(levelElement.transform, aimPoint.position, owner.itemWidth);
-				if (num2 <= 0.5f)
+				float distance = owner.HowIsPointIn(levelElement.transform, aimPoint.position, owner.itemWidth);
+				if (distance <= 0.5f)
 				{
-					LevelElement levelElement2 = owner.itemsList[i];
-					if (levelElement2.renderRoot.activeSelf)
+					if (levelElement.renderRoot.activeSelf)
 					{
-						if (levelElement2.category != LevelItemCategory.Good)
+						if (levelElement.category != LevelItemCategory.Good)
 						{
 							// Passing over a non-Good piece speeds the cloud to 90 deg/s; a zap
 							// drops it to 30, so the cloud hurries across gaps.
 							cloudMoveSpeed = 90f;
 						}
-						else if (levelElement2.category == LevelItemCategory.Good)
+						else if (levelElement.category == LevelItemCategory.Good)
 						{
-							Vector3 vector = base.transform.position - thunerCloudPic.transform.position;
-							vector.Normalize();
+							Vector3 direction = base.transform.position - thunerCloudPic.transform.position;
+							direction.Normalize();
 							if (thunderFx)
 							{
-								GameObject gameObject = ParticlePool.Instance.CreateFx(thunderFx, thunerCloudPic.transform.position, Quaternion.identity, false);
-								gameObject.transform.up = vector * -1f;
-								gameObject.transform.SetParent(thunerCloudPic.transform);
-								gameObject.transform.localPosition = Vector3.zero;
+								GameObject fxObj = ParticlePool.Instance.CreateFx(thunderFx, thunerCloudPic.transform.position, Quaternion.identity, false);
+								fxObj.transform.up = direction * -1f;
+								fxObj.transform.SetParent(thunerCloudPic.transform);
+								fxObj.transform.localPosition = Vector3.zero;
 							}
 							ufoAni.SetTrigger("attack");
-							levelElement2.StartCoroutine(levelElement2.DelayPlayDeadFx(delayFx));
-							levelElement2.state = LevelItemState.Empty;
-							circleLevel.DecreaseGoodItemCount(true, levelElement2);
+							levelElement.StartCoroutine(levelElement.DelayPlayDeadFx(delayFx));
+							levelElement.state = LevelItemState.Empty;
+							circleLevel.DecreaseGoodItemCount(true, levelElement);
 							cloudMoveSpeed = 30f;
 							thunderFadeNumber += 1f;
 						}
@@ -61,8 +60,8 @@ public class PitayaThunderItem : ThunderLevelItem
 			i++;
 		}
 		// After five zaps progress reaches 0, e.g. 2 zaps give 1 - 2/5 = 0.6.
-		InGameLevelController.Instance.ItemProgress = 1f - thunderFadeNumber / 5f;
-		if (thunderFadeNumber >= 5f)
+		InGameLevelController.Instance.ItemProgress = 1f - thunderFadeNumber / ThunderTargetCount;
+		if (thunderFadeNumber >= ThunderTargetCount)
 		{
 			ufoAni.SetTrigger("start");
 			// Writing the field skips the ThunderState setter, so the timer is not reset for

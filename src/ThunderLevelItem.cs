@@ -76,14 +76,13 @@ public class ThunderLevelItem : LevelElement
 			GameAudioManager.Instance.PlaySingleAudio("thunder");
 			renderRoot.SetActive(false);
 			thunerCloudPic.SetActive(true);
-			Vector3 position = base.transform.position;
-			Vector3 position2 = base.transform.TransformPoint(cloudOffset);
+			Vector3 piecePosition = base.transform.position;
 			// The item moves to the ring centre so that turning itself spins the cloud round the
 			// ring.
 			base.transform.SetParent(owner.transform);
 			base.transform.localPosition = Vector3.zero;
 			// The aim point is placed on the spot where the piece sat, which lies on the ring.
-			aimPoint.position = position;
+			aimPoint.position = piecePosition;
 			aimPos = thunerCloudPic.transform.localPosition;
 			state = LevelItemState.Empty;
 			InGameLevelController.Instance.ChangeBackGroundImage(ItemBg);
@@ -110,34 +109,33 @@ public class ThunderLevelItem : LevelElement
 			LevelElement levelElement = owner.itemsList[i];
 			if (levelElement.ValidState() && !levelElement.IsLocked())
 			{
-				float num = owner.HowIsPointIn(levelElement.transform, aimPoint.position, owner.itemWidth);
+				float distance = owner.HowIsPointIn(levelElement.transform, aimPoint.position, owner.itemWidth);
 				// Within half an item width of the aim counts as under the cloud.
-				if (num <= 0.5f)
+				if (distance <= 0.5f)
 				{
-					LevelElement levelElement2 = owner.itemsList[i];
-					if (levelElement2.renderRoot.activeSelf)
+					if (levelElement.renderRoot.activeSelf)
 					{
-						if (levelElement2.category != LevelItemCategory.Good)
+						if (levelElement.category != LevelItemCategory.Good)
 						{
 							cloudMoveSpeed = 90f;
 						}
-						else if (levelElement2.category == LevelItemCategory.Good)
+						else if (levelElement.category == LevelItemCategory.Good)
 						{
-							Vector3 vector = levelElement2.transform.position - thunerCloudPic.transform.position;
-							vector.Normalize();
+							Vector3 direction = levelElement.transform.position - thunerCloudPic.transform.position;
+							direction.Normalize();
 							if (thunderFx)
 							{
-								GameObject gameObject = ParticlePool.Instance.CreateFx(thunderFx, thunerCloudPic.transform.position, Quaternion.identity, false);
-								gameObject.transform.up = vector * -1f;
+								GameObject fxObj = ParticlePool.Instance.CreateFx(thunderFx, thunerCloudPic.transform.position, Quaternion.identity, false);
+								fxObj.transform.up = direction * -1f;
 								// The effect is set to z = 1.5, likely so it draws in front of or
 								// behind the pieces.
-								gameObject.transform.position = new Vector3(gameObject.transform.position.x, gameObject.transform.position.y, 1.5f);
-								gameObject.transform.SetParent(thunerCloudPic.transform);
+								fxObj.transform.position = new Vector3(fxObj.transform.position.x, fxObj.transform.position.y, 1.5f);
+								fxObj.transform.SetParent(thunerCloudPic.transform);
 							}
 							ufoAni.SetTrigger("attack");
-							levelElement2.StartCoroutine(levelElement2.DelayPlayDeadFx(delayFx));
-							levelElement2.state = LevelItemState.Empty;
-							owner.DecreaseGoodItemCount(false, levelElement2);
+							levelElement.StartCoroutine(levelElement.DelayPlayDeadFx(delayFx));
+							levelElement.state = LevelItemState.Empty;
+							owner.DecreaseGoodItemCount(false, levelElement);
 							// After the first zap the aim moves to the level radius, away from the
 							// spot first hit.
 							aimPoint.localPosition = new Vector3(0f, owner.radius / aimPoint.transform.lossyScale.x, 0f);
@@ -149,8 +147,8 @@ public class ThunderLevelItem : LevelElement
 			}
 			i++;
 		}
-		InGameLevelController.Instance.ItemProgress = 1f - thunderFadeNumber / 5f;
-		if (thunderFadeNumber >= 5f)
+		InGameLevelController.Instance.ItemProgress = 1f - thunderFadeNumber / ThunderTargetCount;
+		if (thunderFadeNumber >= ThunderTargetCount)
 		{
 			ufoAni.SetTrigger("start");
 			// Writing the field skips the setter, so the EscapeWait timer keeps the time left over
@@ -164,8 +162,8 @@ public class ThunderLevelItem : LevelElement
 		this.timer += Time.deltaTime;
 		// The cloud eases out from the centre over prepareTime; a zero prepareTime gives NaN
 		// before the clamp.
-		float num = Mathf.Clamp01(this.timer / this.prepareTime);
-		thunerCloudPic.transform.localPosition = Vector3.Lerp(Vector3.zero, aimPos, num);
+		float ratio = Mathf.Clamp01(this.timer / this.prepareTime);
+		thunerCloudPic.transform.localPosition = Vector3.Lerp(Vector3.zero, aimPos, ratio);
 		if (this.timer > this.prepareTime)
 		{
 			ThunderState = ThunderLevelItem.ThunderAttackState.Attack;
@@ -176,8 +174,8 @@ public class ThunderLevelItem : LevelElement
 	{
 		this.timer += Time.deltaTime;
 		// Escape uses prepareTime as well, so it takes as long as the way out.
-		float num = Mathf.Clamp01(this.timer / this.prepareTime);
-		thunerCloudPic.transform.localPosition = Vector3.Lerp(aimPos, cloudOffset, num);
+		float ratio = Mathf.Clamp01(this.timer / this.prepareTime);
+		thunerCloudPic.transform.localPosition = Vector3.Lerp(aimPos, cloudOffset, ratio);
 		base.transform.localRotation *= Quaternion.Euler(0f, 0f, -cloudMoveSpeed * Time.deltaTime);
 		// The cloud is hidden and the effect dropped only once it is back within 0.01 of its
 		// start.

@@ -23,16 +23,14 @@ public class WalnutThunderItem : PitachioThunderItem
 			thunerCloudPic.SetActive(true);
 			leftShell.SetActive(false);
 			rightShell.SetActive(false);
-			Vector3 position = base.transform.position;
-			Vector3 position2 = base.transform.TransformPoint(cloudOffset);
 			base.transform.SetParent(owner.transform);
 			base.transform.localPosition = Vector3.zero;
 			// The owner must be a MultipleCircleLevel, or the cast gives null and the next line
 			// throws.
 			MultipleCircleLevel multipleCircleLevel = owner as MultipleCircleLevel;
-			int num = multipleCircleLevel.currentLayer;
-			float num2 = multipleCircleLevel.layerRadius[num];
-			aimPoint.localPosition = new Vector3(0f, num2 / aimPoint.transform.lossyScale.x, 0f);
+			int currentLayer = multipleCircleLevel.currentLayer;
+			float layerRadius = multipleCircleLevel.layerRadius[currentLayer];
+			aimPoint.localPosition = new Vector3(0f, layerRadius / aimPoint.transform.lossyScale.x, 0f);
 			// The cloud goes out to its own offset plus the ring radius, not only to the offset.
 			aimPos = thunerCloudPic.transform.localPosition + aimPoint.localPosition;
 			state = LevelItemState.Empty;
@@ -49,10 +47,10 @@ public class WalnutThunderItem : PitachioThunderItem
 	{
 		MultipleCircleLevel circleLevel = (owner as MultipleCircleLevel);
 		int currentLayer = circleLevel.currentLayer;
-		float num = circleLevel.layerRadius[currentLayer];
+		float layerRadius = circleLevel.layerRadius[currentLayer];
 		base.transform.localRotation *= Quaternion.Euler(0f, 0f, -cloudMoveSpeed * Time.deltaTime);
 		// Re-placed every frame so the aim follows the current layer.
-		aimPoint.localPosition = new Vector3(0f, num / aimPoint.transform.lossyScale.x, 0f);
+		aimPoint.localPosition = new Vector3(0f, layerRadius / aimPoint.transform.lossyScale.x, 0f);
 		int i = 0;
 		// A strike can drop the ring and swap itemsList for the next ring's, so the end is read
 		// from the list on each pass.
@@ -61,32 +59,31 @@ public class WalnutThunderItem : PitachioThunderItem
 			LevelElement levelElement = owner.itemsList[i];
 			if (levelElement.ValidState() && !levelElement.IsLocked())
 			{
-				float num2 = owner.HowIsPointIn(levelElement.transform, aimPoint.position, owner.itemWidth);
-				if (num2 <= 0.5f)
+				float distance = owner.HowIsPointIn(levelElement.transform, aimPoint.position, owner.itemWidth);
+				if (distance <= 0.5f)
 				{
-					LevelElement levelElement2 = owner.itemsList[i];
-					if (levelElement2.renderRoot.activeSelf)
+					if (levelElement.renderRoot.activeSelf)
 					{
-						if (levelElement2.category != LevelItemCategory.Good)
+						if (levelElement.category != LevelItemCategory.Good)
 						{
 							cloudMoveSpeed = 90f;
 						}
-						else if (levelElement2.category == LevelItemCategory.Good)
+						else if (levelElement.category == LevelItemCategory.Good)
 						{
-							Vector3 vector = base.transform.position - thunerCloudPic.transform.position;
-							vector.Normalize();
+							Vector3 direction = base.transform.position - thunerCloudPic.transform.position;
+							direction.Normalize();
 							if (thunderFx)
 							{
-								GameObject gameObject = ParticlePool.Instance.CreateFx(thunderFx, thunerCloudPic.transform.position, Quaternion.identity, false);
-								gameObject.transform.up = vector * -1f;
-								gameObject.transform.SetParent(thunerCloudPic.transform);
-								gameObject.transform.localPosition = Vector3.zero;
+								GameObject fxObj = ParticlePool.Instance.CreateFx(thunderFx, thunerCloudPic.transform.position, Quaternion.identity, false);
+								fxObj.transform.up = direction * -1f;
+								fxObj.transform.SetParent(thunerCloudPic.transform);
+								fxObj.transform.localPosition = Vector3.zero;
 							}
 							ufoAni.SetTrigger("attack");
-							levelElement2.StartCoroutine(levelElement2.DelayPlayDeadFx(delayFx));
-							levelElement2.state = LevelItemState.Empty;
+							levelElement.StartCoroutine(levelElement.DelayPlayDeadFx(delayFx));
+							levelElement.state = LevelItemState.Empty;
 							// Passes true, unlike the single-ring version, which passes false.
-							circleLevel.DecreaseGoodItemCount(true, levelElement2);
+							circleLevel.DecreaseGoodItemCount(true, levelElement);
 							cloudMoveSpeed = 30f;
 							thunderFadeNumber += 1f;
 						}
@@ -95,8 +92,8 @@ public class WalnutThunderItem : PitachioThunderItem
 			}
 			i++;
 		}
-		InGameLevelController.Instance.ItemProgress = 1f - thunderFadeNumber / 5f;
-		if (thunderFadeNumber >= 5f)
+		InGameLevelController.Instance.ItemProgress = 1f - thunderFadeNumber / ThunderTargetCount;
+		if (thunderFadeNumber >= ThunderTargetCount)
 		{
 			ufoAni.SetTrigger("start");
 			thunderState = PitachioThunderItem.ThunderAttackState.EscapeWait;
