@@ -26,7 +26,7 @@ public class AcornBombElement : BombLevelItem
         {
             if (brokenFx)
             {
-                GameObject fx = ParticlePool.Instance.CreateFx(brokenFx, transform.position, transform.rotation, true);
+                ParticlePool.Instance.CreateFx(brokenFx, transform.position, transform.rotation, true);
             }
             mask.SetActive(false);
             renderRoot.SetActive(true);

@@ -37,7 +37,7 @@ public class AcornElement : LevelElement
         {
             if (brokenFx)
             {
-                GameObject fx = ParticlePool.Instance.CreateFx(brokenFx, transform.position, transform.rotation, true);
+                ParticlePool.Instance.CreateFx(brokenFx, transform.position, transform.rotation, true);
             }
             mask.SetActive(false);
             renderRoot.SetActive(true);

@@ -41,7 +41,7 @@ public class BombLevelItem : LevelElement, IShrinkElement, IResizableElement
 
         if (deadFx)
         {
-            GameObject fx = ParticlePool.Instance.CreateFx(deadFx, transform.position, transform.rotation);
+            ParticlePool.Instance.CreateFx(deadFx, transform.position, transform.rotation);
         }
         Vector3 itemPosition = transform.position;
         // The blast is checked in the flat plane.

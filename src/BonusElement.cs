@@ -36,10 +36,10 @@ public class BonusElement : MonoBehaviour
         {
             Quaternion rotate = overrideRotation != null ? overrideRotation.rotation : transform.rotation;
             GameObject fx = ParticlePool.Instance.CreateFx(deadFx, transform.position, rotate);
-            ParticleSystem[] partciles = fx.GetComponentsInChildren<ParticleSystem>();
-            foreach (var partcile in partciles)
+            ParticleSystem[] particles = fx.GetComponentsInChildren<ParticleSystem>();
+            foreach (var particle in particles)
             {
-                var module = partcile.main;
+                var module = particle.main;
                 // startColor comes back as a struct copy, but assigning a field through the module
                 // changes the live particle system.
                 module.startColor = fxColor;

@@ -17,7 +17,7 @@ public class DurianBombLevelItem : LevelElement
 
         if (deadFx)
         {
-            UnityEngine.GameObject fx = ParticlePool.Instance.CreateFx(deadFx, transform.position, transform.rotation);
+            ParticlePool.Instance.CreateFx(deadFx, transform.position, transform.rotation);
         }
     }
 }

@@ -199,8 +199,8 @@ public class LevelElement : MonoBehaviour
         // as missing too.
         if(!!deadFx)
         {
-            GameObject dadFxObj = ParticlePool.Instance.CreateFx(deadFx, transform.position, transform.rotation, true);
-            ParticleSystem[] list = dadFxObj.GetComponentsInChildren<ParticleSystem>();
+            GameObject deadFxObj = ParticlePool.Instance.CreateFx(deadFx, transform.position, transform.rotation, true);
+            ParticleSystem[] list = deadFxObj.GetComponentsInChildren<ParticleSystem>();
             foreach (var item in list)
             {
                 var main = item.main;
@@ -348,8 +348,8 @@ public class LevelElement : MonoBehaviour
 
             if (deadFx)
             {
-                GameObject dadFxObj = ParticlePool.Instance.CreateFx(deadFx, levelElement.transform.position, levelElement.transform.rotation);
-                dadFxObj.transform.SetParent(levelElement.transform);
+                GameObject deadFxObj = ParticlePool.Instance.CreateFx(deadFx, levelElement.transform.position, levelElement.transform.rotation);
+                deadFxObj.transform.SetParent(levelElement.transform);
             }
             // hold
             levelElement.StartCoroutine(levelElement.DoLaserExplode());
@@ -483,7 +483,6 @@ public class LevelElement : MonoBehaviour
 
     private void TargetItemWork()
     {
-        int count = 0;
         // fadeNumberTarget counts hits toward TargetItemCount; once it is reached the fire effect
         // is turned off in the else branch.
         if (fadeNumberTarget < TargetItemCount)
@@ -510,22 +509,19 @@ public class LevelElement : MonoBehaviour
                     if (distance > 1)
                         continue;
 
-                    count = i;
-                    LevelElement levelItem = owner.itemsList[count];
-
-                    if (levelItem.renderRoot.activeSelf)
+                    if (item.renderRoot.activeSelf)
                     {
                         // Bad pieces are passed over so the fire sweep never makes the game fail.
-                        if (levelItem.category == LevelItemCategory.Bad)
+                        if (item.category == LevelItemCategory.Bad)
                             continue;
 
                         PlayerController.Instance.Attack();
-                        levelItem.OnAttacked(owner,false);
+                        item.OnAttacked(owner,false);
                         fadeNumberTarget++;
                     }
                 }
 
-                InGameLevelController.Instance.ItemProgress = 1f - ((float)fadeNumberTarget / (float)TargetItemCount);
+                InGameLevelController.Instance.ItemProgress = 1f - fadeNumberTarget / TargetItemCount;
             }
         }
         else if (startAcceleration)
@@ -636,11 +632,11 @@ public class LevelElement : MonoBehaviour
         StartCoroutine(DoExplodeFalling(gameOver));
     }
 
-    public virtual void OnColorItemEffected(bool flag)
+    public virtual void OnColorItemEffected(bool effected)
     {
         // Unity's null check: the call can arrive after this object was destroyed.
         if (null == this) return;
-        if (flag)
+        if (effected)
         {
             renderRoot.GetComponent<SpriteRenderer>().sprite = good;
             colorEffected = true;

@@ -71,11 +71,11 @@ public class MeshElement : LevelElement
         meshFilter.GetComponent<MeshRenderer>().sharedMaterial = currentMaterial;
     }
 
-    public override void OnColorItemEffected(bool flag)
+    public override void OnColorItemEffected(bool effected)
     {
         SectorLevel sectorLevel = owner as SectorLevel;
 
-        if (flag)
+        if (effected)
         {
             Material tmpMaterial = sectorLevel.goodMaterialFlag ? goodMaterial[0] : goodMaterial[1];
             sectorLevel.goodMaterialFlag = !sectorLevel.goodMaterialFlag;

@@ -46,7 +46,7 @@ public class PitachioBombItem : PitachioLevelElement, IShrinkElement, IResizable
 
         if (deadFx)
         {
-            GameObject deadFxObj = ParticlePool.Instance.CreateFx(deadFx, transform.position, transform.rotation);
+            ParticlePool.Instance.CreateFx(deadFx, transform.position, transform.rotation);
         }
 
         Vector3 itemPosition = transform.position;
@@ -54,9 +54,9 @@ public class PitachioBombItem : PitachioLevelElement, IShrinkElement, IResizable
         itemPosition.z = 0;
 
         // Passed squared so the check can compare squared distances.
-        float explosionRadius2 = explosionRadius * explosionRadius;
+        float explosionRadiusSqr = explosionRadius * explosionRadius;
 
-        owner.DoExplosionCheck(itemPosition, explosionRadius2);
+        owner.DoExplosionCheck(itemPosition, explosionRadiusSqr);
         GameAudioManager.Instance.PlaySingleAudio("bomb");
         // camera shackit    
 

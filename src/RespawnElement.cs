@@ -33,10 +33,10 @@ public class RespawnElement : LevelElement
 		}
 		else
 		{
-			float num = respawnTimer / respawnDuration;
+			float ratio = respawnTimer / respawnDuration;
 			// The piece grows from 0 to half size during the wait, then jumps to full size once it
 			// is back, e.g. halfway through it is 0.25.
-			renderRoot.transform.localScale = Vector3.one * ((num <= 1f) ? num : 1f) * 0.5f;
+			renderRoot.transform.localScale = Vector3.one * ((ratio <= 1f) ? ratio : 1f) * 0.5f;
 		}
 	}
 
@@ -50,8 +50,8 @@ public class RespawnElement : LevelElement
 		else if (state == LevelItemState.Worm)
 		{
 			owner.DecreaseWormCount();
-			BonusElement component = owner.worm.GetComponent<BonusElement>();
-			component.PlayDeadFx();
+			BonusElement bonus = owner.worm.GetComponent<BonusElement>();
+			bonus.PlayDeadFx();
 			InGameLevelController.Instance.CollectWorm(1);
 			PlayerController.Instance.Attack();
 			state = LevelItemState.Default;

@@ -36,9 +36,8 @@ public class TargetLevelItem : LevelElement
 
 	private void TargetItemWork()
 	{
-		int num = 0;
 		// The count of five is kept for good, so the spin runs once per piece.
-		if (fadeNumberTarget >= 5)
+		if (fadeNumberTarget >= TargetItemCount)
 		{
 			startAcceleration = false;
 			return;
@@ -56,42 +55,40 @@ public class TargetLevelItem : LevelElement
 			LevelElement levelElement = owner.itemsList[i];
 			if (levelElement.ValidState())
 			{
-				float num2 = owner.HowIsPointIn(levelElement.transform, PlayerController.Instance.transform.position, owner.itemWidth);
+				float distance = owner.HowIsPointIn(levelElement.transform, PlayerController.Instance.transform.position, owner.itemWidth);
 				// Wider window than the cloud's 0.5, so the player catches pieces it only nears.
-				if (num2 <= 1f)
+				if (distance <= 1f)
 				{
 					if (!levelElement.IsLocked())
 					{
-						num = i;
-						LevelElement levelElement2 = owner.itemsList[num];
-						if (levelElement2.renderRoot.activeSelf)
+						if (levelElement.renderRoot.activeSelf)
 						{
-							switch (levelElement2.category)
+							switch (levelElement.category)
 							{
 							case LevelItemCategory.Good:
 								PlayerController.Instance.Attack();
-								levelElement2.PlayDeadFx();
-								levelElement2.renderRoot.SetActive(false);
-								owner.DecreaseGoodItemCount(false, levelElement2);
-								owner.itemsList[num].state = LevelItemState.Empty;
+								levelElement.PlayDeadFx();
+								levelElement.renderRoot.SetActive(false);
+								owner.DecreaseGoodItemCount(false, levelElement);
+								owner.itemsList[i].state = LevelItemState.Empty;
 								fadeNumberTarget++;
 								break;
 							// These pieces are counted toward the five, each once, but left as they
 							// are.
 							case LevelItemCategory.Bomb:
-								if (passedItems.Add(levelElement2))
+								if (passedItems.Add(levelElement))
 									fadeNumberTarget++;
 								break;
 							case LevelItemCategory.Freeze:
-								if (passedItems.Add(levelElement2))
+								if (passedItems.Add(levelElement))
 									fadeNumberTarget++;
 								break;
 							case LevelItemCategory.Laser:
-								if (passedItems.Add(levelElement2))
+								if (passedItems.Add(levelElement))
 									fadeNumberTarget++;
 								break;
 							case LevelItemCategory.UFO:
-								if (passedItems.Add(levelElement2))
+								if (passedItems.Add(levelElement))
 									fadeNumberTarget++;
 								break;
 							}
