@@ -94,7 +94,7 @@ public class BaseLevel : MonoBehaviour
                     break;
                 case WormLiftcycle.Visible:
                     {
-                        // issue #73: select the badItemList intead of itemList.
+                        // select the badItemList instead of itemList.
                         int iSelectedOwner = UnityEngine.Random.Range(0, badItemList.Count);
                         currentWormOwner = badItemList[iSelectedOwner];
                         bool attachWorm = currentWormOwner.AttachWorm(worm);
@@ -273,11 +273,11 @@ public class BaseLevel : MonoBehaviour
                 for (var i = 0; i < item.count; i++)
                 {
                     int iselected = UnityEngine.Random.Range(0, currentRemains.Count);
-                    LevelConfig.PrefabConfig slectedItem = new LevelConfig.PrefabConfig();
-                    slectedItem.prefab = item.prefab;
-                    slectedItem.category = item.category;
-                    slectedItem.selectedIndex = currentRemains[iselected];
-                    selectedConfig[slectedItem.selectedIndex] = slectedItem;
+                    LevelConfig.PrefabConfig selectedItem = new LevelConfig.PrefabConfig();
+                    selectedItem.prefab = item.prefab;
+                    selectedItem.category = item.category;
+                    selectedItem.selectedIndex = currentRemains[iselected];
+                    selectedConfig[selectedItem.selectedIndex] = selectedItem;
 
                     // 随机
                     float tmpNegativeRandomSize = totalRandomScale < 0 ? 0 : -randomSize;
@@ -286,11 +286,11 @@ public class BaseLevel : MonoBehaviour
                     if (item.category == LevelItemCategory.Bad || item.category == LevelItemCategory.Good)
                     {
                         var selectedScale = UnityEngine.Random.Range(tmpNegativeRandomSize, tmpPositiveRandomSize);
-                        slectedItem.randomScale = selectedScale + 1.0f;
+                        selectedItem.randomScale = selectedScale + 1.0f;
                         // 特殊情况直接设置为大小为原始的刚刚好
                         if (configItemIndex == config.configItems.Length && i == item.count - 1)
                         {
-                            slectedItem.randomScale = (-totalRandomScale + 1);
+                            selectedItem.randomScale = (-totalRandomScale + 1);
                         }
                         else
                         {
@@ -299,7 +299,7 @@ public class BaseLevel : MonoBehaviour
                     }
                     else
                     {
-                        slectedItem.randomScale = 1.0f;
+                        selectedItem.randomScale = 1.0f;
                     }
                     currentRemains.RemoveAt(iselected);
                 }
@@ -385,7 +385,7 @@ public class BaseLevel : MonoBehaviour
         var holderTransform = overrideRotateRoot != null ? overrideRotateRoot : transform;
         holderTransform.localRotation *= Quaternion.Euler(0, 0, config.rotateSpeed * Time.deltaTime);
         playerHolder.localRotation *= Quaternion.Euler(0, 0, config.playerSpeed * Time.deltaTime);
-		//#48 : insect speed need to be relative with the game rotate speed
+		//insect speed need to be relative with the game rotate speed
 		InGameLevelController.Instance.insectHolder.localRotation *= Quaternion.Euler(0, 0, config.insectSpeedScale * config.rotateSpeed * Time.deltaTime);
 
         UpdateWormTimer();
@@ -433,8 +433,7 @@ public class BaseLevel : MonoBehaviour
     {
         var up = PlayerController.Instance.transform.up;
         int hitIndex = -1;
-        // Despite its name, this holds the smallest normalised distance so far, not an angle.
-        float minAngle = float.MaxValue;
+        float minDistance = float.MaxValue;
         int totalCount = itemsList.Count;
 
         //Check Bonus first.
@@ -481,10 +480,10 @@ public class BaseLevel : MonoBehaviour
             {
                 continue;
             }
-            if (distance < minAngle)
+            if (distance < minDistance)
             {
                 hitIndex = i;
-                minAngle = distance;
+                minDistance = distance;
             }
         }
              

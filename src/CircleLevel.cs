@@ -26,15 +26,15 @@ public class CircleLevel : BaseLevel
         LevelConfig.PrefabConfig[] selectedConfig;
         GetRandomPrefabConfig(out count, out selectedConfig);
 
-        float iWidth = count * itemWidth;
+        float totalWidth = count * itemWidth;
 
-        if (iWidth < outerLayer)
+        if (totalWidth < outerLayer)
         {
             elementScale = 1;
         }
         else
         {
-            elementScale = outerLayer / iWidth;
+            elementScale = outerLayer / totalWidth;
         }
 
         GenerateItems(count, selectedConfig);
@@ -52,7 +52,6 @@ public class CircleLevel : BaseLevel
     {
         float elementPerAngle = 360.0f / count;     // Generate For items.
         int elementsIndex = 0;
-        GameObject firstGoodPrefab = null;
         foreach (var item in selectedConfig)
         {
             // Create elements now.
@@ -81,7 +80,6 @@ public class CircleLevel : BaseLevel
             {
                 ++goodItemCount;
                 ++totalGoodCount;
-                firstGoodPrefab = item.prefab;
             }
             else if(le.category == LevelItemCategory.Bad)
             {

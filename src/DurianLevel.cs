@@ -17,7 +17,7 @@ public class DurianLevel : BaseLevel {
 
     public int maxBombCount;
 
-    // #57: do animation to show the remain bomb count
+    // do animation to show the remain bomb count
     public Transform progressBar;
 
     public GameObject centerBg;
@@ -43,18 +43,18 @@ public class DurianLevel : BaseLevel {
         LevelConfig.PrefabConfig[] selectedConfig;
         GetDurianPrefabConfig(out count, out selectedConfig);
 
-        float iWidth = count * itemWidth;
+        float totalWidth = count * itemWidth;
 
-        if (iWidth < outerLayer)
+        if (totalWidth < outerLayer)
         {
             elementScale = 1;
         }
         else
         {
-            elementScale = outerLayer / iWidth;
+            elementScale = outerLayer / totalWidth;
         }
 
-        //bag game #65: big bombs. That should be built after reading config so that we can calculate the element scale.
+        //big bombs. That should be built after reading config so that we can calculate the element scale.
         //Be caution that the bigBombHolder should be built before badItemList. Because we need to get good item first... maybe we can reconsider the algorithm.
         GenerateBombItems();
 
@@ -104,8 +104,7 @@ public class DurianLevel : BaseLevel {
             go.transform.SetParent(bigBombHolder.transform);
             go.transform.localRotation = Quaternion.Euler(0, 0, index * elementPerAngle);
             go.transform.localPosition = go.transform.up * this.bombRadius;
-            var scale = Vector3.one;
-            go.transform.localScale = scale;
+            go.transform.localScale = Vector3.one;
             LevelElement levelElement = go.GetComponent<LevelElement>();
             levelElement.owner = this;
             itemsList.Add(levelElement);
@@ -207,11 +206,11 @@ public class DurianLevel : BaseLevel {
                 for (var i = 0; i < item.count; i++)
                 {
                     int iselected = UnityEngine.Random.Range(0, currentRemains.Count);
-                    LevelConfig.PrefabConfig slectedItem = new LevelConfig.PrefabConfig();
-                    slectedItem.prefab = item.prefab;
-                    slectedItem.category = item.category;
-                    slectedItem.selectedIndex = currentRemains[iselected];
-                    selectedConfig[slectedItem.selectedIndex] = slectedItem;
+                    LevelConfig.PrefabConfig selectedItem = new LevelConfig.PrefabConfig();
+                    selectedItem.prefab = item.prefab;
+                    selectedItem.category = item.category;
+                    selectedItem.selectedIndex = currentRemains[iselected];
+                    selectedConfig[selectedItem.selectedIndex] = selectedItem;
 
                     // 随机
                     float tmpNegativeRandomSize = totalRandomScale < 0 ? 0 : -randomSize;
@@ -220,11 +219,11 @@ public class DurianLevel : BaseLevel {
                     if (item.category == LevelItemCategory.Bad || item.category == LevelItemCategory.Good)
                     {
                         var selectedScale = UnityEngine.Random.Range(tmpNegativeRandomSize, tmpPositiveRandomSize);
-                        slectedItem.randomScale = selectedScale + 1.0f;
+                        selectedItem.randomScale = selectedScale + 1.0f;
                         // 特殊情况直接设置为大小为原始的刚刚好
                         if (configItemIndex == config.configItems.Length && i == item.count - 1)
                         {
-                            slectedItem.randomScale = (-totalRandomScale + 1);
+                            selectedItem.randomScale = (-totalRandomScale + 1);
                         }
                         else
                         {
@@ -233,7 +232,7 @@ public class DurianLevel : BaseLevel {
                     }
                     else
                     {
-                        slectedItem.randomScale = 1.0f;
+                        selectedItem.randomScale = 1.0f;
                     }
                     currentRemains.RemoveAt(iselected);
                 }
@@ -370,7 +369,7 @@ public class DurianLevel : BaseLevel {
             ParticleHelper.PlayFx(InGameLevelController.Instance.endFx);
         }
 
-        // Issue #77: robust fill progress bar.
+        // Robust fill progress bar.
         if (!shellBroken)
         {
             // totalBombCount of 0 would divide to NaN, but that case is already shellBroken here.

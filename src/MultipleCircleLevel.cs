@@ -20,7 +20,7 @@ public class MultipleCircleLevel : CircleLevel
     void GenerateItems()
     {
         // Each layerConfigs entry needs a matching scaleConfig entry at the same index.
-        int sectorCount = layerConfig.layerConfigs.Length;
+        int layerCount = layerConfig.layerConfigs.Length;
         float radius = maxRadius;
         // Every background starts hidden; only those with a layer index are shown again below.
         for (int j = 0; j < splitBg.Length; j++)
@@ -35,7 +35,7 @@ public class MultipleCircleLevel : CircleLevel
         float extraScale = 1f;
         // After the loop, currentLayer is the last index and the working lists belong to that
         // outer layer.
-        for (int i = 0; i < sectorCount; i++)
+        for (int i = 0; i < layerCount; i++)
         {
             currentLayer = i;
             if (splitBg.Length > i && splitBg[i] != null)
@@ -152,7 +152,7 @@ public class MultipleCircleLevel : CircleLevel
                 return 0;
         });//sort by distance    
         // At most the four nearest elements inside the radius explode.
-        for (int i = 0; i < bombElements.Count && i < 4; i++)
+        for (int i = 0; i < bombElements.Count && i < BombTargetCount; i++)
         {
             bombElements[i].StartExplodeFalling(false);
         }
@@ -176,7 +176,7 @@ public class MultipleCircleLevel : CircleLevel
         UnityEngine.Random.InitState(Mathf.RoundToInt(DateTime.Now.Second*1000) + layerIndex);
         LevelConfig.MultipleLayerConfig layerConfigItem = layerConfig.layerConfigs[layerIndex];
         int totalForSector = 0;
-        GameObject findOneGoodItem = null;
+        GameObject goodPrefab = null;
         foreach (var i in layerConfigItem.configItems)
         {
             // A Color entry takes one slot no matter what its count is.
@@ -196,7 +196,7 @@ public class MultipleCircleLevel : CircleLevel
                     if (i.category == LevelItemCategory.Good)
                     {
                         // The last Good prefab seen becomes the replacement for Color slots.
-                        findOneGoodItem = i.prefab;
+                        goodPrefab = i.prefab;
                     }
                     prefabConfigList.Add(totalForSector);
                     totalForSector++;
@@ -205,7 +205,7 @@ public class MultipleCircleLevel : CircleLevel
         }
         count = totalForSector;
         selectedConfig = new LevelConfig.PrefabConfig[totalForSector];
-        float randomZSize = 0;
+        float totalRandomScale = 0;
         int typeCounter = 0;
         foreach (var i in layerConfigItem.configItems)
         {
@@ -220,10 +220,10 @@ public class MultipleCircleLevel : CircleLevel
                 config.randomScale = 1;
                 // count acts as a percentage here; the slot stays Color only when a roll from 0 to
                 // 99 is at most count, otherwise it turns into a Good item.
-                int isGoodIcons = UnityEngine.Random.Range(0, 100);
-                if (isGoodIcons > i.count)
+                int convertRoll = UnityEngine.Random.Range(0, 100);
+                if (convertRoll > i.count)
                 {
-                    config.prefab = findOneGoodItem;
+                    config.prefab = goodPrefab;
                     config.category = LevelItemCategory.Good;
                 }
                 selectedConfig[config.selectedIndex] = config;
@@ -242,8 +242,8 @@ public class MultipleCircleLevel : CircleLevel
 
                     // Running size offsets steer the range toward zero, keeping the total drift
                     // near 0.
-                    float min = randomZSize < 0 ? 0 : -randomSize;
-                    float max = randomZSize > 0 ? 0 : randomSize;
+                    float min = totalRandomScale < 0 ? 0 : -randomSize;
+                    float max = totalRandomScale > 0 ? 0 : randomSize;
                     if (i.category == LevelItemCategory.Bad || i.category == LevelItemCategory.Good)
                     {
                         float size = UnityEngine.Random.Range(min, max);
@@ -252,11 +252,11 @@ public class MultipleCircleLevel : CircleLevel
                         // out to 1; after +0.1 and -0.05 it gets 0.95.
                         if (typeCounter == layerConfigItem.configItems.Length && j == i.count - 1)
                         {
-                            config.randomScale = -randomZSize + 1;
+                            config.randomScale = -totalRandomScale + 1;
                         }
                         else
                         {
-                            randomZSize += size;
+                            totalRandomScale += size;
                         }
                     }
                     else
@@ -374,8 +374,8 @@ public class MultipleCircleLevel : CircleLevel
             // layer.
             foreach (var i in itemsList)
             {
-                bool status = i.category != LevelItemCategory.Bad && i.category != LevelItemCategory.Good;
-                if (!status)
+                bool isPowerUp = i.category != LevelItemCategory.Bad && i.category != LevelItemCategory.Good;
+                if (!isPowerUp)
                     i.StartFalling();
                 else
                 {

@@ -408,11 +408,11 @@ public class PolygonLevel : BaseLevel
         Random.InitState((Mathf.RoundToInt(System.DateTime.Now.Second * 1000)) + sideIndex);
 
         //generate indexlist
-        LevelConfig.MultipleLayerConfig Config = polygonConfig.sideConfig[sideIndex];
+        LevelConfig.MultipleLayerConfig sideConfig = polygonConfig.sideConfig[sideIndex];
         int pCount = 0;
         GameObject goodItem = null;
 
-        foreach (var item in Config.configItems)
+        foreach (var item in sideConfig.configItems)
         {
             if(item.category == LevelItemCategory.Color)
             {
@@ -445,7 +445,7 @@ public class PolygonLevel : BaseLevel
 
         float offset = 0;
         int id = 0;
-        foreach (var item in Config.configItems)
+        foreach (var item in sideConfig.configItems)
         {
             id++;
             if(item.category == LevelItemCategory.Color)
@@ -494,7 +494,7 @@ public class PolygonLevel : BaseLevel
                         // deviations sum to zero and the side's total width stays count ×
                         // itemWidth × elementScale. This happens only when that entry is Bad or
                         // Good. Its scale stays within 1 ± randomSize.
-                        if (id == Config.configItems.Length && i == item.count - 1)
+                        if (id == sideConfig.configItems.Length && i == item.count - 1)
                         {
                             prefab.randomScale = -offset + 1;
                         }

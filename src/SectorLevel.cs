@@ -83,13 +83,13 @@ public class SectorLevel : BaseLevel
             float lastPercent = 2.0734513f * fullRadius;
             float rate = lastPercent / countNum;
 
-            float onwWidth = itemHeight;
+            float ringWidth = itemHeight;
             //实心扇形固定角度
             float fixAngle = 112f / countNum;
             float startAngle = 56;
 
             //计算半径
-            radius = fullRadius - onwWidth;
+            radius = fullRadius - ringWidth;
 
             //生成道具
             Vector3 originCorner_a = new Vector3(0, fullRadius, 0);
@@ -169,23 +169,21 @@ public class SectorLevel : BaseLevel
     /// </summary>
     void GetSectorLevelPrefabConfig(out int count, out LevelConfig.PrefabConfig[] selectedConfig, int layerIndex)
     {
-        List<int> seedList = new List<int>();
-        List<int> randomList = new List<int>();
-        List<int> colorList = new List<int>();
+        List<int> freeSlots = new List<int>();
         // The seed comes from the current second plus the layer index, so layers built within the
         // same second get different layouts.
         Random.InitState(Mathf.RoundToInt(System.DateTime.Now.Second * 1000) + layerIndex);
 
         LevelConfig.MultipleLayerConfig layerConfig = sectorConfig.layerConfigs[layerIndex];
-        int number = 0;
-        GameObject targetObj = null;
+        int slotCount = 0;
+        GameObject goodPrefab = null;
 
         foreach (var singleItem in layerConfig.configItems)
         {
             if (singleItem.category == LevelItemCategory.Color)
             {
-                colorList.Add(number);
-                number++;
+                freeSlots.Add(slotCount);
+                slotCount++;
             }
             else
             {
@@ -199,19 +197,19 @@ public class SectorLevel : BaseLevel
                     {
                         // If a layer has several Good entries, the last one's prefab is kept; if
                         // it has none, this stays null.
-                        targetObj = singleItem.prefab;
+                        goodPrefab = singleItem.prefab;
                     }
-                    colorList.Add(number);
-                    number++;
+                    freeSlots.Add(slotCount);
+                    slotCount++;
                 }
             }
         }
 
-        count = number;
-        selectedConfig = new LevelConfig.PrefabConfig[number];
+        count = slotCount;
+        selectedConfig = new LevelConfig.PrefabConfig[slotCount];
 
         //大小修正
-        float gapSize = 0f;
+        float totalRandomScale = 0f;
         int configLength = 0;
         foreach (var singleItem in layerConfig.configItems)
         {
@@ -220,11 +218,11 @@ public class SectorLevel : BaseLevel
             {
                 // Each entry draws a random free slot, and that slot is removed, so every slot is
                 // filled exactly once.
-                int randomIndex = Random.Range(0, colorList.Count);
+                int randomIndex = Random.Range(0, freeSlots.Count);
                 LevelConfig.PrefabConfig config = new LevelConfig.PrefabConfig();
                 config.prefab = singleItem.prefab;
                 config.category = singleItem.category;
-                config.selectedIndex = colorList[randomIndex];
+                config.selectedIndex = freeSlots[randomIndex];
                 config.randomScale = 1f;
 
                 int goodRandom = Random.Range(0, 100);
@@ -232,52 +230,52 @@ public class SectorLevel : BaseLevel
                 // the piece Good. With count 30, about 69% of pieces become Good.
                 if (goodRandom > singleItem.count)
                 {
-                    config.prefab = targetObj;
+                    config.prefab = goodPrefab;
                     config.category = LevelItemCategory.Good;
                 }
 
                 selectedConfig[config.selectedIndex] = config;
 
-                colorList.RemoveAt(randomIndex);
+                freeSlots.RemoveAt(randomIndex);
             }
             else
             {
                 for (int itemNum = 0; itemNum < singleItem.count; itemNum++)
                 {
-                    int randomNumber = Random.Range(0, colorList.Count);
+                    int randomNumber = Random.Range(0, freeSlots.Count);
                     LevelConfig.PrefabConfig config = new LevelConfig.PrefabConfig();
                     config.prefab = singleItem.prefab;
                     config.category = singleItem.category;
-                    config.selectedIndex = colorList[randomNumber];
+                    config.selectedIndex = freeSlots[randomNumber];
                     selectedConfig[config.selectedIndex] = config;
 
 
                     // The direction of the next random offset depends on the sign of the running
                     // total, which keeps the sum of size offsets near zero.
-                    float startRandom = gapSize < 0 ? 0 : -randomSize;
-                    float endRandom = gapSize > 0 ? 0 : randomSize;
+                    float startRandom = totalRandomScale < 0 ? 0 : -randomSize;
+                    float endRandom = totalRandomScale > 0 ? 0 : randomSize;
 
                     if (singleItem.category == LevelItemCategory.Bad || singleItem.category == LevelItemCategory.Good)
                     {
-                        float goodRandom = Random.Range(startRandom, endRandom);
-                        config.randomScale = goodRandom + 1;
+                        float scaleOffset = Random.Range(startRandom, endRandom);
+                        config.randomScale = scaleOffset + 1;
                         // The last Good or Bad piece of the last entry takes the negative of the
                         // running total, so the offsets cancel. This applies only when the last
                         // entry is non-Color with count above zero.
                         if (configLength == layerConfig.configItems.Length && itemNum == singleItem.count - 1)
                         {
-                            config.randomScale = -gapSize + 1;
+                            config.randomScale = -totalRandomScale + 1;
                         }
                         else
                         {
-                            gapSize += goodRandom;
+                            totalRandomScale += scaleOffset;
                         }
                     }
                     else
                     {
                         config.randomScale = 1;
                     }
-                    colorList.RemoveAt(randomNumber);
+                    freeSlots.RemoveAt(randomNumber);
                 }
             }
         }

@@ -16,8 +16,7 @@ public class ShrinkLevel : BaseLevel
     {
         base.Initialize(pConfig, player);
 
-        // This is the circumference at maxRadius, despite the name.
-        float fullRadius = 2 * Mathf.PI * maxRadius;
+        float circumference = 2 * Mathf.PI * maxRadius;
         startRadius = radius;
 
         int randomCount = 0;
@@ -27,7 +26,7 @@ public class ShrinkLevel : BaseLevel
 
         // If the pieces fit at full size, the radius fits their total length but is never smaller
         // than the base radius. Otherwise the pieces are scaled down to fit around maxRadius.
-        if (generateLength < fullRadius)
+        if (generateLength < circumference)
         {
             elementScale = 1f;
             radius = generateLength / (2 * Mathf.PI);
@@ -38,7 +37,7 @@ public class ShrinkLevel : BaseLevel
         }
         else
         {
-            elementScale = fullRadius / generateLength;
+            elementScale = circumference / generateLength;
             radius = maxRadius;
         }
         PlayerController.Instance.transform.localPosition = new Vector3(0, -radius, 0);
@@ -71,11 +70,11 @@ public class ShrinkLevel : BaseLevel
             totalCount++;
         }
 
-        float fullRadius = 2 * Mathf.PI * radius;
-        float leftRadius = fullRadius - itemWidth * elementScale;
+        float circumference = 2 * Mathf.PI * radius;
+        float leftCircumference = circumference - itemWidth * elementScale;
         // Example: with radius 3 and a piece width of 1, the circumference is 18.85, minus 1 gives
         // 17.85, which is radius 2.84.
-        radius = Mathf.Max(leftRadius * 0.5f / Mathf.PI, startRadius);
+        radius = Mathf.Max(leftCircumference * 0.5f / Mathf.PI, startRadius);
 
         float rotateAngle = 360f / totalCount;
         int currentIndex = 0;
