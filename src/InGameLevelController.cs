@@ -472,15 +472,15 @@ public class InGameLevelController : BindableMonoBehaviour
         // Pivot and holder are reset so a new level root starts from the origin, whatever shake or
         // motion moved them last run.
         this.levelPivot.localPosition = Vector3.zero;
-        GameObject temp = Object.Instantiate(currentConfig.levelRoot);
-        temp.transform.SetParent(levelPivot);
-        temp.transform.localRotation =  Quaternion.identity;
-        temp.transform.localPosition = Vector3.zero;
+        GameObject levelObject = Object.Instantiate(currentConfig.levelRoot);
+        levelObject.transform.SetParent(levelPivot);
+        levelObject.transform.localRotation =  Quaternion.identity;
+        levelObject.transform.localPosition = Vector3.zero;
 
 
         insectHolder.localPosition = Vector3.zero;
         insectHolder.localRotation = Quaternion.identity;
-        currentLevel = temp.GetComponent<BaseLevel>();
+        currentLevel = levelObject.GetComponent<BaseLevel>();
         currentLevel.Initialize(currentConfig, playerHolder);
         // The background is remembered so power-ups can swap it and later restore it.
         this.bgSprite.sprite = currentLevel.background;

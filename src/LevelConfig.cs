@@ -153,8 +153,8 @@ public class LevelConfig : ScriptableObject
             layaData.configItems[i] = configItems[i].CreateLayaData();
             // Prefab sprites go into the same list, so a sprite shared with the level root is
             // listed only once.
-            var sRenderers1 = configItems[i].prefab.GetComponentsInChildren<SpriteRenderer>(true);
-            foreach (var sr in sRenderers1)
+            var prefabRenderers = configItems[i].prefab.GetComponentsInChildren<SpriteRenderer>(true);
+            foreach (var sr in prefabRenderers)
             {
                 if (sr.sprite == null)
                 {

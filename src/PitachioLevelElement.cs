@@ -82,12 +82,12 @@ public class PitachioLevelElement : LevelElement
     /// <summary>
     /// Forces the shell open or closed and stops the timer until it is called again with false.
     /// </summary>
-    public void ForeOpen(bool flag)
+    public void ForeOpen(bool open)
     {
-        lockUpdateOpenState = flag;
-        logicOpenState = flag;
+        lockUpdateOpenState = open;
+        logicOpenState = open;
 
-        if (flag)
+        if (open)
         {
             ani.SetInteger("openShell", 1);
 

@@ -237,7 +237,7 @@ public class PlayerController : BindableMonoBehaviour
         animator.transform.localPosition = originalOffset + offset;
     }
 
-    public void EmitShadow(bool flag)
+    public void EmitShadow(bool emit)
     {
     }
 }

@@ -25,15 +25,15 @@ public class PolygonLevelConfig : LevelConfig
 
         var resourceList = new System.Collections.Generic.List<string>();
 
-        var bg = levelRoot.GetComponent<BaseLevel>();
+        var baseLevel = levelRoot.GetComponent<BaseLevel>();
 
-        if(bg.background == null)
+        if(baseLevel.background == null)
         {
             Debug.Log(levelRoot.name);
         }
         else
         {
-            resourceList.Add("SceneAssets/Background/" + bg.background.name + ".jpg");
+            resourceList.Add("SceneAssets/Background/" + baseLevel.background.name + ".jpg");
         }
 
         var bgRenderers = levelRoot.GetComponentsInChildren<SpriteRenderer>(true);
