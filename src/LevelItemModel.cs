@@ -58,14 +58,14 @@ public class LevelItemModel : BindableObject
 		{
 			// With no saved state the current level is 0, so level 1 is open and level 2 can be
 			// opened with an ad.
-			int num = (BagManager.Instance.StateMsg == null) ? 0 : BagManager.Instance.StateMsg.CurrentLevelID;
+			int currentLevelID = (BagManager.Instance.StateMsg == null) ? 0 : BagManager.Instance.StateMsg.CurrentLevelID;
 			if (nestMessage == null)
 			{
-				if (nestData.ItemID == num + 1)
+				if (nestData.ItemID == currentLevelID + 1)
 				{
 					return LevelViewState.Unlocked;
 				}
-				if (nestData.ItemID == num + 2)
+				if (nestData.ItemID == currentLevelID + 2)
 				{
 					return LevelViewState.ViewAd;
 				}

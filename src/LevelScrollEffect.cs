@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 /// <summary>
@@ -41,7 +40,7 @@ public class LevelScrollEffect : MonoBehaviour
 
 	private IEnumerator Start()
 	{
-		scrollrect.onValueChanged.AddListener(new UnityAction<Vector2>(OnScrollValueChanged));
+		scrollrect.onValueChanged.AddListener(OnScrollValueChanged);
 		// Waits one frame so the layout is built before children and positions are read.
 		yield return null;
 		currentItem = content.GetChild(0).GetComponent<ScrollEffectItem>();
@@ -54,14 +53,13 @@ public class LevelScrollEffect : MonoBehaviour
 		// The current title is moved out of the scrolled content so it stays in place while the
 		// list moves.
 		currentItem.titleBg.transform.SetParent(scrollrect.transform, true);
-		yield break;
 	}
 
 	private void OnDestroy()
 	{
 		// A new delegate for the same method matches the one added in Start, so the listener is
 		// removed.
-		scrollrect.onValueChanged.RemoveListener(new UnityAction<Vector2>(OnScrollValueChanged));
+		scrollrect.onValueChanged.RemoveListener(OnScrollValueChanged);
 	}
 
 	private void LateUpdate()
@@ -73,14 +71,14 @@ public class LevelScrollEffect : MonoBehaviour
 		}
 		if (!upDirection && previousItem != null)
 		{
-			float y = previousItem.titleBg.position.y;
-			if (y <= topMost.position.y && y > center.position.y)
+			float previousY = previousItem.titleBg.position.y;
+			if (previousY <= topMost.position.y && previousY > center.position.y)
 			{
 				// The previous title pushes the current one down, keeping them deltaUpHeight
 				// apart.
 				currentItem.titleBg.position = new Vector3(0f, -deltaUpHeight, 0f) + previousItem.titleBg.position;
 			}
-			else if (y <= center.position.y)
+			else if (previousY <= center.position.y)
 			{
 				// Once the previous title reaches the centre it takes over: it is pinned, and the
 				// old title goes back into its entry.
@@ -88,12 +86,12 @@ public class LevelScrollEffect : MonoBehaviour
 				currentItem.ResumePosition();
 				nextItem = currentItem;
 				currentItem = previousItem;
-				int num = currentItem.index - 1;
-				Transform child = (num >= 0 && num < content.childCount) ? content.GetChild(num) : null;
-				if (child)
+				int previousIndex = currentItem.index - 1;
+				Transform previousChild = (previousIndex >= 0 && previousIndex < content.childCount) ? content.GetChild(previousIndex) : null;
+				if (previousChild)
 				{
-					previousItem = child.GetComponent<ScrollEffectItem>();
-					previousItem.index = num;
+					previousItem = previousChild.GetComponent<ScrollEffectItem>();
+					previousItem.index = previousIndex;
 				}
 				else
 				{
@@ -103,24 +101,24 @@ public class LevelScrollEffect : MonoBehaviour
 		}
 		else if (upDirection && nextItem != null)
 		{
-			float y2 = nextItem.titleBg.position.y;
-			if (y2 >= downMost.position.y && y2 < center.position.y)
+			float nextY = nextItem.titleBg.position.y;
+			if (nextY >= downMost.position.y && nextY < center.position.y)
 			{
 				// The next title pushes the current one up, keeping them deltaDownHeight apart.
 				currentItem.titleBg.position = new Vector3(0f, deltaDownHeight, 0f) + nextItem.titleBg.position;
 			}
-			else if (y2 >= center.position.y)
+			else if (nextY >= center.position.y)
 			{
 				nextItem.titleBg.transform.SetParent(scrollrect.transform, true);
 				currentItem.ResumePosition();
 				previousItem = currentItem;
 				currentItem = nextItem;
-				int num2 = currentItem.index + 1;
-				Transform child2 = (num2 >= 0 && num2 < content.childCount) ? content.GetChild(num2) : null;
-				if (child2)
+				int nextIndex = currentItem.index + 1;
+				Transform nextChild = (nextIndex >= 0 && nextIndex < content.childCount) ? content.GetChild(nextIndex) : null;
+				if (nextChild)
 				{
-					nextItem = child2.GetComponent<ScrollEffectItem>();
-					nextItem.index = num2;
+					nextItem = nextChild.GetComponent<ScrollEffectItem>();
+					nextItem.index = nextIndex;
 				}
 				else
 				{
