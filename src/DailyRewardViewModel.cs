@@ -157,8 +157,8 @@ public class DailyRewardViewModel : BindableMonoBehaviour
             return;
 
         rewardGotSpan = new TimeSpan(24, 0, 0);
-        var bonusRewardSpan = TimeUtility.Now() - PlayerCharacter.Instance.PlayerMsg.GotRewardTime;
-        if(bonusRewardSpan >= rewardGotSpan)
+        var elapsedSpan = TimeUtility.Now() - PlayerCharacter.Instance.PlayerMsg.GotRewardTime;
+        if(elapsedSpan >= rewardGotSpan)
         {
             CurrentState = RewardState.Prepare;
             GoldCount = 0;
@@ -166,7 +166,7 @@ public class DailyRewardViewModel : BindableMonoBehaviour
         else
         {
             CurrentState = RewardState.DownCount;
-            var remainTimeSpan = rewardGotSpan - bonusRewardSpan;
+            var remainTimeSpan = rewardGotSpan - elapsedSpan;
             // Hours leaves out days, which is fine because the span is always under 24 hours. For
             // example, 30,600 seconds left shows as 08:30:00.
             RemainTime = string.Format("{0:00}:{1:00}:{2:00}", remainTimeSpan.Hours, remainTimeSpan.Minutes, remainTimeSpan.Seconds);
@@ -194,8 +194,8 @@ public class DailyRewardViewModel : BindableMonoBehaviour
             // Real time is used so that the countdown keeps going while the time scale is 0.
             yield return new WaitForSecondsRealtime(1.0f);
 
-            var remainTimeSpan = TimeUtility.Now() - PlayerCharacter.Instance.PlayerMsg.GotRewardTime;
-            if (remainTimeSpan >= rewardGotSpan)
+            var elapsedSpan = TimeUtility.Now() - PlayerCharacter.Instance.PlayerMsg.GotRewardTime;
+            if (elapsedSpan >= rewardGotSpan)
             {
                 CurrentState = RewardState.Prepare;
                 GoldCount = 0;
@@ -206,8 +206,8 @@ public class DailyRewardViewModel : BindableMonoBehaviour
             else
             {
                 CurrentState = RewardState.DownCount;
-                var spanTick = rewardGotSpan - remainTimeSpan;
-                RemainTime = string.Format("{0:00}:{1:00}:{2:00}", spanTick.Hours, spanTick.Minutes, spanTick.Seconds);
+                var remainTimeSpan = rewardGotSpan - elapsedSpan;
+                RemainTime = string.Format("{0:00}:{1:00}:{2:00}", remainTimeSpan.Hours, remainTimeSpan.Minutes, remainTimeSpan.Seconds);
             }
         }
     }
