@@ -263,9 +263,9 @@ public class EmojiEffect : BaseMeshEffect
 
             // Width comes from vertices 0→1 and height from vertices 0→4, both in the first
             // character's vertex layout. The center is the midpoint of diagonal vertices 0 and 2.
-            float offset1 = Vector3.Distance(vboList[vboIndex].position, vboList[vboIndex + 1].position);
-            float offset2 = Vector3.Distance(vboList[vboIndex].position, vboList[vboIndex + 4].position);
-            tag.size = new Vector2(offset1, offset2);
+            float width = Vector3.Distance(vboList[vboIndex].position, vboList[vboIndex + 1].position);
+            float height = Vector3.Distance(vboList[vboIndex].position, vboList[vboIndex + 4].position);
+            tag.size = new Vector2(width, height);
             tag.position = (vboList[vboIndex].position + vboList[vboIndex + 2].position) / 2.0f;
         }
     }
