@@ -161,7 +161,7 @@ public class LevelViewModel : BindableMonoBehaviour
                 var levelItemModel = new LevelItemModel(GameDataSet.Instance.GetLevelData(levelID));
                 if (BagManager.Instance.StateMsg != null)
                 {
-                    Gravity.Chicken.LevelItem message = null;
+                    LevelItem message = null;
                     // A missing entry leaves message null and SetMessage receives null.
                     BagManager.Instance.StateMsg.LevelItems.TryGetValue(levelID, out message);
                     levelItemModel.SetMessage(message);

@@ -23,8 +23,8 @@ namespace Gravity.DataBinding
 
         public void UpdateTarget(object source)
         {
-            var rest = Path.IndexOf('.');
-            var value = rest < 0 ? source : BindingUtility.GetValue(source, Path.Substring(rest + 1));
+            var dot = Path.IndexOf('.');
+            var value = dot < 0 ? source : BindingUtility.GetValue(source, Path.Substring(dot + 1));
             targetProperty.SetValue(target, Convert(value, targetProperty.PropertyType), null);
         }
 
