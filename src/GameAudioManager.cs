@@ -87,8 +87,6 @@ public class GameAudioManager : BindableMonoBehaviour {
         get {
             if (!instance) {
                 instance = FindObjectOfType (typeof(GameAudioManager)) as GameAudioManager;
-                if (!instance) {
-                }
             }
             return instance;
         }
@@ -432,8 +430,7 @@ public class GameAudioManager : BindableMonoBehaviour {
         string[] fileExtensions = new string[] { "*.mp3", "*.wav" };
         List<string> commonFiles = new List<string> ();
         foreach (string fileExtension in fileExtensions) {
-            string[] tmp = System.IO.Directory.GetFiles (commonPath, fileExtension);
-            commonFiles.AddRange (tmp);
+            commonFiles.AddRange (System.IO.Directory.GetFiles (commonPath, fileExtension));
         }
         // Sorting keeps the generated constants in a stable order between runs.
         commonFiles.Sort ();
@@ -441,16 +438,14 @@ public class GameAudioManager : BindableMonoBehaviour {
 
         List<string> inGameFiles = new List<string> ();
         foreach (string fileExtension in fileExtensions) {
-            string[] tmp = System.IO.Directory.GetFiles (inGamePath, fileExtension);
-            inGameFiles.AddRange (tmp);
+            inGameFiles.AddRange (System.IO.Directory.GetFiles (inGamePath, fileExtension));
         }
         inGameFiles.Sort ();
         dictionary.Add (AudioUsage.InGameAudio, inGameFiles);
 
         List<string> mainMenuFiles = new List<string> ();
         foreach (string fileExtension in fileExtensions) {
-            string[] tmp = System.IO.Directory.GetFiles (mainMenuPath, fileExtension);
-            mainMenuFiles.AddRange (tmp);
+            mainMenuFiles.AddRange (System.IO.Directory.GetFiles (mainMenuPath, fileExtension));
         }
         mainMenuFiles.Sort ();
         dictionary.Add (AudioUsage.MainMenuAudio, mainMenuFiles);
@@ -465,9 +460,9 @@ public class GameAudioManager : BindableMonoBehaviour {
                 string fileName = System.IO.Path.GetFileNameWithoutExtension (fileNames [i]);
                 // Upper-cases only the first character, e.g. "click" becomes constant Click with
                 // value "click"; an empty file name would throw here.
-                string str = fileName.Substring (0, 1).ToUpper () + fileName.Substring (1);
+                string constantName = fileName.Substring (0, 1).ToUpper () + fileName.Substring (1);
                 sb.AppendLine (string.Format ("\t[AudioName(AudioUsage.{0})]", pair.Key.ToString ()));
-                sb.AppendLine (string.Format ("\tpublic const string {0} = \"{1}\";", str, fileName));
+                sb.AppendLine (string.Format ("\tpublic const string {0} = \"{1}\";", constantName, fileName));
             }
         }
         sb.AppendLine ("}");
@@ -574,16 +569,16 @@ public class GameAudioManager : BindableMonoBehaviour {
     void SetEffectSwitch (bool effectSwitch)
     {
         foreach (var pair in mutipleAudioDictionary) {
-            foreach (MultipleAudioUnit audio in pair.Value) {
+            foreach (MultipleAudioUnit unit in pair.Value) {
                 // Background music tracks are controlled by the sound switch only, so they are
                 // excluded from effect muting.
-                if (loopBgm != null && audio.audioName == loopBgm.name) {
+                if (loopBgm != null && unit.audioName == loopBgm.name) {
                     continue;
                 }
-                if (pendingBgm != null && audio.audioName == pendingBgm.name) {
+                if (pendingBgm != null && unit.audioName == pendingBgm.name) {
                     continue;
                 }
-                audio.audio.mute = !effectSwitch;
+                unit.audio.mute = !effectSwitch;
             }
         }
         isSoundMute = !effectSwitch;
@@ -629,9 +624,6 @@ public class GameAudioManager : BindableMonoBehaviour {
         if (string.IsNullOrEmpty (audioName)) {
             return;
         }
-        if (mutipleAudioDictionary.ContainsKey (audioName)) {
-            List<MultipleAudioUnit> units = mutipleAudioDictionary [audioName];
-        }
         if (play) {
             PlayMultipleAudio (audioName, owner);
         } else {
@@ -651,9 +643,6 @@ public class GameAudioManager : BindableMonoBehaviour {
         // Restarts the clip even when it is already playing.
         if (mutipleAudioDictionary.ContainsKey (audioName)) {
             MultipleAudioUnit unit = mutipleAudioDictionary [audioName] [0];
-            if (unit.audio.isPlaying) {
-				
-            }
             unit.audio.mute = isSoundMute;
             unit.audio.Play ();
         }
@@ -772,7 +761,7 @@ public class GameAudioManager : BindableMonoBehaviour {
                     return;
                 }
                 MultipleAudioUnit baseUnit = units [0];
-                GameObject go = Instantiate (baseAudioPrefab) as GameObject;
+                GameObject go = Instantiate (baseAudioPrefab);
                 // Clones are parented under the base source and copy its clip, so they share its
                 // position; other source settings come from baseAudioPrefab.
                 go.transform.SetParent (baseUnit.audio.transform, false);
