@@ -122,10 +122,10 @@ public class ObjectPool : MonoBehaviour, IObjectPool
             // object.
             instance.transform.SetParent(null, false);
             instance.SetActive(true);
-            var param = instance.GetComponent<IPooledObject>();
-            if (param != null)
+            var pooledObject = instance.GetComponent<IPooledObject>();
+            if (pooledObject != null)
             {
-                param.InitInstance();
+                pooledObject.InitInstance();
             }
             // Appended last, so activeQueue[0] is always the longest-held instance.
             activeQueue.Add(instance);
@@ -142,7 +142,7 @@ public class ObjectPool : MonoBehaviour, IObjectPool
             }
             // A poolCapacity of zero means no cap. Past the cap the instance is destroyed instead
             // of parked, and the pool forgets it.
-            if ((poolCapacity != 0 && (freeQueue.Count >= poolCapacity)))
+            if (poolCapacity != 0 && freeQueue.Count >= poolCapacity)
             {
                 activeQueue.Remove(instance);
                 owner.instanceDictionary.Remove(instance);
@@ -152,11 +152,11 @@ public class ObjectPool : MonoBehaviour, IObjectPool
             instance.SetActive(false);
             instance.transform.SetParent(parentNode, false);
             instance.transform.localPosition = Vector3.zero;
-            var param = instance.GetComponent<IPooledObject>();
-            if (param != null)
+            var pooledObject = instance.GetComponent<IPooledObject>();
+            if (pooledObject != null)
             {
                 // Setting Pool here lets the instance return itself to this owner later.
-                param.Pool = owner;
+                pooledObject.Pool = owner;
             }
             activeQueue.Remove(instance);
             freeQueue.Enqueue(instance);
@@ -192,10 +192,10 @@ public class ObjectPool : MonoBehaviour, IObjectPool
         {
             config.owner = this;
             prefabDictionary.Add(config.prefab, config);
-            GameObject free_obj = new GameObject(config.prefab.name);
-            free_obj.transform.SetParent(this.freeNode, false);
-            free_obj.transform.localPosition = Vector3.zero;
-            config.parentNode = free_obj.transform;
+            GameObject prefabNode = new GameObject(config.prefab.name);
+            prefabNode.transform.SetParent(this.freeNode, false);
+            prefabNode.transform.localPosition = Vector3.zero;
+            config.parentNode = prefabNode.transform;
 
             config.Preload();
         }
@@ -215,7 +215,6 @@ public class ObjectPool : MonoBehaviour, IObjectPool
         }
         var instance = releaseQueue.Dequeue();
         UnityEngine.Object.Destroy(instance);
-        instance = null;
     }
 
     //注册池
@@ -233,10 +232,10 @@ public class ObjectPool : MonoBehaviour, IObjectPool
         };
 
         prefabDictionary.Add(config.prefab, config);
-        GameObject free_obj = new GameObject(config.prefab.name);
-        free_obj.transform.SetParent(this.freeNode, false);
-        free_obj.transform.localPosition = Vector3.zero;
-        config.parentNode = free_obj.transform;
+        GameObject prefabNode = new GameObject(config.prefab.name);
+        prefabNode.transform.SetParent(this.freeNode, false);
+        prefabNode.transform.localPosition = Vector3.zero;
+        config.parentNode = prefabNode.transform;
 
         config.Preload();
     }
@@ -271,16 +270,15 @@ public class ObjectPool : MonoBehaviour, IObjectPool
         if (!prefabDictionary.TryGetValue(prefab, out config)) {
             var instance = Instantiate<GameObject>(prefab);
             instance.SetActive(true);
-            var param = instance.GetComponent<IPooledObject>();
-            if (param != null)
+            var pooledObject = instance.GetComponent<IPooledObject>();
+            if (pooledObject != null)
             {
-                param.InitInstance();
+                pooledObject.InitInstance();
             }
             
             return instance;
         }
-        var go = config.GetPooledObject();
-        return go;
+        return config.GetPooledObject();
     }
 
     public void SetFreeObject(GameObject instance) {
