@@ -208,12 +208,12 @@ public class VertexParticle : MonoBehaviour
     }
 
 
-    public void Emit(bool flag, bool back = false)
+    public void Emit(bool enable, bool back = false)
     {
         parentNode = transform.parent;
-        emit = flag;
+        emit = enable;
         backMove = back;
-        if (flag)
+        if (enable)
         {
             // Starting a non-looping pass re-arms every pooled shadow for one more use.
             if (!loop)
