@@ -82,8 +82,8 @@ public class ParticlePool : MonoBehaviour
         return instance;
     }
 
-    // 创建特效，ignorePlay为true时播放
-    public GameObject CreateFx(GameObject prefab, Vector3 position, Quaternion rotation,bool ignorePlay=false) {
+    // 创建特效，play为true时播放
+    public GameObject CreateFx(GameObject prefab, Vector3 position, Quaternion rotation,bool play=false) {
         if (enableDebug && prefab != null) {
             Debug.Log("CreateFx " + prefab.name, prefab);
         }
@@ -97,8 +97,7 @@ public class ParticlePool : MonoBehaviour
         }
 
         instance.transform.SetPositionAndRotation(position,rotation);
-        // Plays only when ignorePlay is true, despite the name.
-        if(ignorePlay){
+        if(play){
             ParticleHelper.PlayFx(instance);
         }
         return instance;
