@@ -54,7 +54,7 @@ public class CameraShakeEffect : MonoBehaviour,ICameraEffect
     void LateUpdate ()
     {
         //游戏暂停的情况下不进行震屏
-        if ((MathUtility.Approximately(Time.timeScale, 0, 0.001f)))
+        if (MathUtility.Approximately(Time.timeScale, 0, 0.001f))
         {
             return;
         }

@@ -60,7 +60,7 @@ public class CameraZoomInOutEffect : MonoBehaviour,ICameraEffect {
     void LateUpdate ()
     {
         //游戏暂停的情况下不进行缩放
-        if ((MathUtility.Approximately(Time.timeScale, 0, 0.001f)))
+        if (MathUtility.Approximately(Time.timeScale, 0, 0.001f))
         {
             return;
         }
