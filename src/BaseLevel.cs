@@ -103,10 +103,11 @@ public class BaseLevel : MonoBehaviour
                     break;
                 case WormLiftcycle.Invisible:
                 {
-                        // An owner that is hidden or empty is skipped, so the worm is left where
-                        // it is rather than detached.
+                        // An owner that is hidden, empty or exploded is skipped, so the worm is
+                        // left where it is rather than detached.
                         if (currentWormOwner.state == LevelItemState.Hide ||
-                            currentWormOwner.state == LevelItemState.Empty)
+                            currentWormOwner.state == LevelItemState.Empty ||
+                            currentWormOwner.state == LevelItemState.Explosion)
                         {
                             break;
                         }

@@ -372,7 +372,8 @@ public class LevelElement : MonoBehaviour
 
     /// <summary>
     /// Settles counts for a piece removed without a direct hit: a worm is collected, a bad piece
-    /// leaves the bad list, and a good piece counts as lost by explosion (true).
+    /// leaves the bad list, and a good piece counts as lost by explosion (true). A bad piece under
+    /// the rainbow counts as good, as in OnAttacked.
     /// </summary>
     public virtual void DoExplode()
     {
@@ -381,10 +382,10 @@ public class LevelElement : MonoBehaviour
             Destroy(owner.worm);
             InGameLevelController.Instance.CollectWorm(1); // call worm collect method
         }
-        if (category == LevelItemCategory.Bad) {
+        if (category == LevelItemCategory.Bad && !colorEffected) {
             owner.badItemList.Remove(this);
         }
-        else if (category == LevelItemCategory.Good){
+        else if (category == LevelItemCategory.Good || colorEffected){
             owner.DecreaseGoodItemCount(true,this);
         }
         state = LevelItemState.Explosion;
@@ -436,12 +437,13 @@ public class LevelElement : MonoBehaviour
         }
 
         state = LevelItemState.Explosion;
-        if (category == LevelItemCategory.Bad)
+        // As in DoExplode, a bad piece under the rainbow counts as good.
+        if (category == LevelItemCategory.Bad && !colorEffected)
         {
             owner.badItemList.Remove(this);
 
         }
-        else if (category == LevelItemCategory.Good)
+        else if (category == LevelItemCategory.Good || colorEffected)
         {
             owner.DecreaseGoodItemCount(true, this);
         }

@@ -280,6 +280,38 @@ public class GameplayTests
     }
 
     [Fact]
+    public void RainbowThenLaserCountsTheStruckBadPieceAsGood()
+    {
+        using (var host = TestHost.Start())
+        {
+            // The laser strikes at random (a level seeds it by the clock's second): the worm level is
+            // played again, seeded anew, until the laser has struck the rotten piece (under the
+            // rainbow, with no worm on it) and left a fruit standing.
+            LevelElement rotten;
+            List<LevelElement> struck;
+            int tries = 0;
+            do
+            {
+                Assert.InRange(++tries, 1, 40);
+                Play(host, "Pieces/Worm");
+                UnityEngine.Random.InitState(tries);
+                rotten = Object.FindObjectOfType<BaseLevel>().itemHolder.GetComponentsInChildren<LevelElement>().Single(p => p.category == LevelItemCategory.Bad);
+                TapWhen(host, p => p.category == LevelItemCategory.Color && rotten.state == LevelItemState.Default);
+                TapWhen(host, p => p is LaserLevelItem);
+                Assert.Equal(InGameLevelController.PropType.Color, Game.CurrentProp);
+                host.Wait(1f);
+                struck = Object.FindObjectsOfType<LevelElement>().Where(p => p.state == LevelItemState.Explosion).ToList();
+            }
+            while (!struck.Contains(rotten) || Count<LevelElement>(p => p.category == LevelItemCategory.Good && p.ValidState()) == 0);
+            // A whole round of the worm (1 + 3 + 0.5 + 4 s) passes over the exploded piece.
+            host.Wait(9f);
+            Assert.False(Game.MissionSuccess);
+            Assert.Equal(1, PlayToSuccess(host));
+            Assert.All(struck, p => Assert.Equal(LevelItemState.Explosion, p.state));
+        }
+    }
+
+    [Fact]
     public void AcornAndWalnutShellsBreakBeforeThePiece()
     {
         using (var host = TestHost.Start())
